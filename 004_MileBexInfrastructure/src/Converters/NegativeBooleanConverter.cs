@@ -1,0 +1,15 @@
+using System;
+using System.Windows.Data;
+
+namespace MileBex.Infrastructure.Converters
+{
+    public class NegativeBooleanConverter : IValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            // Value must be a non-null bool; anything else throws on the cast.
+            bool v = (bool)value;
+            return !v;
+        }
+    }
+}

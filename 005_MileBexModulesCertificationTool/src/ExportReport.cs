@@ -1,0 +1,240 @@
+using MileBex.Modules.CertificationTool.SimpleView;
+using iTextSharp.text;
+using iTextSharp.text.pdf;
+using Microsoft.Win32;
+using System;
+using System.IO;
+
+namespace MileBex.Modules.CertificationTool
+{
+    public class ExportReport
+    {
+        public ExportReport()
+        {
+        }
+
+        public static void AddAsParagraph(Document doc, IElement element)
+        {
+            doc.Add(new Paragraph("\n"));
+            doc.Add(element);
+        }
+
+        /// <summary>
+        /// Does nothing if the save dialog is cancelled; otherwise writes one PDF with the user
+        /// table, the results table and the signature box.
+        /// </summary>
+        public static void GeneratePDF(TestCaseStruct[] TestStatus, bool securityMode)
+        {
+            SaveFileDialog saveFileDialog1;
+            int count;
+            string fileNameOnly;
+            bool userPressedOkay;
+            string extension;
+            string path;
+
+            SaveFileConfig(out saveFileDialog1, out count, out fileNameOnly, out userPressedOkay, out extension, out path);
+
+            if (userPressedOkay)
+            {
+
+                // Never overwrites an existing file: appends "(1)", "(2)" and so on, e.g.
+                // C:\out\Rep.pdf becomes C:\out\Rep(1).pdf, until the name is free.
+                while (File.Exists(saveFileDialog1.FileName))
+                {
+                    saveFileDialog1.FileName = string.Format("{0}{1}{2}({3}){4}", path, "\\", fileNameOnly, count++, extension);
+                }
+
+                Document doc = new Document(PageSize.LETTER, 10, 10, 42, 35);
+                // OpenOrCreate is used on a path the loop above has just checked does not exist,
+                // so a new file is written.
+                PdfWriter writer = PdfWriter.GetInstance(doc, new FileStream(saveFileDialog1.FileName, FileMode.OpenOrCreate));
+                doc.Open();
+
+                Image image = HeaderLogo();
+                doc.Add(image);
+
+                Font FuenteNormal = FontFactory.GetFont("Helvetica", 8);
+
+                Paragraph version = new Paragraph("Version 1.2.0.1", FuenteNormal);
+                // 2 aligns the version text to the right.
+                version.Alignment = 2;
+                version.IndentationRight = 20f;
+                doc.Add(version);
+
+
+                PdfPTable table1 = UserTable(TestStatus);
+                PdfPTable table2 = CallTableResult(TestStatus, fileNameOnly, securityMode);
+                PdfPTable signatureTable = SignatureTable();
+
+                AddAsParagraph(doc, table1);
+                AddAsParagraph(doc, table2);
+                AddAsParagraph(doc, signatureTable);
+
+                doc.AddAuthor("Certification Tool");
+                // Closing the document flushes and closes the writer and its file stream; an
+                // exception before this point leaves the file open.
+                doc.Close();
+            }
+        }
+
+        private static Image HeaderLogo()
+        {
+            Image image = Image.GetInstance(Properties.Resources.RenleZoLogo, Color.WHITE);
+            image.Alignment = Image.MIDDLE_ALIGN | Image.TEXTWRAP;
+            return image;
+        }
+
+        private static void SaveFileConfig(out SaveFileDialog saveFileDialog1,
+                                    out int count,
+                                    out string fileNameOnly,
+                                    out bool userPressedOkay,
+                                    out string extension,
+                                    out string path)
+        {
+            saveFileDialog1 = new SaveFileDialog();
+            saveFileDialog1.Filter = "PDF file (*.pdf)|*.pdf";
+            // There is only one filter entry, so index 2 does not match any filter.
+            saveFileDialog1.FilterIndex = 2;
+            saveFileDialog1.RestoreDirectory = true;
+            saveFileDialog1.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
+
+            string nameFile = CertificationPresentationModel.FileName;
+            nameFile = Path.GetFileNameWithoutExtension(nameFile);
+            saveFileDialog1.FileName = nameFile;
+
+            saveFileDialog1.DefaultExt = ".pdf";
+
+            count = 1;
+            // The base name is taken before the dialog opens, so the numbered copies use the
+            // suggested name rather than the one the user typed.
+            fileNameOnly = Path.GetFileNameWithoutExtension(saveFileDialog1.FileName);
+
+
+            userPressedOkay = saveFileDialog1.ShowDialog() == true;
+            // These are read after the dialog closes, so they reflect the path the user chose.
+            extension = Path.GetExtension(saveFileDialog1.FileName);
+            path = Path.GetDirectoryName(saveFileDialog1.FileName);
+        }
+
+        private static void TitleOfPDF(Document doc)
+        {
+            BaseFont normalFont = BaseFont.CreateFont("Times-Roman", BaseFont.CP1252, false);
+            Font titleFont = new Font(normalFont, 12, Font.ITALIC, Color.RED);
+            Paragraph title = new Paragraph("This is The summary of The Test ", titleFont);
+            title.Alignment = 1;
+            AddAsParagraph(doc, title);
+            doc.Add(new Paragraph("\n"));
+            doc.Add(new Paragraph("\n"));
+        }
+
+        private static PdfPTable UserTable(TestCaseStruct[] testStatus)
+        {
+            // Two columns, label and value, at a 1:2 width ratio.
+            PdfPTable tableHeader = new PdfPTable(2);//las columnas de la tabla usuario
+            PdfPCell celUser = new PdfPCell(new Phrase("User Information \n "));
+            tableHeader.TotalWidth = 270f;
+
+            float[] widhs = new float[] { 1f, 2f };
+            tableHeader.SetWidths(widhs);
+
+            // A colspan larger than the column count makes the title span the full row.
+            celUser.Colspan = 10;
+            celUser.HorizontalAlignment = 1; //0=Left, 1=Centre, 2=Right
+            tableHeader.AddCell(celUser);
+
+            tableHeader.AddCell("User Name \n ");
+            tableHeader.AddCell(TestDetailsPresentationModel.User.NameoftheTester);
+
+            tableHeader.AddCell("Email\n ");
+            tableHeader.AddCell(TestDetailsPresentationModel.User.Email);
+
+            tableHeader.AddCell("Company Name\n ");
+            tableHeader.AddCell(TestDetailsPresentationModel.User.CompanyName);
+
+            tableHeader.AddCell("Device Name \n ");
+            tableHeader.AddCell(TestDetailsPresentationModel.User.DeviceName);
+
+            tableHeader.AddCell("Device ID \n  ");
+            // Rendered as eight upper-case hex digits, e.g. 0x1A2B becomes 0000001A2B trimmed to
+            // 00001A2B.
+            tableHeader.AddCell(SelectDevicePresentationModel.Node.ID.ToString("X8"));
+
+            tableHeader.AddCell("Device Version \n ");
+            tableHeader.AddCell(TestDetailsPresentationModel.User.DeviceVersion);
+
+            tableHeader.AddCell("Test Date \n ");
+            // Uses the local time and current culture at export time, not the time the tests ran.
+            tableHeader.AddCell(DateTime.Now.ToString());
+
+            tableHeader.AddCell("Data Direction \n ");
+            tableHeader.AddCell(CertificationPresentationModel.DataMode);
+
+            return tableHeader;
+        }
+
+        private static PdfPTable CallTableResult(TestCaseStruct[] TestStatus, string fileNameOnly, bool securityMode)
+        {
+            PdfPTable table = TableStyle(TestStatus, fileNameOnly, securityMode);
+            // Each row holds the case name, a nested table of its tests, and the case status,
+            // matching the three columns from TableStyle.
+            foreach (TestCaseStruct TestCase in TestStatus)
+            {
+                table.AddCell(TestCase.Name);
+                TableTest(table, TestCase);
+                table.AddCell(TestCase.Status.ToString());
+            }
+            return table;
+        }
+
+        private static PdfPTable TableStyle(TestCaseStruct[] TestStatus, string fileNameOnly, bool securityMode)
+        {
+            PdfPTable table = new PdfPTable(3);
+            PdfPCell celHeader = new PdfPCell(new Phrase(fileNameOnly.ToString() + (securityMode ? " (Enhanced Security)" : "") +"\n "));
+            table.TotalWidth = 270f;
+
+            float[] w = new float[] { 2f, 6f, 2f };//el tamaño de la tabla de los resultados x,x,x
+            table.SetWidths(w);
+
+            // Any colspan of at least 3 spans the whole row; with an empty TestStatus the span is
+            // 1 and the header fills only the first cell.
+            celHeader.Colspan = TestStatus.Length + 1;
+            celHeader.HorizontalAlignment = 1; // 0=Left, 1=Centre, 2=Right
+            table.AddCell(celHeader);
+            table.AddCell("Test Case");
+
+            // This nested header lines up with the two-column per-test tables that TableTest adds.
+            PdfPTable tableEmbeTest = new PdfPTable(2); //el tamaño de la tabla de los test x,x
+            tableEmbeTest.AddCell("Test");
+            tableEmbeTest.AddCell("Result");
+            table.AddCell(tableEmbeTest);
+            table.AddCell("Result");
+            return table;
+
+        }
+
+        private static void TableTest(PdfPTable table, TestCaseStruct TestCase)
+        {
+            PdfPTable tableTests = new PdfPTable(2); // el tamaño de la tabla de los test x,x
+
+            // A test case with an empty TestList still produces an empty nested table, so the row
+            // keeps all three cells.
+            foreach (Test test in TestCase.TestList)
+            {
+                tableTests.AddCell(test.Name);
+                tableTests.AddCell(test.Status.ToString());
+            }
+            table.AddCell(tableTests);
+            tableTests = new PdfPTable(2);
+        }
+
+        private static PdfPTable SignatureTable()
+        {
+            PdfPTable signaturelTab = new PdfPTable(1);
+            signaturelTab.TotalWidth = 400f;
+            // LockedWidth makes the 400-point TotalWidth fixed instead of filling the page width.
+            signaturelTab.LockedWidth = true;
+            signaturelTab.AddCell("Signature: \n ");
+            return signaturelTab;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MileBex.Modules.EEP.EEPViewer
+{
+	public interface IEEPView
+	{
+		void SetModel( IEEPViewPresentationModel model );
+	}
+}

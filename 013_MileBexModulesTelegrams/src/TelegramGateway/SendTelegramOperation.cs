@@ -1,0 +1,116 @@
+using System;
+using System.Windows.Input;
+
+using Microsoft.Practices.Composite;
+using Microsoft.Practices.Composite.Logging;
+using Microsoft.Practices.Composite.Presentation;
+using Microsoft.Practices.Composite.Presentation.Commands;
+
+using MileBex.Modules.Kernel.Operations;
+using MileBex.Modules.Kernel.Protocol;
+using MileBex.Modules.Telegrams.Teachin;
+
+namespace MileBex.Modules.Telegrams.TelegramGateway
+{
+    /// <summary>
+    /// Serializable so the operation can be saved; the NonSerialized command is recreated by Init.
+    /// </summary>
+    [Serializable]
+    public class SendTelegramOperation : Operation
+    {
+        [NonSerialized]
+        private ICommand setIDCommand;
+
+        Telegram telegramToSend;
+
+
+        public SendTelegramOperation()
+        {
+            Init();
+            Description = "Send a telegram to an RenleZo device";
+        }
+        public Telegram TelegramToSend
+        {
+            get { return telegramToSend; }
+            set { telegramToSend = value; }
+        }
+
+        #region OperationGeneric
+
+        public override void Init()
+        {
+            SetIDCommand = new DelegateCommand<string>(onSetIDCommand);
+
+        }
+
+        /// <summary>
+        /// "Forget" sets the ID to 0, "Read" uses gateway command 0x08, and any other non-null text
+        /// uses command 0x03. A null message does nothing.
+        /// </summary>
+        private void onSetIDCommand(string message)
+        {
+            PacketESP3 p, f;
+            if (message == null)
+            {
+                return;
+            }
+            switch (message)
+            {
+                case "Forget":
+                    TelegramToSend.ID = 0;
+                    TelegramToSend.NotifyPropertyChanged("ID");
+                    break;
+                case "Read":
+                    DolphinEvent response = communicationService.Write(new PacketESP3(PacketType.CommonCommand, new byte[] { 0x08 }));
+                    p = response as PacketESP3;
+                    // The ID is updated only on a 5-byte reply with return code 0; it is decoded
+                    // big-endian from bytes 1..4.
+                    if (p != null && p.Type == (byte)PacketType.ResponseResponse && p.Length == 5 && p.Data[0] == 0x00)
+                    {
+                        TelegramToSend.ID = (uint)(p.Data[1] << 24 | p.Data[2] << 16 | p.Data[3] << 8 | p.Data[4]);
+                        TelegramToSend.NotifyPropertyChanged("ID");
+                    }
+                    break;
+                default:
+                    f = communicationService.Write(new PacketESP3(PacketType.CommonCommand, new byte[] { 0x03 })) as PacketESP3;
+                    // Only a 33-byte reply with return code 0 is used, and the ID comes from bytes
+                    // 9..12, big-endian.
+                    if (f != null && f.Type == (byte)PacketType.ResponseResponse && f.Length == 33 && f.Data[0] == 0x00)
+                    {
+                        TelegramToSend.ID = (uint)(f.Data[9] << 24 | f.Data[10] << 16 | f.Data[11] << 8 | f.Data[12]);
+                        TelegramToSend.NotifyPropertyChanged("ID");
+                    }
+                    break;
+            }
+            
+        }
+        
+        public override bool Execute()
+        {
+            // The telegram is written as is, and true is returned whatever the gateway answers.
+            DolphinEvent r = communicationService.Write(TelegramToSend);
+            return true;
+            
+        }
+
+            public ICommand SetIDCommand
+        {
+            get { return setIDCommand; }
+            private set
+            {
+                setIDCommand = value;
+                NotifyPropertyChanged("SetIDCommand");
+            }
+        }
+
+        #endregion OperationGeneric
+        public override object Clone()
+        {
+            SendTelegramOperation clone = (SendTelegramOperation)base.Clone();
+            // A deep copy keeps clones independent. A null TelegramToSend throws here.
+            clone.TelegramToSend = (Telegram)this.TelegramToSend.Clone();
+            return clone;
+        }
+
+    }
+}
