@@ -23,6 +23,14 @@ namespace MileBex.Infrastructure.Converters
             return "Green";
         }
 
+        /// <summary>
+        /// One-way: the value is not written back.
+        /// </summary>
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            return Binding.DoNothing;
+        }
+
         #endregion
     }
 }

@@ -4,11 +4,21 @@ using System.Windows.Data;
 namespace MileBex.Infrastructure.Converters
 {
     /// <summary>
-    /// Only ConvertBack is present; it parses hex text into the binding's integer target type.
+    /// Shows integers as hex text; ConvertBack parses hex text into the binding's integer target type.
     /// </summary>
     public class DecimalToHexConverter : IValueConverter
     {
         #region IValueConverter Members
+
+        /// <summary>
+        /// Integer values show as hex text without prefix, e.g. 255 gives "FF"; anything else gives null.
+        /// </summary>
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            if (value is byte || value is int || value is uint || value is long)
+                return string.Format("{0:X}", value);
+            return null;
+        }
 
         /// <summary>
         /// Hex style takes no "0x" prefix and no sign; null, unparsable or overflowing text gives

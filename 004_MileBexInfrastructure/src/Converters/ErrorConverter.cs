@@ -37,5 +37,13 @@ namespace MileBex.Infrastructure.Converters
 
             return errors[0].ErrorContent;
         }
+
+        /// <summary>
+        /// One-way: the value is not written back.
+        /// </summary>
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            return Binding.DoNothing;
+        }
     }
 }

@@ -31,5 +31,13 @@ namespace MileBex.Infrastructure.Converters
             // A parameter that does not parse as a uint yields false.
             return false;
         }
+
+        /// <summary>
+        /// One-way: the value is not written back.
+        /// </summary>
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            return Binding.DoNothing;
+        }
     }
 }

@@ -11,5 +11,13 @@ namespace MileBex.Infrastructure.Converters
             bool v = (bool)value;
             return !v;
         }
+
+        /// <summary>
+        /// One-way: the value is not written back.
+        /// </summary>
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            return Binding.DoNothing;
+        }
     }
 }

@@ -13,6 +13,14 @@ namespace MileBex.Infrastructure.Converters
             return (value != null);
         }
 
+        /// <summary>
+        /// One-way: the value is not written back.
+        /// </summary>
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            return Binding.DoNothing;
+        }
+
         #endregion
     }
 }

@@ -18,5 +18,13 @@ namespace MileBex.Infrastructure.Converters
 
             return false;
         }
+
+        /// <summary>
+        /// One-way: the value is not written back.
+        /// </summary>
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            return Binding.DoNothing;
+        }
     }
 }

@@ -15,5 +15,13 @@ namespace MileBex.Infrastructure.Converters
             // 12.34 percent.
             return string.Format(System.Globalization.CultureInfo.CurrentUICulture, "{0:P2}", percent.Value);
         }
+
+        /// <summary>
+        /// One-way: the value is not written back.
+        /// </summary>
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            return Binding.DoNothing;
+        }
     }
 }

@@ -1,0 +1,36 @@
+using System;
+using Microsoft.Practices.Composite.Events;
+using Microsoft.Practices.Composite.Presentation.Regions;
+using Microsoft.Practices.Composite.Regions;
+using MileBex.Modules.Kernel;
+using Unity;
+using Unity.Lifetime;
+
+namespace MileBex
+{
+    /// <summary>
+    /// The program's container and module list, kept apart from the WPF application class.
+    /// </summary>
+    public static class Bootstrapper
+    {
+        /// <summary>
+        /// The program's modules; ModuleLoader initializes them in ModuleDependency order.
+        /// </summary>
+        public static readonly Type[] Modules =
+        {
+            typeof(KernelModule)
+        };
+
+        /// <summary>
+        /// The container with the event aggregator and the region manager every module asks for.
+        /// </summary>
+        public static IUnityContainer CreateContainer()
+        {
+            IUnityContainer container = new UnityContainer();
+            container.RegisterInstance<IUnityContainer>(container);
+            container.RegisterType<IEventAggregator, EventAggregator>(new ContainerControlledLifetimeManager());
+            container.RegisterType<IRegionManager, RegionManager>(new ContainerControlledLifetimeManager());
+            return container;
+        }
+    }
+}

@@ -1,0 +1,60 @@
+using System;
+using System.Collections.Generic;
+using Microsoft.Practices.Composite.Modularity;
+using Unity;
+
+namespace MileBex
+{
+    /// <summary>
+    /// Initializes modules so that each module's ModuleDependency modules come first.
+    /// A module is named by its class name.
+    /// </summary>
+    public static class ModuleLoader
+    {
+        /// <summary>
+        /// Resolves and initializes each module once, its dependencies before it; returns the order used.
+        /// </summary>
+        public static List<Type> InitializeModules(IUnityContainer container, IEnumerable<Type> moduleTypes)
+        {
+            Dictionary<string, Type> byName = new Dictionary<string, Type>();
+            foreach (Type moduleType in moduleTypes)
+            {
+                byName[moduleType.Name] = moduleType;
+            }
+
+            List<Type> order = new List<Type>();
+            foreach (Type moduleType in byName.Values)
+            {
+                AddInOrder(moduleType, byName, order, new HashSet<Type>());
+            }
+
+            foreach (Type moduleType in order)
+            {
+                ((IModule)container.Resolve(moduleType)).Initialize();
+            }
+            return order;
+        }
+
+        private static void AddInOrder(Type moduleType, Dictionary<string, Type> byName, List<Type> order, HashSet<Type> visiting)
+        {
+            if (order.Contains(moduleType))
+            {
+                return;
+            }
+            if (!visiting.Add(moduleType))
+            {
+                throw new InvalidOperationException("Cyclic module dependency at " + moduleType.Name);
+            }
+            foreach (ModuleDependencyAttribute dependency in moduleType.GetCustomAttributes(typeof(ModuleDependencyAttribute), false))
+            {
+                Type dependencyType;
+                if (!byName.TryGetValue(dependency.ModuleName, out dependencyType))
+                {
+                    throw new InvalidOperationException(moduleType.Name + " depends on the unknown module " + dependency.ModuleName);
+                }
+                AddInOrder(dependencyType, byName, order, visiting);
+            }
+            order.Add(moduleType);
+        }
+    }
+}

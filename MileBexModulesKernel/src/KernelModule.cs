@@ -1,0 +1,22 @@
+using Microsoft.Practices.Composite.Modularity;
+using Unity;
+
+namespace MileBex.Modules.Kernel
+{
+    /// <summary>
+    /// The program's core: registers the kernel's services; every other module depends on it.
+    /// </summary>
+    public class KernelModule : IModule
+    {
+        private readonly IUnityContainer _container;
+
+        public KernelModule(IUnityContainer container)
+        {
+            _container = container;
+        }
+
+        public void Initialize()
+        {
+        }
+    }
+}
