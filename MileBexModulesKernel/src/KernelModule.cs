@@ -1,5 +1,7 @@
 using Microsoft.Practices.Composite.Modularity;
+using MileBex.Modules.Kernel.Services;
 using Unity;
+using Unity.Lifetime;
 
 namespace MileBex.Modules.Kernel
 {
@@ -17,6 +19,8 @@ namespace MileBex.Modules.Kernel
 
         public void Initialize()
         {
+            _container.RegisterType<ICommunicationService, CommunicationService>(new ContainerControlledLifetimeManager());
+            _container.RegisterType<IRemoteManagementService, RemoteManagementService>(new ContainerControlledLifetimeManager());
         }
     }
 }
