@@ -490,7 +490,7 @@ namespace Activation
         }
 
         [MethodImpl(MethodImplOptions.PreserveSig)]
-        public virtual bool Activate(string name, string password)
+        public virtual bool ActivateUser(string name, string password)
         {
             return Activate(name, password, ToggleState.Disabled);
         }
@@ -515,7 +515,7 @@ namespace Activation
             // this isn't a trial request while in trial mode.
             if ((args.Flags == default(ToggleState))
                 && !RequiresActivation()
-                && !(args.IsTrial && IsTrialMode))
+                && !(args.IsTrial && IsEvaluation))
             {
                 return true;
             }
@@ -530,8 +530,8 @@ namespace Activation
                     // and, for a trial in trial mode, the trial hasn't expired.
                     if (
                         !args.Client.IsInvalid() &&
-                        !(args.IsTrial && args.Client.IsTrialMode &&
-                         DateTime.Now > args.Client.TrialExpiry)
+                        !(args.IsTrial && args.Client.IsEvaluation &&
+                         DateTime.Now > args.Client.ExpirationDate)
                         )
                     {
                         // State is copied and persisted only when the licence data actually

@@ -9,6 +9,8 @@ namespace MileBex.Infrastructure.CryptoLicense
         Professional = 0x02,
         Intern = 0x04,
         Encryption = 0x08,
-        Basic = 0x10
+        Basic = 0x10,
+        Sales = 0x20,
+        Express = 0x40
     }
 }
