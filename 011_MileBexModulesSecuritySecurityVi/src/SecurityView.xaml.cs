@@ -3,8 +3,7 @@ namespace MileBex.Modules.Security.SecurityViewer
     using System.Windows;
     using System.Windows.Automation;
     using System.Windows.Controls;
-    using MileBex.Infrastructure.Common.Util;
-    using Microsoft.Practices.Unity;
+    using Unity;
 
     public partial class SecurityView : UserControl, ISecurityView
     {

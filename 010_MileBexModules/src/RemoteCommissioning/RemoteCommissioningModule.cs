@@ -3,7 +3,9 @@ using MileBex.Modules.RemoteCommissioning.RemoteCommissioner;
 using MileBex.Modules.RemoteManagement.Services;
 using Microsoft.Practices.Composite.Modularity;
 using Microsoft.Practices.Composite.Regions;
-using Microsoft.Practices.Unity;
+using MileBex.Modules.RemoteManagement;
+using Unity;
+using Unity.Lifetime;
 
 namespace MileBex.Modules.RemoteCommissioning
 {
@@ -28,6 +30,9 @@ namespace MileBex.Modules.RemoteCommissioning
             // Registration must come first: the view factory below resolves the presentation model
             // from the container.
             RegisterViewsAndServices();
+
+            // The remote-management log is not gated.
+            _regionManager.RegisterViewWithRegion("RemanRegion", () => _container.Resolve<RemanView>());
 
             var customize = ModuleCustomization.Instance;
             if (customize.IsEnabled("RemoteCommissioningModule.RemoteCommissioningView"))

@@ -83,7 +83,9 @@ namespace MileBex.Modules.RemoteCommissioning.Models
             FunctionList = new List<UInt32>();
         }
 
-        public override System.Windows.Media.Brush ColorBrush
+        // Hides the base's rather than overriding it: the node list binds it by name, and a class
+        // overriding a WPF-typed member cannot load where WPF is absent (the tests).
+        public new System.Windows.Media.Brush ColorBrush
         {
             get
             {

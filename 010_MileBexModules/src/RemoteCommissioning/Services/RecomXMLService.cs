@@ -74,7 +74,7 @@ namespace MileBex.Modules.RemoteCommissioning.Services
             deviceDescription = new DeviceDescriptionItem();
 
             // A missing or unparsable Product_ID becomes 0 instead of failing the load.
-            deviceDescription.ProductID = Utils.ParseUInt(XMLHelper.GetAttributeValue(xElement, "Product_ID"), 0);
+            deviceDescription.ProductID = Utility.ParseUInt(XMLHelper.GetAttributeValue(xElement, "Product_ID"), 0);
             deviceDescription.Name = XMLHelper.GetElementValue(xElement, "Name");
             deviceDescription.Description = XMLHelper.GetElementValue(xElement, "Description");
             // device parameters
@@ -143,7 +143,7 @@ namespace MileBex.Modules.RemoteCommissioning.Services
                         {
                             // A missing index becomes 0, and a value above 65535 is truncated by
                             // the cast, for example 65536 becomes 0.
-                            ushort u = (ushort)Utils.ParseUInt(XMLHelper.GetAttributeValue(id, "index"), 0);
+                            ushort u = (ushort)Utility.ParseUInt(XMLHelper.GetAttributeValue(id, "index"), 0);
                             ushortList.Add(u);
                         }
 
@@ -187,9 +187,9 @@ namespace MileBex.Modules.RemoteCommissioning.Services
 
                 foreach (var node in eepNodes)
                 {
-                    rorg = (byte)Utils.ParseUInt(XMLHelper.GetElementValue(node, "Rorg"), 0);
-                    type = (byte)Utils.ParseUInt(XMLHelper.GetElementValue(node, "Type"), 0);
-                    func = (byte)Utils.ParseUInt(XMLHelper.GetElementValue(node, "Func"), 0);
+                    rorg = (byte)Utility.ParseUInt(XMLHelper.GetElementValue(node, "Rorg"), 0);
+                    type = (byte)Utility.ParseUInt(XMLHelper.GetElementValue(node, "Type"), 0);
+                    func = (byte)Utility.ParseUInt(XMLHelper.GetElementValue(node, "Func"), 0);
 
                     // EEPType takes func before type, which is not the order the values are read
                     // in.
@@ -228,21 +228,21 @@ namespace MileBex.Modules.RemoteCommissioning.Services
         private GPChannel ParsePrivateChannel(XElement tmp)
         {
             var chan = new PrivateChannel();
-            uint resolution = Utils.ParseUInt(XMLHelper.GetElementValue(tmp, "Resolution"), 0);
+            uint resolution = Utility.ParseUInt(XMLHelper.GetElementValue(tmp, "Resolution"), 0);
 
             // private resolution is equal to enumeration resolution
             chan.Resolution = (GpResolutionTypeEnum)(int)resolution;
-            uint value = Utils.ParseUInt(XMLHelper.GetElementValue(tmp, "Default_Value"), 0);
+            uint value = Utility.ParseUInt(XMLHelper.GetElementValue(tmp, "Default_Value"), 0);
             chan.Value = value;
             return chan;
         }
 
         private GPChannel ParseEnumChannel(XElement tmp)
         {
-            uint resolution = Utils.ParseUInt(XMLHelper.GetElementValue(tmp, "Resolution"), 0);
-            int value = Utils.ParseInt(XMLHelper.GetElementValue(tmp, "Default_Value"), 0);
-            uint signalType = Utils.ParseUInt(XMLHelper.GetElementValue(tmp, "Signal_Type"), 0);
-            uint valueType = Utils.ParseUInt(XMLHelper.GetElementValue(tmp, "Value_Type"), 0);
+            uint resolution = Utility.ParseUInt(XMLHelper.GetElementValue(tmp, "Resolution"), 0);
+            int value = Utility.ParseInt(XMLHelper.GetElementValue(tmp, "Default_Value"), 0);
+            uint signalType = Utility.ParseUInt(XMLHelper.GetElementValue(tmp, "Signal_Type"), 0);
+            uint valueType = Utility.ParseUInt(XMLHelper.GetElementValue(tmp, "Value_Type"), 0);
 
             // Signal type is truncated to a byte, so 256 becomes 0.
             EnumChannel chan = new EnumChannel((byte)signalType, (GpResolutionTypeEnum)resolution, (GpValueTypeEnum)valueType);
@@ -265,7 +265,7 @@ namespace MileBex.Modules.RemoteCommissioning.Services
                 foreach (var node in valueNodes)
                 {
                     // Indexes above 255 wrap because of the byte cast, for example 257 becomes 1.
-                    byte enumVal = (byte)Utils.ParseUInt(XMLHelper.GetAttributeValue(node, "index"), 0);
+                    byte enumVal = (byte)Utility.ParseUInt(XMLHelper.GetAttributeValue(node, "index"), 0);
                     string enumDesc = XMLHelper.GetElementValue(node, "Description");
                     enumList.Add(new EnumEntry(enumDesc, enumVal));
                 }
@@ -279,9 +279,9 @@ namespace MileBex.Modules.RemoteCommissioning.Services
 
         private GPChannel ParseFlagChannel(XElement tmp)
         {
-            int value = Utils.ParseInt(XMLHelper.GetElementValue(tmp, "Default_Value"), 0);
-            uint signalType = Utils.ParseUInt(XMLHelper.GetElementValue(tmp, "Signal_Type"), 0);
-            uint valueType = Utils.ParseUInt(XMLHelper.GetElementValue(tmp, "Value_Type"), 0);
+            int value = Utility.ParseInt(XMLHelper.GetElementValue(tmp, "Default_Value"), 0);
+            uint signalType = Utility.ParseUInt(XMLHelper.GetElementValue(tmp, "Signal_Type"), 0);
+            uint valueType = Utility.ParseUInt(XMLHelper.GetElementValue(tmp, "Value_Type"), 0);
 
             FlagChannel chan = new FlagChannel((byte)signalType, (GpValueTypeEnum)valueType);
 
@@ -300,14 +300,14 @@ namespace MileBex.Modules.RemoteCommissioning.Services
 
         private GPChannel ParseDataChannel(XElement tmp)
         {
-            uint resolution = Utils.ParseUInt(XMLHelper.GetElementValue(tmp, "Resolution"), 0);
-            double value = Utils.ParseDouble(XMLHelper.GetElementValue(tmp, "Default_Value"), 0);
-            uint signalType = Utils.ParseUInt(XMLHelper.GetElementValue(tmp, "Signal_Type"), 0);
-            uint valueType = Utils.ParseUInt(XMLHelper.GetElementValue(tmp, "Value_Type"), 0);
-            int engineeringMinimum = Utils.ParseInt(XMLHelper.GetElementValue(tmp, "Eng_Min"), 0);
-            int engineeringMaximum = Utils.ParseInt(XMLHelper.GetElementValue(tmp, "Eng_Max"), 0);
-            uint scaleMinimum = Utils.ParseUInt(XMLHelper.GetElementValue(tmp, "Scale_Min"), 0);
-            uint scaleMaximum = Utils.ParseUInt(XMLHelper.GetElementValue(tmp, "Scale_Max"), 0);
+            uint resolution = Utility.ParseUInt(XMLHelper.GetElementValue(tmp, "Resolution"), 0);
+            double value = Utility.ParseDouble(XMLHelper.GetElementValue(tmp, "Default_Value"), 0);
+            uint signalType = Utility.ParseUInt(XMLHelper.GetElementValue(tmp, "Signal_Type"), 0);
+            uint valueType = Utility.ParseUInt(XMLHelper.GetElementValue(tmp, "Value_Type"), 0);
+            int engineeringMinimum = Utility.ParseInt(XMLHelper.GetElementValue(tmp, "Eng_Min"), 0);
+            int engineeringMaximum = Utility.ParseInt(XMLHelper.GetElementValue(tmp, "Eng_Max"), 0);
+            uint scaleMinimum = Utility.ParseUInt(XMLHelper.GetElementValue(tmp, "Scale_Min"), 0);
+            uint scaleMaximum = Utility.ParseUInt(XMLHelper.GetElementValue(tmp, "Scale_Max"), 0);
             DataChannel chan = new DataChannel((byte)signalType, (GpValueTypeEnum)valueType,
                 (GpResolutionTypeEnum)resolution, (GpScalingTypeEnum)scaleMinimum,
                 (GpScalingTypeEnum)scaleMaximum, (sbyte)engineeringMinimum, (sbyte)engineeringMaximum);

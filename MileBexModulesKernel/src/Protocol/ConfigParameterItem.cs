@@ -1,13 +1,26 @@
 using MileBex.Modules.Kernel.Protocol.GPChannel;
 using System.ComponentModel;
 
-namespace MileBex.Modules.RemoteCommissioning.Models
+namespace MileBex.Modules.Kernel.Protocol
 {
     /// <summary>
     /// Pairs a parameter index with a GPChannel. Each setter tells bound screens about the change.
     /// </summary>
-    public class ConfigParameters : INotifyPropertyChanged
+    public class ConfigParameterItem : INotifyPropertyChanged
     {
+        public string Description { get; set; }
+
+        /// <summary>
+        /// A copy with its own channel, so editing the copy's value leaves this one as it is.
+        /// </summary>
+        public ConfigParameterItem Copy()
+        {
+            ConfigParameterItem copy = (ConfigParameterItem)MemberwiseClone();
+            copy.PropertyChanged = null;
+            copy._channel = _channel == null ? null : (GPChannel.GPChannel)_channel.Clone();
+            return copy;
+        }
+
         private uint _index;
 
         public uint Index
@@ -25,9 +38,9 @@ namespace MileBex.Modules.RemoteCommissioning.Models
             }
         }
 
-        private GPChannel _channel;
+        private GPChannel.GPChannel _channel;
 
-        public GPChannel Channel
+        public GPChannel.GPChannel Channel
         {
             get
             {
