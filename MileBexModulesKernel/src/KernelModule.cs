@@ -1,5 +1,9 @@
 using Microsoft.Practices.Composite.Modularity;
+using Microsoft.Practices.Composite.Regions;
+using MileBex.Modules.Kernel.Network;
+using MileBex.Modules.Kernel.Services;
 using Unity;
+using Unity.Lifetime;
 
 namespace MileBex.Modules.Kernel
 {
@@ -17,6 +21,14 @@ namespace MileBex.Modules.Kernel
 
         public void Initialize()
         {
+            _container.RegisterType<ITelegramService, TelegramService>(new ContainerControlledLifetimeManager());
+            _container.RegisterType<INetworkNodesService, NetworkNodesService>(new ContainerControlledLifetimeManager());
+            _container.RegisterType<ISelectedNodeService, SelectedNodeService>(new ContainerControlledLifetimeManager());
+            _container.RegisterType<IRenleZoService, RenleZoService>(new ContainerControlledLifetimeManager());
+            // Made now, so they follow the kernel's events before any other module's subscriber.
+            _container.Resolve<ITelegramService>();
+            _container.Resolve<INetworkNodesService>();
+            _container.Resolve<IRegionManager>().RegisterViewWithRegion("NodeListRegion", () => _container.Resolve<NodeListView>());
         }
     }
 }
