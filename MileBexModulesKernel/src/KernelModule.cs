@@ -21,6 +21,8 @@ namespace MileBex.Modules.Kernel
 
         public void Initialize()
         {
+            _container.RegisterType<ICommunicationService, CommunicationService>(new ContainerControlledLifetimeManager());
+            _container.RegisterType<IRemoteManagementService, RemoteManagementService>(new ContainerControlledLifetimeManager());
             _container.RegisterType<ITelegramService, TelegramService>(new ContainerControlledLifetimeManager());
             _container.RegisterType<INetworkNodesService, NetworkNodesService>(new ContainerControlledLifetimeManager());
             _container.RegisterType<ISelectedNodeService, SelectedNodeService>(new ContainerControlledLifetimeManager());
