@@ -1,4 +1,5 @@
 using Microsoft.Practices.Composite.Modularity;
+using MileBex.Modules.Kernel.Operations;
 using Microsoft.Practices.Composite.Regions;
 using MileBex.Modules.Kernel.Network;
 using MileBex.Modules.Kernel.Services;
@@ -31,6 +32,7 @@ namespace MileBex.Modules.Kernel
             _container.Resolve<ITelegramService>();
             _container.Resolve<INetworkNodesService>();
             _container.Resolve<IRegionManager>().RegisterViewWithRegion("NodeListRegion", () => _container.Resolve<NodeListView>());
+            Operation.Container = _container;
         }
     }
 }

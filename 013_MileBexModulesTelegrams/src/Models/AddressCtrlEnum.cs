@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using MileBex.Infrastructure.Converters;
 using MileBex.Modules.Telegrams.Converters;
 
 namespace MileBex.Modules.Telegrams.Models

@@ -10,9 +10,7 @@ using Microsoft.Practices.Composite.Presentation.Commands;
 
 using MileBex.Modules.Kernel.Operations;
 using MileBex.Modules.Kernel.Protocol;
-using MileBex.Modules.Telegrams.Teachin;
 using MileBex.Modules.Telegrams.Models;
-using MileBex.Modules.Telegrams.Models.ProfileNumberLookup;
 
 namespace MileBex.Modules.Telegrams.TelegramGateway
 {

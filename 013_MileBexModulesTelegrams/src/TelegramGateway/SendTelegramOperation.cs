@@ -8,7 +8,6 @@ using Microsoft.Practices.Composite.Presentation.Commands;
 
 using MileBex.Modules.Kernel.Operations;
 using MileBex.Modules.Kernel.Protocol;
-using MileBex.Modules.Telegrams.Teachin;
 
 namespace MileBex.Modules.Telegrams.TelegramGateway
 {

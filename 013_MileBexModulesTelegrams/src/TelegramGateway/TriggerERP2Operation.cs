@@ -2,6 +2,7 @@ using System;
 using Microsoft.Practices.Composite.Events;
 using MileBex.Modules.Telegrams.Models;
 using MileBex.Modules.Kernel.Events;
+using MileBex.Modules.Kernel.Operations;
 using MileBex.Modules.Kernel.Protocol;
 using MileBex.Infrastructure;
 
@@ -88,7 +89,6 @@ namespace MileBex.Modules.Telegrams.TelegramGateway
                     }
                     break;
 
-                case Models.AddressCtrlEnum.Undefined:
                 default:
                     // An undefined or unknown address mode never matches, so the operation keeps
                     // waiting.

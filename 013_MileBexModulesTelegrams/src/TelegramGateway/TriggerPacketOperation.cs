@@ -2,6 +2,7 @@ using System;
 using Microsoft.Practices.Composite.Events;
 using MileBex.Modules.Telegrams.Models;
 using MileBex.Modules.Kernel.Events;
+using MileBex.Modules.Kernel.Operations;
 using MileBex.Modules.Kernel.Protocol;
 using MileBex.Infrastructure;
 
