@@ -4,6 +4,7 @@ using Microsoft.Practices.Composite.Presentation.Regions;
 using Microsoft.Practices.Composite.Regions;
 using MileBex.Modules.Kernel;
 using MileBex.Modules.RemoteCommissioning;
+using MileBex.Modules.Telegrams;
 using Unity;
 using Unity.Lifetime;
 
@@ -20,6 +21,7 @@ namespace MileBex
         public static readonly Type[] Modules =
         {
             typeof(KernelModule),
+            typeof(TelegramsModule),
             typeof(RemoteCommissioningModule)
         };
 

@@ -1,4 +1,7 @@
 using Microsoft.Practices.Composite.Modularity;
+using MileBex.Modules.Kernel.Operations;
+using Microsoft.Practices.Composite.Regions;
+using MileBex.Modules.Kernel.Network;
 using MileBex.Modules.Kernel.Services;
 using Unity;
 using Unity.Lifetime;
@@ -21,6 +24,15 @@ namespace MileBex.Modules.Kernel
         {
             _container.RegisterType<ICommunicationService, CommunicationService>(new ContainerControlledLifetimeManager());
             _container.RegisterType<IRemoteManagementService, RemoteManagementService>(new ContainerControlledLifetimeManager());
+            _container.RegisterType<ITelegramService, TelegramService>(new ContainerControlledLifetimeManager());
+            _container.RegisterType<INetworkNodesService, NetworkNodesService>(new ContainerControlledLifetimeManager());
+            _container.RegisterType<ISelectedNodeService, SelectedNodeService>(new ContainerControlledLifetimeManager());
+            _container.RegisterType<IRenleZoService, RenleZoService>(new ContainerControlledLifetimeManager());
+            // Made now, so they follow the kernel's events before any other module's subscriber.
+            _container.Resolve<ITelegramService>();
+            _container.Resolve<INetworkNodesService>();
+            _container.Resolve<IRegionManager>().RegisterViewWithRegion("NodeListRegion", () => _container.Resolve<NodeListView>());
+            Operation.Container = _container;
         }
     }
 }
