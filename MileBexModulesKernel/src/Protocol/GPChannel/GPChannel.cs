@@ -26,6 +26,14 @@ namespace MileBex.Modules.Kernel.Protocol.GPChannel
         public abstract void ConvertFromRawValue(uint rawValue);
 
         /// <summary>
+        /// A copy of the channel with its own value (ConfigParameterItem.Copy).
+        /// </summary>
+        public GPChannel Clone()
+        {
+            return (GPChannel)MemberwiseClone();
+        }
+
+        /// <summary>
         /// The highest raw number a resolution holds, e.g. 1023 for 10 bits.
         /// </summary>
         protected static uint MaxRawValue(GpResolutionTypeEnum resolution)
