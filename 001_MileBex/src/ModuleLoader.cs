@@ -12,9 +12,20 @@ namespace MileBex
     public static class ModuleLoader
     {
         /// <summary>
-        /// Resolves and initializes each module once, its dependencies before it; returns the order used.
+        /// Resolves and initializes each module once, its dependencies before it.
         /// </summary>
-        public static List<Type> InitializeModules(IUnityContainer container, IEnumerable<Type> moduleTypes)
+        public static void InitializeModules(IUnityContainer container, IEnumerable<Type> moduleTypes)
+        {
+            foreach (Type moduleType in GetInitializationOrder(moduleTypes))
+            {
+                ((IModule)container.Resolve(moduleType)).Initialize();
+            }
+        }
+
+        /// <summary>
+        /// The modules in the order they are initialized: each after the modules it depends on.
+        /// </summary>
+        public static List<Type> GetInitializationOrder(IEnumerable<Type> moduleTypes)
         {
             Dictionary<string, Type> byName = new Dictionary<string, Type>();
             foreach (Type moduleType in moduleTypes)
@@ -26,11 +37,6 @@ namespace MileBex
             foreach (Type moduleType in byName.Values)
             {
                 AddInOrder(moduleType, byName, order, new HashSet<Type>());
-            }
-
-            foreach (Type moduleType in order)
-            {
-                ((IModule)container.Resolve(moduleType)).Initialize();
             }
             return order;
         }

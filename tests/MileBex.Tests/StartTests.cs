@@ -44,10 +44,18 @@ namespace MileBex.Tests
         }
 
         [Fact]
-        public void TheProgramsModulesAllResolveAndInitialize()
+        public void TheProgramsModulesComeAfterTheirDependencies()
         {
-            List<Type> order = ModuleLoader.InitializeModules(Bootstrapper.CreateContainer(), Bootstrapper.Modules);
+            List<Type> order = ModuleLoader.GetInitializationOrder(Bootstrapper.Modules);
+            Assert.Equal(Bootstrapper.Modules.Length, order.Count);
             Assert.Equal("KernelModule", order[0].Name);
+            foreach (Type module in order)
+            {
+                foreach (ModuleDependencyAttribute dependency in module.GetCustomAttributes(typeof(ModuleDependencyAttribute), false))
+                {
+                    Assert.True(order.FindIndex(m => m.Name == dependency.ModuleName) < order.IndexOf(module));
+                }
+            }
         }
     }
 }
