@@ -294,7 +294,7 @@ namespace MileBex.Modules.Communication.Connections
             try
             {
                 // read version
-                PacketESP3 response = backChannel.SendPacket(new PacketESP3(PacketType.COMMON_COMMAND, new byte[] { 3 }, null));
+                PacketESP3 response = backChannel.SendPacket(new PacketESP3(PacketType.CommonCommand, new byte[] { 3 }, null));
                 // Byte 0 of the reply is checked against RET_OK, bytes 1-4 become the version and
                 // bytes 9-12 the chip ID. A reply shorter than 33 bytes throws in the search below
                 // and is swallowed, leaving the connection's fields as they were.
@@ -358,8 +358,8 @@ namespace MileBex.Modules.Communication.Connections
                 return;
             }
 
-            response = backChannel.SendPacket(new PacketESP3(PacketType.COMMON_COMMAND, new byte[] { 16, 1 }, null));
-            response = backChannel.SendPacket(new PacketESP3(PacketType.SMART_ACK_COMMAND, new byte[] { 8, 0 }, null));
+            response = backChannel.SendPacket(new PacketESP3(PacketType.CommonCommand, new byte[] { 16, 1 }, null));
+            response = backChannel.SendPacket(new PacketESP3(PacketType.SmartAckCommand, new byte[] { 8, 0 }, null));
 
             backChannel.Close();
         }

@@ -9,7 +9,7 @@ namespace MileBex.Modules.Communication.Connections
     using Microsoft.Practices.Composite.Presentation.Commands;
 
     using MileBex.Infrastructure.ViewModel;
-    using Microsoft.Practices.Unity;
+    using Unity;
     using MileBex.Infrastructure;
     using MileBex.Infrastructure.Events;
     using MileBex.Modules.Kernel.Services;
@@ -90,14 +90,14 @@ namespace MileBex.Modules.Communication.Connections
             if (isWorking)
             {
                 GridWorking.Visibility = Visibility.Visible;
-                ((Storyboard)FindResource("Storyboard1")).Begin();
+                ((Storyboard)FindResource("Storyboard1")).Begin(this, true);
             }
             else
             {
                 // Hidden rather than Collapsed, so the layout does not shift when the spinner
                 // stops.
                 GridWorking.Visibility = Visibility.Hidden;
-                ((Storyboard)FindResource("Storyboard1")).Stop();
+                ((Storyboard)FindResource("Storyboard1")).Stop(this);
             }
         }
         #endregion

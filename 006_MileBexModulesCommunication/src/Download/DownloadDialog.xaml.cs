@@ -13,8 +13,6 @@ using System.Text.RegularExpressions;
 using System.Windows.Navigation;
 using MileBex.Infrastructure;
 using MileBex.Modules.Communication;
-using MileBex.Infrastructure.Contracts;
-using MileBex.Infrastructure.Enums;
 
 namespace MileBex.Modules.Communication.Download
 {
