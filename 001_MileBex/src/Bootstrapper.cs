@@ -3,6 +3,7 @@ using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Presentation.Regions;
 using Microsoft.Practices.Composite.Regions;
 using MileBex.Modules.Kernel;
+using MileBex.Modules.Communication;
 using MileBex.Modules.Telegrams;
 using Unity;
 using Unity.Lifetime;
@@ -20,6 +21,7 @@ namespace MileBex
         public static readonly Type[] Modules =
         {
             typeof(KernelModule),
+            typeof(CommunicationModule),
             typeof(TelegramsModule)
         };
 
