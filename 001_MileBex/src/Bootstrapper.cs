@@ -3,6 +3,7 @@ using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Presentation.Regions;
 using Microsoft.Practices.Composite.Regions;
 using MileBex.Modules.Kernel;
+using MileBex.Modules.Statistics;
 using Unity;
 using Unity.Lifetime;
 
@@ -18,7 +19,8 @@ namespace MileBex
         /// </summary>
         public static readonly Type[] Modules =
         {
-            typeof(KernelModule)
+            typeof(KernelModule),
+            typeof(StatisticsModule)
         };
 
         /// <summary>

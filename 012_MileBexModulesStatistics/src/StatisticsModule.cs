@@ -2,7 +2,7 @@ using System.Windows;
 using Microsoft.Practices.Composite.Logging;
 using Microsoft.Practices.Composite.Modularity;
 using Microsoft.Practices.Composite.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using MileBex.Modules.Kernel;
 using MileBex.Customization;
 using MileBex.Modules.Statistics.View;
@@ -48,13 +48,14 @@ namespace MileBex.Modules.Statistics
         protected void RegisterViewsAndServices()
         {
             // No lifetime manager is given, so Unity builds a new instance on every Resolve.
-            _container.RegisterType<IStatisticsView, StatisticsView>();
+            // The views are registered as factories, so WPF loads only when the region builds one.
+            _container.RegisterFactory<IStatisticsView>(c => c.Resolve<StatisticsView>());
             _container.RegisterType<IStatisticsPresentationModel, StatisticsPresentationModel>();
 
-            _container.RegisterType<INetworkStatisticsView, NetworkStatisticsView>();
+            _container.RegisterFactory<INetworkStatisticsView>(c => c.Resolve<NetworkStatisticsView>());
             _container.RegisterType<INetworkStatisticsPresentationModel, NetworkStatisticsPresentationModel>();
 
-            _container.RegisterType<ISubtelegramsView, SubtelegramsView>();
+            _container.RegisterFactory<ISubtelegramsView>(c => c.Resolve<SubtelegramsView>());
             _container.RegisterType<ISubtelegramsPresentationModel, SubtelegramsPresentationModel>();
         }
     }

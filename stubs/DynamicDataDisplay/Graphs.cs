@@ -90,10 +90,12 @@ namespace Microsoft.Research.DynamicDataDisplay
 
         protected override void OnRender(DrawingContext dc)
         {
-            if (Marker == null)
+            var plotter = Parent as ChartPlotter;
+            if (Marker == null || plotter == null || DataSource == null)
                 return;
-            foreach (Point point in GetScreenPoints())
-                Marker.Render(dc, point);
+            // the marker takes the properties mapped from each point's item before it draws it
+            foreach (Point point in DataSource.GetPoints(Marker))
+                Marker.Render(dc, plotter.DataToScreen(point));
         }
     }
 
@@ -128,7 +130,10 @@ namespace Microsoft.Research.DynamicDataDisplay.Common
     /// </summary>
     public interface IPointDataSource
     {
-        IEnumerable<Point> GetPoints();
+        /// <summary>
+        /// The points; before each, the target's properties mapped from its item are set.
+        /// </summary>
+        IEnumerable<Point> GetPoints(DependencyObject target = null);
     }
 }
 
@@ -142,6 +147,7 @@ namespace Microsoft.Research.DynamicDataDisplay.DataSources
         private readonly IEnumerable<T> _data;
         private Func<T, double> _xMapping;
         private Func<T, double> _yMapping;
+        private readonly List<KeyValuePair<DependencyProperty, Func<T, object>>> _mappings = new List<KeyValuePair<DependencyProperty, Func<T, object>>>();
 
         public EnumerableDataSource(IEnumerable<T> data)
         {
@@ -158,9 +164,23 @@ namespace Microsoft.Research.DynamicDataDisplay.DataSources
             _yMapping = yMapping;
         }
 
-        public IEnumerable<Point> GetPoints()
+        /// <summary>
+        /// Maps every item to a value of property, which GetPoints sets on its target.
+        /// </summary>
+        public void AddMapping(DependencyProperty property, Func<T, object> mapping)
         {
-            return _data.Select(item => new Point(_xMapping(item), _yMapping(item)));
+            _mappings.Add(new KeyValuePair<DependencyProperty, Func<T, object>>(property, mapping));
+        }
+
+        public IEnumerable<Point> GetPoints(DependencyObject target = null)
+        {
+            foreach (T item in _data)
+            {
+                if (target != null)
+                    foreach (KeyValuePair<DependencyProperty, Func<T, object>> mapping in _mappings)
+                        target.SetValue(mapping.Key, mapping.Value(item));
+                yield return new Point(_xMapping(item), _yMapping(item));
+            }
         }
     }
 }

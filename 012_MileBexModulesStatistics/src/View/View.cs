@@ -7,7 +7,6 @@ using Microsoft.Research.DynamicDataDisplay;
 using Microsoft.Research.DynamicDataDisplay.DataSources;
 using Microsoft.Research.DynamicDataDisplay.PointMarkers;
 using System.Globalization;
-using MileBex.Customization.Profile;
 using MileBex.Modules.Kernel.Services;
 using MileBex.Modules.Kernel.Protocol;
 using MileBex.Controls;
