@@ -1,6 +1,11 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
+using System.Threading;
+using Microsoft.Practices.Composite.Events;
+using MileBex.Modules.Kernel.Events;
 using MileBex.Modules.Kernel.Protocol;
+using MileBex.Modules.Kernel.Services;
 using MileBex.Modules.Statistics;
 using MileBex.Modules.Statistics.Subtelegrams;
 using Xunit;
@@ -8,7 +13,7 @@ using Xunit;
 namespace MileBex.Tests
 {
     /// <summary>
-    /// What the statistics views show, computed from a telegram log as the gateway fills it.
+    /// What the statistics views show, computed from the kernel's telegram log.
     /// </summary>
     public class StatisticsTests
     {
@@ -26,8 +31,13 @@ namespace MileBex.Tests
         [Fact]
         public void TheHistogramAndTheTimeSeriesGetTheReceivedTelegramsDbm()
         {
-            var log = new List<DolphinEvent> { Received(50), Received(70), Received(50), new Telegram(), DolphinEvent.FromPacket(new PacketESP3(PacketType.ResponseResponse, new byte[] { 0 })) };
-            log[3].EventDirection = EventDirection.Outgoing;
+            SynchronizationContext.SetSynchronizationContext(null);
+            var aggregator = new EventAggregator();
+            ObservableCollection<DolphinEvent> log = new TelegramService(aggregator).GetEventLog();
+            foreach (byte dbm in new byte[] { 50, 70, 50 })
+                aggregator.GetEvent<DolphinEventReceivedEvent>().Publish(Received(dbm));
+            aggregator.GetEvent<DolphinEventReceivedEvent>().Publish(DolphinEvent.FromPacket(new PacketESP3(PacketType.ResponseResponse, new byte[] { 0 })));
+            aggregator.GetEvent<DolphinEventSendEvent>().Publish(new Telegram { EventDirection = EventDirection.Outgoing });
 
             Assert.Equal(new[] { new KeyValuePair<double, int>(-70, 1), new KeyValuePair<double, int>(-50, 2) }, LogStatistics.DbmHistogram(log));
             Assert.Equal(new double[] { -50, -70, -50 }, LogStatistics.DbmOverTime(log).Select(v => v.Value));
