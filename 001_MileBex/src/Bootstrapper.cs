@@ -5,6 +5,7 @@ using Microsoft.Practices.Composite.Regions;
 using MileBex.Modules.Kernel;
 using MileBex.Modules.Communication;
 using MileBex.Modules.Telegrams;
+using MileBex.Modules.Statistics;
 using Unity;
 using Unity.Lifetime;
 
@@ -22,7 +23,8 @@ namespace MileBex
         {
             typeof(KernelModule),
             typeof(CommunicationModule),
-            typeof(TelegramsModule)
+            typeof(TelegramsModule),
+            typeof(StatisticsModule)
         };
 
         /// <summary>
