@@ -3,8 +3,10 @@ using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Presentation.Regions;
 using Microsoft.Practices.Composite.Regions;
 using MileBex.Modules.Kernel;
+using MileBex.Modules.Communication;
 using MileBex.Modules.RemoteCommissioning;
 using MileBex.Modules.Telegrams;
+using MileBex.Modules.Statistics;
 using Unity;
 using Unity.Lifetime;
 
@@ -21,8 +23,10 @@ namespace MileBex
         public static readonly Type[] Modules =
         {
             typeof(KernelModule),
+            typeof(CommunicationModule),
             typeof(TelegramsModule),
-            typeof(RemoteCommissioningModule)
+            typeof(RemoteCommissioningModule),
+            typeof(StatisticsModule)
         };
 
         /// <summary>

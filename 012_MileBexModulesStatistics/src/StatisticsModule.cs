@@ -2,7 +2,7 @@ using System.Windows;
 using Microsoft.Practices.Composite.Logging;
 using Microsoft.Practices.Composite.Modularity;
 using Microsoft.Practices.Composite.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using MileBex.Modules.Kernel;
 using MileBex.Customization;
 using MileBex.Modules.Statistics.View;
