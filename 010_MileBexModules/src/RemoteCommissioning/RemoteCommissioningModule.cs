@@ -55,8 +55,7 @@ namespace MileBex.Modules.RemoteCommissioning
             // presentation model get a new instance on every resolve.
             _container.RegisterType<Services.IRecomLogService, RecomLogService>(new ContainerControlledLifetimeManager());
             _container.RegisterType<Services.IRecomXMLService, Services.RecomXMLService>(new ContainerControlledLifetimeManager());
-            // A factory, so the view's WPF type loads only when the view is made.
-            _container.RegisterFactory<IRemoteCommissionerView>(c => c.Resolve<RemoteCommissionerView>());
+            _container.RegisterType<IRemoteCommissionerView, RemoteCommissionerView>();
             _container.RegisterType<IRemoteCommissionerPresentationModel, RemoteCommissionerPresentationModel>();
         }
     }
