@@ -2,6 +2,7 @@ using System;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Presentation.Regions;
 using Microsoft.Practices.Composite.Regions;
+using MileBex.Modules.CertificationTool;
 using MileBex.Modules.Kernel;
 using Unity;
 using Unity.Lifetime;
@@ -18,7 +19,8 @@ namespace MileBex
         /// </summary>
         public static readonly Type[] Modules =
         {
-            typeof(KernelModule)
+            typeof(KernelModule),
+            typeof(CertificationTool)
         };
 
         /// <summary>

@@ -1,7 +1,7 @@
 using MileBex.Modules.CertificationTool.SimpleView;
 using Microsoft.Practices.Composite.Modularity;
 using Microsoft.Practices.Composite.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 
 
 namespace MileBex.Modules.CertificationTool

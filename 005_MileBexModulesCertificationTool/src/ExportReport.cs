@@ -44,7 +44,7 @@ namespace MileBex.Modules.CertificationTool
                     saveFileDialog1.FileName = string.Format("{0}{1}{2}({3}){4}", path, "\\", fileNameOnly, count++, extension);
                 }
 
-                Document doc = new Document(PageSize.LETTER, 10, 10, 42, 35);
+                Document doc = new Document(PageSize.Letter, 10, 10, 42, 35);
                 // OpenOrCreate is used on a path the loop above has just checked does not exist,
                 // so a new file is written.
                 PdfWriter writer = PdfWriter.GetInstance(doc, new FileStream(saveFileDialog1.FileName, FileMode.OpenOrCreate));
@@ -79,7 +79,7 @@ namespace MileBex.Modules.CertificationTool
 
         private static Image HeaderLogo()
         {
-            Image image = Image.GetInstance(Properties.Resources.RenleZoLogo, Color.WHITE);
+            Image image = Image.GetInstance(Properties.Resources.RenleZoLogo);
             image.Alignment = Image.MIDDLE_ALIGN | Image.TEXTWRAP;
             return image;
         }
@@ -119,7 +119,7 @@ namespace MileBex.Modules.CertificationTool
         private static void TitleOfPDF(Document doc)
         {
             BaseFont normalFont = BaseFont.CreateFont("Times-Roman", BaseFont.CP1252, false);
-            Font titleFont = new Font(normalFont, 12, Font.ITALIC, Color.RED);
+            Font titleFont = new Font(normalFont, 12, Font.ITALIC, BaseColor.Red);
             Paragraph title = new Paragraph("This is The summary of The Test ", titleFont);
             title.Alignment = 1;
             AddAsParagraph(doc, title);

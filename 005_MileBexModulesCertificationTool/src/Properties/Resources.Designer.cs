@@ -48,12 +48,12 @@ namespace MileBex.Modules.CertificationTool.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        ///   Looks up a localized resource of type System.Byte[], the PNG logo.
         /// </summary>
-        internal static System.Drawing.Bitmap RenleZoLogo {
+        internal static byte[] RenleZoLogo {
             get {
                 object obj = ResourceManager.GetObject("RenleZoLogo", resourceCulture);
-                return ((System.Drawing.Bitmap)(obj));
+                return ((byte[])(obj));
             }
         }
     }

@@ -1,5 +1,4 @@
 using MileBex.Infrastructure.ViewModel;
-using MileBex.Infrastructure.Main;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -5,7 +5,6 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Input;
-using MileBex.Infrastructure.Interfaces;
 using MileBex.Infrastructure.ViewModel;
 using MileBex.Modules.CertificationTool.Properties;
 

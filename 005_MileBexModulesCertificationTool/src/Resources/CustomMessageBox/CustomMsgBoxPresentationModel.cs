@@ -1,4 +1,3 @@
-using MileBex.Infrastructure.Interfaces;
 using MileBex.Infrastructure.ViewModel;
 using Microsoft.Practices.Composite.Presentation.Commands;
 using Microsoft.Practices.Composite.Presentation.Regions;
