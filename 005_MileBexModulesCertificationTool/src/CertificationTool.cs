@@ -35,7 +35,8 @@ namespace MileBex.Modules.CertificationTool
         protected void RegisterViewsAndServices()
         {
             // Registered without a lifetime manager, so each resolve creates a new instance.
-            _container.RegisterType<ICertificationView, CertificationView>();
+            // The view through a factory: its WPF type loads only when the region makes it.
+            _container.RegisterFactory<ICertificationView>(c => new CertificationView());
             _container.RegisterType<ICertificationPresentationModel, CertificationPresentationModel>();
         }
     }
