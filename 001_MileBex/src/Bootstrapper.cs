@@ -4,7 +4,9 @@ using Microsoft.Practices.Composite.Presentation.Regions;
 using Microsoft.Practices.Composite.Regions;
 using MileBex.Modules.CertificationTool;
 using MileBex.Modules.Kernel;
+using MileBex.Modules.Communication;
 using MileBex.Modules.Telegrams;
+using MileBex.Modules.Statistics;
 using Unity;
 using Unity.Lifetime;
 
@@ -21,7 +23,9 @@ namespace MileBex
         public static readonly Type[] Modules =
         {
             typeof(KernelModule),
+            typeof(CommunicationModule),
             typeof(TelegramsModule),
+            typeof(StatisticsModule),
             typeof(CertificationTool)
         };
 
