@@ -2,6 +2,7 @@ using System;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Presentation.Regions;
 using Microsoft.Practices.Composite.Regions;
+using MileBex.Modules.CertificationTool;
 using MileBex.Modules.Kernel;
 using MileBex.Modules.Communication;
 using MileBex.Modules.RemoteCommissioning;
@@ -26,7 +27,8 @@ namespace MileBex
             typeof(CommunicationModule),
             typeof(TelegramsModule),
             typeof(RemoteCommissioningModule),
-            typeof(StatisticsModule)
+            typeof(StatisticsModule),
+            typeof(CertificationTool)
         };
 
         /// <summary>
