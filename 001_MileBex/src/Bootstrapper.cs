@@ -2,6 +2,8 @@ using System;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Presentation.Regions;
 using Microsoft.Practices.Composite.Regions;
+using MileBex.Modules.EEP;
+using MileBex.Modules.GP;
 using MileBex.Modules.Kernel;
 using MileBex.Modules.Telegrams;
 using Unity;
@@ -20,7 +22,9 @@ namespace MileBex
         public static readonly Type[] Modules =
         {
             typeof(KernelModule),
-            typeof(TelegramsModule)
+            typeof(TelegramsModule),
+            typeof(EEPModule),
+            typeof(GPModule)
         };
 
         /// <summary>

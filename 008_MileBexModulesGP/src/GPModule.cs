@@ -3,7 +3,8 @@ using MileBex.Modules.GP.GPViewer;
 using MileBex.Modules.GP.Services;
 using Microsoft.Practices.Composite.Modularity;
 using Microsoft.Practices.Composite.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 
 namespace MileBex.Modules.GP
 {

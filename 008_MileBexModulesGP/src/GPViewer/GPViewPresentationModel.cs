@@ -305,7 +305,7 @@ namespace MileBex.Modules.GP.GPViewer
             }
             Mouse.OverrideCursor = null;
 
-            Window zoomWindow = new AnalysisWindow(item.Name, data) {Owner = AppGlobals.ShellWindow};
+            Window zoomWindow = new AnalysisWindow(item.Name, data) {Owner = AppGlobal.ShellWindow};
             zoomWindow.ShowDialog();
         }
 

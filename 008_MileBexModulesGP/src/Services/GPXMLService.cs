@@ -6,6 +6,7 @@ using MileBex.Infrastructure.Helpers;
 using MileBex.Modules.Kernel.Events;
 using MileBex.Modules.Kernel.Network;
 using MileBex.Modules.Kernel.Protocol;
+using MileBex.Modules.Kernel.Protocol.GPChannel;
 using MileBex.Modules.Kernel.Services;
 using Microsoft.Practices.Composite.Events;
 
@@ -36,7 +37,7 @@ namespace MileBex.Modules.GP.Services {
         private ProfileItem LoadProfItem(XElement e) {
             var ret = new ProfileItem {
                 Name = e.Element("title").Value.ToString(),
-                Number = Utils.ParseInt(e.Element("number").Value.ToString())
+                Number = Utility.ParseInt(e.Element("number").Value.ToString(), 0)
             };
             return ret;
         }
@@ -96,6 +97,18 @@ namespace MileBex.Modules.GP.Services {
 
         }
 
+
+        /// <summary>
+        /// Decodes one item from the given telegram fields; EEPXMLService decodes its items through
+        /// this too.
+        /// </summary>
+        public object InterpretData(GenericItem item, byte[] data, byte[] status, bool addValues, DateTime time) {
+            rawData = data;
+            this.status = status;
+            _addValues = addValues;
+            _time = time;
+            return InterpretData(item);
+        }
 
         /// <summary>
         /// Decodes one item from the current telegram fields; enum items map the raw number to a
@@ -297,7 +310,7 @@ namespace MileBex.Modules.GP.Services {
             offsetForData = 0;
             channelNumber = 0;
             incomingFlag = false;
-            GPChannel.GpChannelTypeEnum channelType;
+            GpChannelTypeEnum channelType;
 
             // Bit 16 is where the header ends (OffsetHeader.SIZE).
             var curOffset = 16;
@@ -307,20 +320,20 @@ namespace MileBex.Modules.GP.Services {
                 try {
                     var ct = BitVal.GetRawValue(curOffset, 2, data);
                     // An undefined 2-bit type stops parsing and keeps the channels read so far.
-                    if (Enum.IsDefined(typeof (GPChannel.GpChannelTypeEnum), (int) ct))
-                        channelType = (GPChannel.GpChannelTypeEnum) (int) ct;
+                    if (Enum.IsDefined(typeof (GpChannelTypeEnum), (int) ct))
+                        channelType = (GpChannelTypeEnum) (int) ct;
                     else break;
                     switch (channelType) {
-                        case GPChannel.GpChannelTypeEnum.TEACH_IN:
+                        case GpChannelTypeEnum.TEACH_IN:
                             curOffset += ParseTeachChannel(profile, curOffset, data);
                             break;
-                        case GPChannel.GpChannelTypeEnum.DATA:
+                        case GpChannelTypeEnum.DATA:
                             curOffset += ParseDataChannel(profile, curOffset, data);
                             break;
-                        case GPChannel.GpChannelTypeEnum.STATUS:
+                        case GpChannelTypeEnum.STATUS:
                             curOffset += ParseFlagChannel(profile, curOffset, data);
                             break;
-                        case GPChannel.GpChannelTypeEnum.ENUM:
+                        case GpChannelTypeEnum.ENUM:
                             curOffset += ParseEnumChannel(profile, curOffset, data);
                             break;
                     }
@@ -363,7 +376,7 @@ namespace MileBex.Modules.GP.Services {
             }
 
             var valueType =
-                (GPChannel.GpValueTypeEnum)
+                (GpValueTypeEnum)
                 Convert.ToByte(BitVal.GetRawValue(10 + curOffset, 2, data));
             var valueTypeConv = new DescriptionToString();
             var valueTypeStr = (string)valueTypeConv.Convert(valueType, null, null, null);
@@ -403,7 +416,7 @@ namespace MileBex.Modules.GP.Services {
                                   {value = 1, mask = 0xff, Name = ChannelTable.GetFlagVal1(statusSig)});
 
             var valueType =
-                (GPChannel.GpValueTypeEnum)
+                (GpValueTypeEnum)
                 Convert.ToByte(BitVal.GetRawValue(10 + curOffset, 2, data));
             var valueTypeConv = new DescriptionToString();
             var valueTypeStr = (string)valueTypeConv.Convert(valueType, null, null, null);
@@ -469,7 +482,7 @@ namespace MileBex.Modules.GP.Services {
             };
             channelNumber++;
             var valueType =
-                (GPChannel.GpValueTypeEnum)
+                (GpValueTypeEnum)
                 Convert.ToByte(BitVal.GetRawValue(10 + curOffset, 2, data));
             var valueTypeConv = new DescriptionToString();
             var valueTypeStr = (string)valueTypeConv.Convert(valueType, null, null, null);

@@ -1,7 +1,9 @@
 using MileBex.Customization;
 using Microsoft.Practices.Composite.Modularity;
 using Microsoft.Practices.Composite.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Injection;
+using Unity.Lifetime;
 using System;
 
 namespace MileBex.Modules.EEP
@@ -22,6 +24,8 @@ namespace MileBex.Modules.EEP
 		public void Initialize()
 		{
 			this.RegisterViewsAndServices();
+			// Made now, so it follows received telegrams and sets the nodes' profiles on teach-in.
+			this.container.Resolve<Services.IEEPXMLService>();
 			ModuleCustomization instance = ModuleCustomization.Instance;
 			if (instance.IsEnabled("EEPBrowser"))
 			{

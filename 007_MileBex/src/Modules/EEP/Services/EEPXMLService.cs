@@ -80,7 +80,7 @@ namespace MileBex.Modules.EEP.Services
             try
             {
                 result.Name = xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1399)).Value.ToString();
-                result.Number = Utils.ParseInt(xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1410)).Value.ToString(), 0);
+                result.Number = Utility.ParseInt(xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1410)).Value.ToString(), 0);
             }
             catch (Exception e)
             {
@@ -101,9 +101,9 @@ namespace MileBex.Modules.EEP.Services
         {
             // A prefix string is put in front of each value before parsing. The reference fields
             // use a different number format from the plain Number values.
-            var s1 = Utils.ParseInt(EmbeddedStrings.ReadEmbeddedString(1500) + xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1505)).Value.ToString(), 0);
-            var s2 = Utils.ParseInt(EmbeddedStrings.ReadEmbeddedString(1500) + xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1514)).Value.ToString(), 0);
-            var s3 = Utils.ParseInt(EmbeddedStrings.ReadEmbeddedString(1500) + xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1523)).Value.ToString(), 0);
+            var s1 = Utility.ParseInt(EmbeddedStrings.ReadEmbeddedString(1500) + xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1505)).Value.ToString(), 0);
+            var s2 = Utility.ParseInt(EmbeddedStrings.ReadEmbeddedString(1500) + xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1514)).Value.ToString(), 0);
+            var s3 = Utility.ParseInt(EmbeddedStrings.ReadEmbeddedString(1500) + xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1523)).Value.ToString(), 0);
             return GetProfile(s1, s2, s3);
         }
 
@@ -228,12 +228,12 @@ namespace MileBex.Modules.EEP.Services
 
                 if (xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1751)) != null)
                 {
-                    item.offset = Utils.ParseInt(xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1751)).Value.ToString(), 0);
+                    item.offset = Utility.ParseInt(xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1751)).Value.ToString(), 0);
                 }
 
                 if (xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1766)) != null)
                 {
-                    item.size = Utils.ParseInt(xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1766)).Value.ToString(), 0);
+                    item.size = Utility.ParseInt(xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1766)).Value.ToString(), 0);
                     if (item is NumericItem)
                     {
                         item.scaleMin = 0;
@@ -247,7 +247,7 @@ namespace MileBex.Modules.EEP.Services
 
                 if (xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1781)) != null)
                 {
-                    item.value = Utils.ParseInt(xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1781)).Value.ToString(), 0);
+                    item.value = Utility.ParseInt(xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1781)).Value.ToString(), 0);
                 }
 
                 if (xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1792)) != null)
@@ -274,10 +274,10 @@ namespace MileBex.Modules.EEP.Services
                 {
                     if (scaleElement.Element(EmbeddedStrings.ReadEmbeddedString(1810)) != null)
                     {
-                        item.scaleMin = Utils.ParseDouble(scaleElement.Element(EmbeddedStrings.ReadEmbeddedString(1810)).Value.ToString(), 0);
+                        item.scaleMin = Utility.ParseDouble(scaleElement.Element(EmbeddedStrings.ReadEmbeddedString(1810)).Value.ToString(), 0);
                         // Scale and range read the maximum only when a minimum element exists. If
                         // it is missing, Value throws.
-                        item.scaleMax = Utils.ParseDouble(scaleElement.Element(EmbeddedStrings.ReadEmbeddedString(1817)).Value.ToString(), 0);
+                        item.scaleMax = Utility.ParseDouble(scaleElement.Element(EmbeddedStrings.ReadEmbeddedString(1817)).Value.ToString(), 0);
                     }
                     else
                     {
@@ -291,8 +291,8 @@ namespace MileBex.Modules.EEP.Services
                 {
                     if (rangeElement.Element(EmbeddedStrings.ReadEmbeddedString(1810)) != null)
                     {
-                        ((NumericItem)item).rangeMin = Utils.ParseLong(rangeElement.Element(EmbeddedStrings.ReadEmbeddedString(1810)).Value.ToString(), 0);
-                        ((NumericItem)item).rangeMax = Utils.ParseLong(rangeElement.Element(EmbeddedStrings.ReadEmbeddedString(1817)).Value.ToString(), 0);
+                        ((NumericItem)item).rangeMin = Utility.ParseLong(rangeElement.Element(EmbeddedStrings.ReadEmbeddedString(1810)).Value.ToString(), 0);
+                        ((NumericItem)item).rangeMax = Utility.ParseLong(rangeElement.Element(EmbeddedStrings.ReadEmbeddedString(1817)).Value.ToString(), 0);
                     }
                     else
                     {
@@ -377,7 +377,7 @@ namespace MileBex.Modules.EEP.Services
             if (xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1734)) != null) return null;
             if (xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1751)) != null)
             {
-                item.offset = Utils.ParseInt(xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1751)).Value.ToString(), 0);
+                item.offset = Utility.ParseInt(xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1751)).Value.ToString(), 0);
             }
             else
             {
@@ -386,7 +386,7 @@ namespace MileBex.Modules.EEP.Services
 
             if (xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1766)) != null)
             {
-                item.size = Utils.ParseInt(xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1766)).Value.ToString(), 0);
+                item.size = Utility.ParseInt(xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1766)).Value.ToString(), 0);
             }
             else
             {
@@ -395,7 +395,7 @@ namespace MileBex.Modules.EEP.Services
 
             if (xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1781)) != null)
             {
-                item.value = Utils.ParseInt(xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1781)).Value.ToString(), 0);
+                item.value = Utility.ParseInt(xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1781)).Value.ToString(), 0);
             }
 
             if (xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1792)) != null)
@@ -423,11 +423,11 @@ namespace MileBex.Modules.EEP.Services
 
             if (xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1835)) != null)
             {
-                item.multiplier = Utils.ParseDouble(xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1835)).Value.ToString(), 0);
+                item.multiplier = Utility.ParseDouble(xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1835)).Value.ToString(), 0);
             }
             if (xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1856)) != null)
             {
-                item.offset = Utils.ParseDouble(xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1856)).Value.ToString(), 0);
+                item.offset = Utility.ParseDouble(xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1856)).Value.ToString(), 0);
             }
             return item;
         }
@@ -462,13 +462,13 @@ namespace MileBex.Modules.EEP.Services
                 // An empty value means no enum entry. For other values each 'X' is read as 0 to
                 // get the value.
                 if (str == "") return null;
-                item.value = Utils.ParseLong(str.Replace('X', '0'), 0);
+                item.value = Utility.ParseLong(str.Replace('X', '0'), 0);
                 if (str.StartsWith(EmbeddedStrings.ReadEmbeddedString(1869)))
                 {
                     // The mask turns each fixed digit into 1 and each 'X' into 0. For example, a
                     // value with digits 1X0 gives the mask 101, so only the fixed bits are
                     // compared.
-                    item.mask = ((uint)Utils.ParseLong(str.Replace('0', '1').Replace('X', '0').Replace(EmbeddedStrings.ReadEmbeddedString(1874), EmbeddedStrings.ReadEmbeddedString(1869)), 0));
+                    item.mask = ((uint)Utility.ParseLong(str.Replace('0', '1').Replace('X', '0').Replace(EmbeddedStrings.ReadEmbeddedString(1874), EmbeddedStrings.ReadEmbeddedString(1869)), 0));
                 }
                 else
                 {
@@ -478,8 +478,8 @@ namespace MileBex.Modules.EEP.Services
             }
             if (xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1810)) != null)
             {
-                item.min = Utils.ParseLong(xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1810)).Value.ToString(), 0);
-                item.max = Utils.ParseLong(xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1817)).Value.ToString(), 0);
+                item.min = Utility.ParseLong(xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1810)).Value.ToString(), 0);
+                item.max = Utility.ParseLong(xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1817)).Value.ToString(), 0);
             }
             if (xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1879)) != null)
             {
@@ -721,6 +721,7 @@ namespace MileBex.Modules.EEP.Services
             eep2.RORG = r1;
             eep2.Func = f1;
             eep2.Type = t1;
+            eep2.Manufacturer = m1;
             var manufacturer2 = m_renlezoService.GetManufacturer(m1);
             var xmlname2 = string.Empty;
             if (item2 == null)
@@ -728,8 +729,7 @@ namespace MileBex.Modules.EEP.Services
                 xmlname2 = EmbeddedStrings.ReadEmbeddedString(613);
             }
             // This overwrites the LearnTelegramInfo set by the teach-in branch above, and the
-            // extra text from v is appended. Unlike that branch, Manufacturer is not stored on the
-            // profile here.
+            // extra text from v is appended.
             eep2.LearnTelegramInfo = string.Format(EmbeddedStrings.ReadEmbeddedString(812),
                 telegram.Timestamp.ToString(EmbeddedStrings.ReadEmbeddedString(970)), r1, f1, t1, manufacturer2, m1, xmlname2) + v;
             node.SetExtension<EEPProfile>(eep2);
