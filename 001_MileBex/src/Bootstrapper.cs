@@ -5,7 +5,9 @@ using Microsoft.Practices.Composite.Regions;
 using MileBex.Modules.EEP;
 using MileBex.Modules.GP;
 using MileBex.Modules.Kernel;
+using MileBex.Modules.Communication;
 using MileBex.Modules.Telegrams;
+using MileBex.Modules.Statistics;
 using Unity;
 using Unity.Lifetime;
 
@@ -22,9 +24,11 @@ namespace MileBex
         public static readonly Type[] Modules =
         {
             typeof(KernelModule),
+            typeof(CommunicationModule),
             typeof(TelegramsModule),
             typeof(EEPModule),
-            typeof(GPModule)
+            typeof(GPModule),
+            typeof(StatisticsModule)
         };
 
         /// <summary>

@@ -12,6 +12,7 @@ namespace MileBex.Modules.Telegrams
     /// Shows the telegram log and, beside it, the telegram gateway in the shell's telegram region.
     /// </summary>
     [ModuleDependency("KernelModule")]
+    [ModuleDependency("CommunicationModule")]
     public class TelegramsModule : IModule
     {
         private readonly IUnityContainer _container;
