@@ -115,7 +115,7 @@ namespace MileBex.Tests
         {
             var data = new byte[] { 0x0F, 0xF0 };
             Assert.Equal(0xFF, BitVal.GetRawValue(4, 8, data));
-            Assert.Equal(0x3, BitVal.GetRawValue(6, 3, data) >> 1);
+            Assert.Equal(7, BitVal.GetRawValue(6, 3, data));
             Assert.Throws<ArgumentOutOfRangeException>(() => BitVal.GetRawValue(12, 5, data));
         }
 
