@@ -6,6 +6,7 @@ using MileBex.Modules.EEP;
 using MileBex.Modules.GP;
 using MileBex.Modules.Kernel;
 using MileBex.Modules.Communication;
+using MileBex.Modules.RemoteCommissioning;
 using MileBex.Modules.Telegrams;
 using MileBex.Modules.Statistics;
 using Unity;
@@ -28,6 +29,7 @@ namespace MileBex
             typeof(TelegramsModule),
             typeof(EEPModule),
             typeof(GPModule),
+            typeof(RemoteCommissioningModule),
             typeof(StatisticsModule)
         };
 
