@@ -2,12 +2,14 @@ using System;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Presentation.Regions;
 using Microsoft.Practices.Composite.Regions;
-using MileBex.Modules.CertificationTool;
 using MileBex.Modules.Kernel;
 using MileBex.Modules.Communication;
-using MileBex.Modules.RemoteCommissioning;
 using MileBex.Modules.Telegrams;
+using MileBex.Modules.EEP;
+using MileBex.Modules.GP;
+using MileBex.Modules.RemoteCommissioning;
 using MileBex.Modules.Statistics;
+using MileBex.Modules.CertificationTool;
 using Unity;
 using Unity.Lifetime;
 
@@ -26,6 +28,8 @@ namespace MileBex
             typeof(KernelModule),
             typeof(CommunicationModule),
             typeof(TelegramsModule),
+            typeof(EEPModule),
+            typeof(GPModule),
             typeof(RemoteCommissioningModule),
             typeof(StatisticsModule),
             typeof(CertificationTool)
