@@ -2,6 +2,7 @@ using System.Windows.Controls;
 using Microsoft.Practices.Composite.Modularity;
 using Microsoft.Practices.Composite.Regions;
 using MileBex.Infrastructure;
+using MileBex.Modules.Telegrams.Interfaces;
 using MileBex.Modules.Telegrams.TelegramGateway;
 using MileBex.Modules.Telegrams.TelegramLog;
 using Unity;
@@ -29,10 +30,18 @@ namespace MileBex.Modules.Telegrams
         /// </summary>
         public void Initialize()
         {
-            _container.RegisterType<ITelegramLogPresentationModel, TelegramLogPresentationModel>();
-            _container.RegisterType<ITelegramGatewayPresentationModel, TelegramGatewayPresentationModel>();
+            RegisterViewsAndServices();
+
             _regionManager.RegisterViewWithRegion(RegionNames.TelegramRegion, () => new TabItem { Header = "Telegram Log", Content = _container.Resolve<ITelegramLogPresentationModel>().View });
             _regionManager.RegisterViewWithRegion(RegionNames.TelegramRegion, () => new TabItem { Header = "Telegram Gateway", Content = _container.Resolve<ITelegramGatewayPresentationModel>().View });
+        }
+
+        protected void RegisterViewsAndServices()
+        {
+            _container.RegisterType<ITelegramLogView, TelegramLogView>();
+            _container.RegisterType<ITelegramLogPresentationModel, TelegramLogPresentationModel>();
+            _container.RegisterType<ITelegramGatewayView, TelegramGatewayView>();
+            _container.RegisterType<ITelegramGatewayPresentationModel, TelegramGatewayPresentationModel>();
         }
     }
 }

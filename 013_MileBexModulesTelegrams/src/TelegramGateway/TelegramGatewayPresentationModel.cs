@@ -14,12 +14,13 @@ namespace MileBex.Modules.Telegrams.TelegramGateway
     /// </summary>
     public class TelegramGatewayPresentationModel : ITelegramGatewayPresentationModel
     {
-        public TelegramGatewayPresentationModel(TelegramGatewayView view)
+        public TelegramGatewayPresentationModel(ITelegramGatewayView view)
         {
             Operations = new ObservableCollection<Operation>();
             AddOpCommand = new DelegateCommand<string>(OnAddOp);
             RunCommand = new DelegateCommand<object>(OnRun);
-            View = view;
+            // ITelegramGatewayPresentationModel hands out the concrete view.
+            View = (TelegramGatewayView)view;
             View.SetModel(this);
         }
 

@@ -20,7 +20,7 @@ namespace MileBex.Modules.Telegrams.TelegramLog
     {
         private readonly List<IFilterProvider> _filters;
 
-        public TelegramLogPresentationModel(TelegramLogView view, ITelegramService telegramService, INetworkNodesService nodesService, IEventAggregator eventAggregator)
+        public TelegramLogPresentationModel(ITelegramLogView view, ITelegramService telegramService, INetworkNodesService nodesService, IEventAggregator eventAggregator)
         {
             ChoiceFilter = new ChoiceFilter();
             DirectionFilter = new DirectionFilter();
