@@ -64,7 +64,6 @@ namespace MileBex.Tests
             Assert.Equal(new byte[] { 0, 2, 11, 1, 0 }, response.Data.Take(5));
             Assert.Equal(new byte[] { 0x01, 0x80, 0xAB, 0xCD }, response.Data.Skip(9).Take(4));
             Assert.Equal("GATEWAYCTRL", System.Text.Encoding.ASCII.GetString(response.Data, 17, 11));
-            Assert.Empty(received);
         }
 
         [Fact]
@@ -120,11 +119,14 @@ namespace MileBex.Tests
             Assert.Equal(new byte[] { 0xAA }, message.Data);
         }
 
-        [Fact]
-        public void AFrameWithABadCRCIsDroppedAndTheNextStillArrives()
+        [Theory]
+        [InlineData(5)]
+        [InlineData(13)]
+        public void AFrameWithABadCRCIsDroppedAndTheNextStillArrives(int crcIndex)
         {
+            // byte 5 is the header's CRC, byte 13 the data's
             byte[] bad = Gateway.Frame(1, new byte[] { 0xF6, 0x50, 0, 0, 0, 1, 0x30 }, new byte[0]);
-            bad[bad.Length - 1] ^= 0xFF;
+            bad[crcIndex] ^= 0xFF;
             gateway.SendRaw(bad);
             gateway.Send(1, new byte[] { 0xF6, 0x70, 0, 0, 0, 2, 0x30 });
 

@@ -4,7 +4,8 @@ using System.Collections.Generic;
 namespace MileBex.Modules.Kernel.Protocol.GPChannel
 {
     /// <summary>
-    /// A channel of a generic profile: a value carried in a telegram as a raw number.
+    /// A channel of a generic profile: a value carried in a telegram as a raw number. The signal and
+    /// value types the constructors are given are not kept: nothing reads them.
     /// </summary>
     [Serializable]
     public abstract class GPChannel
@@ -52,16 +53,10 @@ namespace MileBex.Modules.Kernel.Protocol.GPChannel
         public DataChannel(byte signalType, GpValueTypeEnum valueType, GpResolutionTypeEnum resolution,
             GpScalingTypeEnum scaleMinimum, GpScalingTypeEnum scaleMaximum, sbyte engineeringMinimum, sbyte engineeringMaximum)
         {
-            SignalType = signalType;
-            ValueType = valueType;
             Resolution = resolution;
             Minimum = engineeringMinimum * GPConverter.FromGPScaling(scaleMinimum);
             Maximum = engineeringMaximum * GPConverter.FromGPScaling(scaleMaximum);
         }
-
-        public byte SignalType { get; private set; }
-
-        public GpValueTypeEnum ValueType { get; private set; }
 
         public GpResolutionTypeEnum Resolution { get; private set; }
 
@@ -118,17 +113,11 @@ namespace MileBex.Modules.Kernel.Protocol.GPChannel
     {
         public EnumChannel(byte signalType, GpResolutionTypeEnum resolution, GpValueTypeEnum valueType)
         {
-            SignalType = signalType;
             Resolution = resolution;
-            ValueType = valueType;
             EnumValues = new List<EnumEntry>();
         }
 
-        public byte SignalType { get; private set; }
-
         public GpResolutionTypeEnum Resolution { get; private set; }
-
-        public GpValueTypeEnum ValueType { get; private set; }
 
         public List<EnumEntry> EnumValues { get; set; }
 
@@ -160,13 +149,7 @@ namespace MileBex.Modules.Kernel.Protocol.GPChannel
     {
         public FlagChannel(byte signalType, GpValueTypeEnum valueType)
         {
-            SignalType = signalType;
-            ValueType = valueType;
         }
-
-        public byte SignalType { get; private set; }
-
-        public GpValueTypeEnum ValueType { get; private set; }
 
         public int Value { get; set; }
 
