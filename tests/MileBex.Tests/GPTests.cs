@@ -18,6 +18,7 @@ namespace MileBex.Tests
         /// <summary>
         /// The teach-in parser names value types through DescriptionToString, a WPF IValueConverter,
         /// and WPF does not load here: a PresentationFramework holding only that interface stands in.
+        /// A failed load is not remembered, so tests that ran before this one do not change it.
         /// </summary>
         static GPTests()
         {
