@@ -1,38 +1,25 @@
 // Stand-in for the Composite Application Library's commands (CAL is served by no registry).
 using System;
-using System.Collections.Generic;
 using System.Windows.Input;
 
 namespace Microsoft.Practices.Composite.Presentation.Commands
 {
     /// <summary>
-    /// A command that calls a delegate with its parameter cast to T.
+    /// A command that calls a delegate with its parameter cast to T; it can always execute.
     /// </summary>
     public class DelegateCommand<T> : ICommand
     {
         private readonly Action<T> executeMethod;
-        private readonly Func<T, bool> canExecuteMethod;
 
         public DelegateCommand(Action<T> executeMethod)
-            : this(executeMethod, null)
         {
-        }
-
-        public DelegateCommand(Action<T> executeMethod, Func<T, bool> canExecuteMethod)
-        {
-            if (executeMethod == null)
-            {
-                throw new ArgumentNullException("executeMethod");
-            }
             this.executeMethod = executeMethod;
-            this.canExecuteMethod = canExecuteMethod;
         }
 
-        public event EventHandler CanExecuteChanged;
-
-        public bool CanExecute(T parameter)
+        event EventHandler ICommand.CanExecuteChanged
         {
-            return canExecuteMethod == null || canExecuteMethod(parameter);
+            add { }
+            remove { }
         }
 
         public void Execute(T parameter)
@@ -42,7 +29,7 @@ namespace Microsoft.Practices.Composite.Presentation.Commands
 
         bool ICommand.CanExecute(object parameter)
         {
-            return CanExecute((T)parameter);
+            return true;
         }
 
         void ICommand.Execute(object parameter)
@@ -52,30 +39,9 @@ namespace Microsoft.Practices.Composite.Presentation.Commands
     }
 
     /// <summary>
-    /// A command that runs every command registered with it.
+    /// The shared command MileBexCommands holds; nothing in this program registers a command with it.
     /// </summary>
-    public class CompositeCommand : ICommand
+    public class CompositeCommand
     {
-        private readonly List<ICommand> registeredCommands = new List<ICommand>();
-
-        public event EventHandler CanExecuteChanged;
-
-        public void RegisterCommand(ICommand command)
-        {
-            registeredCommands.Add(command);
-        }
-
-        public bool CanExecute(object parameter)
-        {
-            return registeredCommands.Count > 0 && registeredCommands.TrueForAll(c => c.CanExecute(parameter));
-        }
-
-        public void Execute(object parameter)
-        {
-            foreach (ICommand command in registeredCommands.ToArray())
-            {
-                command.Execute(parameter);
-            }
-        }
     }
 }

@@ -48,11 +48,6 @@ namespace Microsoft.Practices.Composite.Presentation.Regions
             regionTarget.SetValue(RegionNameAttachedProperty.Property, regionName);
         }
 
-        public static string GetRegionName(DependencyObject regionTarget)
-        {
-            return (string)regionTarget.GetValue(RegionNameAttachedProperty.Property);
-        }
-
         /// <summary>
         /// Holds the attached property apart, so a region manager is made without loading WPF.
         /// </summary>

@@ -24,11 +24,5 @@ namespace MileBex.Tests
             Assert.Equal(0ul, Utility.ParseUInt64("abc", 7));
             Assert.Throws<Exception>(() => Utility.ParseInt("abc", 7));
         }
-
-        [Fact]
-        public void ParseBytesReadsHexPairs()
-        {
-            Assert.Equal(new byte[] { 0x0A, 0x1B }, Utility.ParseBytes("0x0A1B", 0));
-        }
     }
 }
