@@ -67,7 +67,7 @@ namespace MileBex.Modules.Kernel.Protocol
             return new PacketESP3(PacketType.RemoteManCommand, data.ToArray(), optional.ToArray());
         }
 
-        internal static RemanMessage FromPacket(PacketESP3 packet)
+        internal static new RemanMessage FromPacket(PacketESP3 packet)
         {
             RemanMessage message = new RemanMessage();
             message.FunctionCode = ReadUInt(packet.Data, 0, 2);
