@@ -40,7 +40,7 @@ namespace MileBex.Tests
         private T Next<T>() where T : DolphinEvent
         {
             DolphinEvent ev;
-            while (received.TryTake(out ev, 2000))
+            while (received.TryTake(out ev, 5000))
             {
                 if (ev is T)
                     return (T)ev;

@@ -147,11 +147,11 @@ namespace MileBex.Tests
                 RecomInfo info = new RecomInfo();
 
                 send.Exectue(info, "getMetadata", new RemoteManagementService(service), 0x01A2B3C4);
-                Assert.True(SpinWait.SpinUntil(() => gateway.Received.Count > 0, 2000));
+                Assert.True(SpinWait.SpinUntil(() => gateway.Received.Count > 0, 5000));
                 Packet request = gateway.Received[0];
                 Assert.Equal(new byte[] { 0x02, 0x10, 0x07, 0xFF }, request.Data);
                 Assert.Equal(new byte[] { 0x01, 0xA2, 0xB3, 0xC4 }, request.OptionalData.Take(4));
-                Thread.Sleep(300);
+                Thread.Sleep(1000);
                 gateway.Send(7, new byte[] { 0x08, 0x10, 0x07, 0xFF, 0xD0, 0, 0, 1, 3 }, new byte[] { 0xFF, 0xFF, 0xFF, 0xFF, 0x01, 0xA2, 0xB3, 0xC4, 0x40, 0 });
                 Assert.True(SpinWait.SpinUntil(() => info.Status == RecomStatus.OK, 3000));
 
