@@ -151,7 +151,7 @@ namespace MileBex.Tests
                 Packet request = gateway.Received[0];
                 Assert.Equal(new byte[] { 0x02, 0x10, 0x07, 0xFF }, request.Data);
                 Assert.Equal(new byte[] { 0x01, 0xA2, 0xB3, 0xC4 }, request.OptionalData.Take(4));
-                Thread.Sleep(1000);
+                Thread.Sleep(700);
                 gateway.Send(7, new byte[] { 0x08, 0x10, 0x07, 0xFF, 0xD0, 0, 0, 1, 3 }, new byte[] { 0xFF, 0xFF, 0xFF, 0xFF, 0x01, 0xA2, 0xB3, 0xC4, 0x40, 0 });
                 Assert.True(SpinWait.SpinUntil(() => info.Status == RecomStatus.OK, 3000));
 
