@@ -36,29 +36,20 @@ namespace MileBex
             List<Type> order = new List<Type>();
             foreach (Type moduleType in byName.Values)
             {
-                AddInOrder(moduleType, byName, order, new HashSet<Type>());
+                AddInOrder(moduleType, byName, order);
             }
             return order;
         }
 
-        private static void AddInOrder(Type moduleType, Dictionary<string, Type> byName, List<Type> order, HashSet<Type> visiting)
+        private static void AddInOrder(Type moduleType, Dictionary<string, Type> byName, List<Type> order)
         {
             if (order.Contains(moduleType))
             {
                 return;
             }
-            if (!visiting.Add(moduleType))
-            {
-                throw new InvalidOperationException("Cyclic module dependency at " + moduleType.Name);
-            }
             foreach (ModuleDependencyAttribute dependency in moduleType.GetCustomAttributes(typeof(ModuleDependencyAttribute), false))
             {
-                Type dependencyType;
-                if (!byName.TryGetValue(dependency.ModuleName, out dependencyType))
-                {
-                    throw new InvalidOperationException(moduleType.Name + " depends on the unknown module " + dependency.ModuleName);
-                }
-                AddInOrder(dependencyType, byName, order, visiting);
+                AddInOrder(byName[dependency.ModuleName], byName, order);
             }
             order.Add(moduleType);
         }

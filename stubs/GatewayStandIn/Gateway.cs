@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
-using FTD2XX_NET;
 
 namespace GatewayStandIn
 {
@@ -64,14 +63,6 @@ namespace GatewayStandIn
         }
 
         public string PortName { get; private set; }
-
-        /// <summary>
-        /// Declares the gateway an FTDI programmer named programmerPort.
-        /// </summary>
-        public void DeclareProgrammer(string programmerPort)
-        {
-            FtdiProgrammers.Attach(PortName, programmerPort);
-        }
 
         /// <summary>
         /// Sends a packet towards the program.
@@ -195,7 +186,6 @@ namespace GatewayStandIn
         {
             running = false;
             reader.Join();
-            FtdiProgrammers.Detach(PortName);
             close(slave);
             close(master);
         }

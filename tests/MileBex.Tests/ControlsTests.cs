@@ -78,6 +78,10 @@ namespace MileBex.Tests
             histogram.Refresh();
             Assert.Equal(new[] { -2.0, 0, 2 }, histogram.Select(b => b.Key));
             Assert.Equal(new[] { 1, 3, 1 }, histogram.Select(b => b.Value));
+
+            histogram.Granularity = 0.1;
+            histogram.Refresh();
+            Assert.Equal(new[] { -0.5, 0.5, 1.2, 1.9, 3.0 }, histogram.Select(b => Math.Round(b.Key, 9)));
         }
 
         [Fact]

@@ -1,10 +1,5 @@
 using System;
-using System.Globalization;
-using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Reflection.Emit;
-using System.Runtime.Loader;
 using MileBex.Modules.GP.Services;
 using MileBex.Modules.Kernel.Network;
 using MileBex.Modules.Kernel.Protocol;
@@ -15,27 +10,6 @@ namespace MileBex.Tests
 {
     public class GPTests
     {
-        /// <summary>
-        /// The teach-in parser names value types through DescriptionToString, a WPF IValueConverter,
-        /// and WPF does not load here: a PresentationFramework holding only that interface stands in.
-        /// A failed load is not remembered, so tests that ran before this one do not change it.
-        /// </summary>
-        static GPTests()
-        {
-            var assembly = new PersistedAssemblyBuilder(new AssemblyName("PresentationFramework, Version=10.0.0.0"), typeof(object).Assembly);
-            var converter = assembly.DefineDynamicModule("PresentationFramework").DefineType("System.Windows.Data.IValueConverter",
-                TypeAttributes.Public | TypeAttributes.Interface | TypeAttributes.Abstract);
-            foreach (var name in new[] { "Convert", "ConvertBack" })
-                converter.DefineMethod(name, MethodAttributes.Public | MethodAttributes.Abstract | MethodAttributes.Virtual | MethodAttributes.HideBySig | MethodAttributes.NewSlot,
-                    typeof(object), new[] { typeof(object), typeof(Type), typeof(object), typeof(CultureInfo) });
-            converter.CreateType();
-            var image = new MemoryStream();
-            assembly.Save(image);
-            image.Position = 0;
-            var standIn = new Lazy<Assembly>(() => AssemblyLoadContext.Default.LoadFromStream(image));
-            AssemblyLoadContext.Default.Resolving += (context, name) => name.Name == "PresentationFramework" ? standIn.Value : null;
-        }
-
         /// <summary>
         /// Packs (value, bit count) fields MSB first into bytes, zero-padded.
         /// </summary>

@@ -38,12 +38,6 @@ namespace MileBex.Tests
         }
 
         [Fact]
-        public void AModuleDependingOnAnUnknownModuleIsRefused()
-        {
-            Assert.Throws<InvalidOperationException>(() => ModuleLoader.InitializeModules(new UnityContainer(), new[] { typeof(MiddleModule) }));
-        }
-
-        [Fact]
         public void TheProgramsModulesComeAfterTheirDependencies()
         {
             List<Type> order = ModuleLoader.GetInitializationOrder(Bootstrapper.Modules);

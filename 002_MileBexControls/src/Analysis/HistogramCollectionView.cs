@@ -37,7 +37,7 @@ namespace MileBex.Controls.Analysis
             foreach (T item in _items)
             {
                 double x = _xMapping(item);
-                double edge = binned ? Math.Floor(x / Granularity) * Granularity : x;
+                double edge = binned ? Math.Floor(Math.Round(x / Granularity, 9)) * Granularity : x;
                 int count;
                 bins.TryGetValue(edge, out count);
                 bins[edge] = count + 1;

@@ -11,19 +11,14 @@ namespace MileBex.Modules.Kernel.Operations
     /// It takes the kernel's services from the container KernelModule hands over, so it is made
     /// without constructor arguments.
     /// </summary>
-    [Serializable]
     public abstract class Operation : INotifyPropertyChanged, ICloneable
     {
-        [field: NonSerialized]
         public event PropertyChangedEventHandler PropertyChanged;
 
-        [NonSerialized]
         protected internal ICommunicationService communicationService;
 
-        [NonSerialized]
         protected internal IEventAggregator eventAggregator;
 
-        [NonSerialized]
         protected SubscriptionToken eventReceivedToken;
 
         protected Operation()

@@ -7,10 +7,8 @@ namespace MileBex.Modules.Kernel.Protocol
     /// Whatever the gateway sends or is sent: a radio telegram, a remote-management message or
     /// another ESP3 packet.
     /// </summary>
-    [Serializable]
     public class DolphinEvent : INotifyPropertyChanged, ICloneable
     {
-        [field: NonSerialized]
         public event PropertyChangedEventHandler PropertyChanged;
 
         public DateTime Timestamp { get; set; }

@@ -6,7 +6,6 @@ namespace MileBex.Modules.Kernel.Protocol
     /// <summary>
     /// One ESP3 packet: its type, data and optional data.
     /// </summary>
-    [Serializable]
     public class PacketESP3 : DolphinEvent
     {
         public const byte SyncByte = 0x55;

@@ -6,7 +6,6 @@ namespace MileBex.Modules.Kernel.Protocol
     /// <summary>
     /// A remote-management message: function code, data and the IDs it goes between.
     /// </summary>
-    [Serializable]
     public class RemanMessage : DolphinEvent
     {
         /// <summary>

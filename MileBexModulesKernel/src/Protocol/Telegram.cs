@@ -7,7 +7,6 @@ namespace MileBex.Modules.Kernel.Protocol
     /// A radio telegram: its RORG (Choice), sender and destination, payload, status and signal
     /// strength.
     /// </summary>
-    [Serializable]
     public class Telegram : DolphinEvent
     {
         /// <summary>
@@ -146,7 +145,6 @@ namespace MileBex.Modules.Kernel.Protocol
     /// <summary>
     /// One subtelegram of a RADIO_SUB_TEL packet: its tick relative to the first, dBm and status.
     /// </summary>
-    [Serializable]
     public class Subtelegram
     {
         public byte Tick { get; set; }

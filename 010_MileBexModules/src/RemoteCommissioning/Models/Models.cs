@@ -83,9 +83,7 @@ namespace MileBex.Modules.RemoteCommissioning.Models
             FunctionList = new List<UInt32>();
         }
 
-        // Hides the base's rather than overriding it: the node list binds it by name, and a class
-        // overriding a WPF-typed member cannot load where WPF is absent (the tests).
-        public new System.Windows.Media.Brush ColorBrush
+        public override System.Windows.Media.Brush ColorBrush
         {
             get
             {

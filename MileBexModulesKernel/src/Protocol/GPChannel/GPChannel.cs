@@ -7,7 +7,6 @@ namespace MileBex.Modules.Kernel.Protocol.GPChannel
     /// A channel of a generic profile: a value carried in a telegram as a raw number. The signal and
     /// value types the constructors are given are not kept: nothing reads them.
     /// </summary>
-    [Serializable]
     public abstract class GPChannel
     {
         /// <summary>
@@ -47,7 +46,6 @@ namespace MileBex.Modules.Kernel.Protocol.GPChannel
     /// A measured value: the raw range 0..2^resolution-1 maps linearly onto the engineering
     /// minimum and maximum, each multiplied by its scaling factor.
     /// </summary>
-    [Serializable]
     public class DataChannel : GPChannel
     {
         public DataChannel(byte signalType, GpValueTypeEnum valueType, GpResolutionTypeEnum resolution,
@@ -91,7 +89,6 @@ namespace MileBex.Modules.Kernel.Protocol.GPChannel
     /// <summary>
     /// One named value of an enumeration channel.
     /// </summary>
-    [Serializable]
     public class EnumEntry
     {
         public EnumEntry(string description, byte value)
@@ -108,7 +105,6 @@ namespace MileBex.Modules.Kernel.Protocol.GPChannel
     /// <summary>
     /// An enumeration: a number of resolution bits, each value possibly named by an EnumEntry.
     /// </summary>
-    [Serializable]
     public class EnumChannel : GPChannel
     {
         public EnumChannel(byte signalType, GpResolutionTypeEnum resolution, GpValueTypeEnum valueType)
@@ -144,7 +140,6 @@ namespace MileBex.Modules.Kernel.Protocol.GPChannel
     /// <summary>
     /// A flag: one bit, 0 or 1.
     /// </summary>
-    [Serializable]
     public class FlagChannel : GPChannel
     {
         public FlagChannel(byte signalType, GpValueTypeEnum valueType)
@@ -174,7 +169,6 @@ namespace MileBex.Modules.Kernel.Protocol.GPChannel
     /// <summary>
     /// A manufacturer's own value: resolution bits with no meaning the profile tells.
     /// </summary>
-    [Serializable]
     public class PrivateChannel : GPChannel
     {
         public GpResolutionTypeEnum Resolution { get; set; }
