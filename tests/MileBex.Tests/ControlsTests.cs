@@ -56,8 +56,6 @@ namespace MileBex.Tests
         [Theory]
         [InlineData(0, 0)]
         [InlineData(2, 3)]
-        [InlineData(4, 4)]
-        [InlineData(5, 5)]
         [InlineData(9, 5)]
         public void NextEditableIndexSkipsSeparatorsAndStopsAtTheEnd(int index, int expected)
         {

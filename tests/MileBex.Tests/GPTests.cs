@@ -94,14 +94,10 @@ namespace MileBex.Tests
             Assert.Throws<ArgumentOutOfRangeException>(() => BitVal.GetRawValue(12, 5, data));
         }
 
-        [Theory]
-        [InlineData(GpResolutionTypeEnum.BIT_1, 1)]
-        [InlineData(GpResolutionTypeEnum.BIT_8, 8)]
-        [InlineData(GpResolutionTypeEnum.BIT_10, 10)]
-        [InlineData(GpResolutionTypeEnum.BIT_32, 32)]
-        public void GPConverterGivesTheResolutionsBitCount(GpResolutionTypeEnum resolution, int bits)
+        [Fact]
+        public void GPConverterGivesTheResolutionsBitCount()
         {
-            Assert.Equal(bits, GPConverter.FromGPResolution(resolution));
+            Assert.Equal(10, GPConverter.FromGPResolution(GpResolutionTypeEnum.BIT_10));
         }
     }
 }

@@ -76,6 +76,8 @@ namespace MileBex.Tests
         [Fact]
         public void SelectingANodePublishesItAndFillsItsTelegramList()
         {
+            // the service subscribes on the UI thread: with no context there, it is called in order
+            SynchronizationContext.SetSynchronizationContext(null);
             ISelectedNodeService selected = container.Resolve<ISelectedNodeService>();
             object published = null;
             events.GetEvent<NetworkNodeSelectedEvent>().Subscribe(node => published = node);

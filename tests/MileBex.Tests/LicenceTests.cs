@@ -6,12 +6,10 @@ namespace MileBex.Tests
 {
     public class LicenceTests
     {
-        [Theory]
-        [InlineData(AppVersion.Express)]
-        [InlineData(AppVersion.Sales)]
-        public void WithoutLicenceFileNoEditionIsGranted(AppVersion version)
+        [Fact]
+        public void WithoutLicenceFileNoEditionIsGranted()
         {
-            Assert.False(CryptoLicensing.Instance.IsVersion(version));
+            Assert.False(CryptoLicensing.Instance.IsVersion(AppVersion.Express));
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Xml;
 using GatewayStandIn;
@@ -151,7 +152,9 @@ namespace MileBex.Tests
                 Packet request = gateway.Received[0];
                 Assert.Equal(new byte[] { 0x02, 0x10, 0x07, 0xFF }, request.Data);
                 Assert.Equal(new byte[] { 0x01, 0xA2, 0xB3, 0xC4 }, request.OptionalData.Take(4));
-                Thread.Sleep(700);
+                // the answer counts once RecomSend's response checker takes it, within its 1500 ms wait
+                FieldInfo checker = typeof(RecomSend).GetField("responseChecker", BindingFlags.NonPublic | BindingFlags.Instance);
+                Assert.True(SpinWait.SpinUntil(() => ((CheckResponse)checker.GetValue(send))(Answer(RecomFunctionCode.GET_METADATA_RESPONSE)), 5000));
                 gateway.Send(7, new byte[] { 0x08, 0x10, 0x07, 0xFF, 0xD0, 0, 0, 1, 3 }, new byte[] { 0xFF, 0xFF, 0xFF, 0xFF, 0x01, 0xA2, 0xB3, 0xC4, 0x40, 0 });
                 Assert.True(SpinWait.SpinUntil(() => info.Status == RecomStatus.OK, 3000));
 

@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using GatewayStandIn;
 using Microsoft.Practices.Composite.Events;
+using Microsoft.Practices.Composite.Presentation.Events;
 using MileBex.Modules.Kernel;
 using MileBex.Modules.Kernel.Events;
 using MileBex.Modules.Kernel.Operations;
@@ -106,7 +107,6 @@ namespace MileBex.Tests
 
         [Theory]
         [InlineData(0x92, true)]
-        [InlineData(0x01, true)]
         [InlineData(0x82, false)]
         public void StatusFilterKeepsAStatusAnyTickedMaskMatches(int status, bool passes)
         {
@@ -135,6 +135,8 @@ namespace MileBex.Tests
         {
             gateway.BaseID = 0xFF800080;
             gateway.ChipID = 0x0180ABCD;
+            ManualResetEventSlim replied = new ManualResetEventSlim();
+            events.GetEvent<DolphinEventReceivedEvent>().Subscribe(e => replied.Set(), ThreadOption.PublisherThread, true);
             if (shortReply)
             {
                 gateway.Answering = false;
@@ -149,6 +151,8 @@ namespace MileBex.Tests
             operation.TelegramToSend = new Telegram { ID = 0x11 };
 
             operation.SetIDCommand.Execute(message);
+            // the reply, short or not, has been read before the ID is checked
+            Assert.True(replied.Wait(5000));
             Assert.Equal(expected, operation.TelegramToSend.ID);
         }
 

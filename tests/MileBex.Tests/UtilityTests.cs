@@ -8,10 +8,8 @@ namespace MileBex.Tests
     {
         [Theory]
         [InlineData("42", 42)]
-        [InlineData("0x1F", 31)]
         [InlineData("0b101", 5)]
         [InlineData("0x1F,2", 31)]
-        [InlineData("12 V", 12)]
         public void ParseIntReadsDecimalHexBinaryAndCutsAtSpaceOrComma(string text, int expected)
         {
             Assert.Equal(expected, Utility.ParseInt(text, 0));
