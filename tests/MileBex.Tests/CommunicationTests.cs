@@ -1,16 +1,18 @@
 using System;
+using System.Threading;
 using GatewayStandIn;
-using MileBex.Modules.Kernel.Protocol;
+using Microsoft.Practices.Composite.Events;
+using MileBex.Infrastructure.Events;
+using MileBex.Modules.Communication.Connections;
+using MileBex.Modules.Kernel;
 using MileBex.Modules.Kernel.Services;
+using Unity;
 using Xunit;
 
 namespace MileBex.Tests
 {
     /// <summary>
-    /// The kernel calls of the connections bar (ConnectionsPresentationModel loads WPF, which does
-    /// not run here), made as it makes them, on the gateway stand-in. A probe of a gateway (name,
-    /// version, chip ID) and the open through the connection's command take the path of
-    /// KernelCommunicationTests.
+    /// The connections bar (006) and the connection it opens, on the gateway stand-in.
     /// </summary>
     public class CommunicationTests : IDisposable
     {
@@ -22,32 +24,61 @@ namespace MileBex.Tests
         }
 
         /// <summary>
-        /// UpdateFirmwareInformation's calls: a fresh private channel on the port asks CO_RD_VERSION.
+        /// The view the bar talks to; Scanned is set when a port scan ends.
         /// </summary>
-        private static PacketESP3 Probe(string port)
+        private class ConnectionsView : IConnectionsView
         {
-            SerialConnection backChannel = new SerialConnection();
-            Assert.NotEqual("", backChannel.PortFTDI);
-            backChannel.Port = port;
-            backChannel.Open(false);
-            try
+            public readonly ManualResetEventSlim Scanned = new ManualResetEventSlim();
+
+            public void SetModel(IConnectionsPresentationModel model)
             {
-                return backChannel.SendPacket(new PacketESP3(PacketType.CommonCommand, new byte[] { 3 }, null));
             }
-            finally
+
+            public void DropDownPort()
             {
-                backChannel.Close();
+            }
+
+            public void SetWorking(bool isWorking)
+            {
+                if (!isWorking)
+                    Scanned.Set();
             }
         }
 
         [Fact]
-        public void APortWithNoGatewayGivesRepeaterOrDisabled()
+        public void OpeningAPortThatCannotBeOpenedLeavesItDisabled()
         {
-            gateway.Answering = false;
-            // no answer: REPEATER
-            Assert.Null(Probe(gateway.PortName));
-            // the open throws: DISABLED
-            Assert.ThrowsAny<Exception>(() => Probe(gateway.PortName + "-gone"));
+            SerialConnection connection = new SerialConnection { Port = gateway.PortName + "-gone" };
+            connection.OpenCommand.Execute(null);
+            Assert.Equal(ConnectionState.DISABLED, connection.State);
+            Assert.False(connection.IsConnected);
+            Assert.ThrowsAny<Exception>(() => connection.Open(false));
+        }
+
+        [Fact]
+        public void F5ProbesAndOpensTheSelectedGatewayAndF6ClosesIt()
+        {
+            IUnityContainer container = Bootstrapper.CreateContainer();
+            new KernelModule(container).Initialize();
+            ConnectionsView view = new ConnectionsView();
+            container.RegisterInstance<IConnectionsView>(view);
+            container.RegisterType<IConnectionsPresentationModel, ConnectionsPresentationModel>();
+            ConnectionsPresentationModel bar = (ConnectionsPresentationModel)container.Resolve<IConnectionsPresentationModel>();
+            // the first scan, of this machine's ports, may choose a selection: it ends first
+            Assert.True(view.Scanned.Wait(30000));
+            gateway.AppVersion = new byte[] { 2, 11, 1, 0 };
+            gateway.ChipID = 0x0180ABCD;
+            gateway.AppDescription = "GATEWAYCTRL";
+            SerialConnection connection = new SerialConnection { Port = gateway.PortName, Service = (CommunicationService)container.Resolve<ICommunicationService>() };
+            bar.SelectedConnection = connection;
+            KeyPressedEvent keys = container.Resolve<IEventAggregator>().GetEvent<KeyPressedEvent>();
+
+            keys.Publish("F5");
+            Assert.Equal(new[] { "GATEWAYCTRL", "2.11.1.0", " ID: 0180ABCD" }, new[] { connection.AppName, connection.AppVersion, connection.ChipID });
+            Assert.Equal(ConnectionState.GATEWAY, connection.State);
+            Assert.True(connection.IsConnected);
+            keys.Publish("F6");
+            Assert.False(connection.IsConnected);
         }
     }
 }

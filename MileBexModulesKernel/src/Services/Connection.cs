@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.IO;
 using System.Windows.Input;
 using Microsoft.Practices.Composite.Presentation.Commands;
 
@@ -23,7 +24,7 @@ namespace MileBex.Modules.Kernel.Services
 
         protected Connection()
         {
-            OpenCommand = new DelegateCommand<object>(p => Open(true));
+            OpenCommand = new DelegateCommand<object>(p => OpenActive());
             CloseCommand = new DelegateCommand<object>(p => Close());
         }
 
@@ -97,6 +98,21 @@ namespace MileBex.Modules.Kernel.Services
         public abstract void Open(bool active);
 
         public abstract void Close();
+
+        /// <summary>
+        /// A port that cannot be opened (in use or gone) is marked DISABLED, as the probe marks it.
+        /// </summary>
+        private void OpenActive()
+        {
+            try
+            {
+                Open(true);
+            }
+            catch (Exception e) when (e is UnauthorizedAccessException || e is IOException)
+            {
+                State = ConnectionState.DISABLED;
+            }
+        }
 
         protected void OnPropertyChanged(string propertyName)
         {
