@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
@@ -11,6 +12,7 @@ using MileBex.Modules.Kernel.Events;
 using MileBex.Modules.Kernel.Operations;
 using MileBex.Modules.Kernel.Protocol;
 using MileBex.Modules.Kernel.Services;
+using MileBex.Modules.Telegrams.Converters;
 using MileBex.Modules.Telegrams.Models;
 using MileBex.Modules.Telegrams.TelegramGateway;
 using MileBex.Modules.Telegrams.TelegramLog.Filters;
@@ -26,13 +28,15 @@ namespace MileBex.Tests
     public class TelegramsTests : IDisposable
     {
         private readonly Gateway gateway = new Gateway();
+        private readonly IUnityContainer container;
         private readonly IEventAggregator events;
         private readonly CommunicationService service;
         private readonly SerialConnection connection;
 
         public TelegramsTests()
         {
-            IUnityContainer container = Bootstrapper.CreateContainer();
+            SynchronizationContext.SetSynchronizationContext(null);
+            container = Bootstrapper.CreateContainer();
             new KernelModule(container).Initialize();
             events = container.Resolve<IEventAggregator>();
             service = (CommunicationService)container.Resolve<ICommunicationService>();
@@ -78,15 +82,76 @@ namespace MileBex.Tests
             Assert.Equal(passes, filter.Predicate(new Telegram { Choice = (byte)choice }));
         }
 
-        [Theory]
-        [InlineData(EventDirection.Outgoing, true)]
-        [InlineData(EventDirection.OutgoingDiscarded, true)]
-        [InlineData(EventDirection.Incoming, false)]
-        public void DirectionFilterKeepsTheTickedDirections(EventDirection direction, bool passes)
+        /// <summary>
+        /// The telegram log's rows as its view makes them when the kernel's log takes in a
+        /// telegram: whether the filter keeps it, and its text.
+        /// </summary>
+        private BlockingCollection<Tuple<bool, string>> Rows(IFilterProvider filter)
+        {
+            BlockingCollection<Tuple<bool, string>> rows = new BlockingCollection<Tuple<bool, string>>();
+            EventDecoderConverter decoder = new EventDecoderConverter();
+            container.Resolve<ITelegramService>().GetEventLog().CollectionChanged += (sender, e) =>
+            {
+                foreach (Telegram telegram in e.NewItems.OfType<Telegram>())
+                    rows.Add(Tuple.Create(filter.Predicate(telegram), (string)decoder.Convert(telegram, null, null, null)));
+            };
+            return rows;
+        }
+
+        private static readonly byte[] Rocker = { 0xF6, 0x30, 0, 0, 0, 1, 0x30 };
+
+        [Fact]
+        public void IncomingOnlyKeepsTheTelegramsReceivedAndNotThoseSent()
         {
             DirectionFilter filter = new DirectionFilter();
-            Tick(filter, i => i.Value == 0 || i.Value == 2);
-            Assert.Equal(passes, filter.Predicate(new Telegram { EventDirection = direction }));
+            Tick(filter, i => i.Value == 3);
+            BlockingCollection<Tuple<bool, string>> rows = Rows(filter);
+
+            gateway.Send(1, Rocker);
+            Tuple<bool, string> received;
+            Assert.True(rows.TryTake(out received, 5000));
+            Assert.True(received.Item1);
+            service.Write(new Telegram { Choice = 0xF6, Data = new byte[] { 0x30 }, ID = 2 });
+            Assert.False(rows.Take().Item1);
+        }
+
+        [Fact]
+        public void ASendTheGatewayDoesNotConfirmIsLoggedAndFilteredAsDiscarded()
+        {
+            DirectionFilter filter = new DirectionFilter();
+            Tick(filter, i => i.Value == 2);
+            BlockingCollection<Tuple<bool, string>> rows = Rows(filter);
+            gateway.Answering = false;
+
+            service.Write(new Telegram { Choice = 0xF6, Data = new byte[] { 0x30 }, ID = 2 });
+            Tuple<bool, string> sent = rows.Take();
+            Assert.True(sent.Item1);
+            Assert.Contains(" OutgoingDiscarded RORG F6", sent.Item2);
+        }
+
+        [Fact]
+        public void TheRegExFilterKeepsWhatTheTypedPatternMatchesAndAnInvalidOneKeepsAll()
+        {
+            RegExFilter filter = new RegExFilter();
+            List<FilterItem> items = filter.GetItems().ToList();
+            items[0].IsSelected = true;
+            items[0].Text = "RORG F6";
+            Assert.True(filter.SetFilter(items));
+            BlockingCollection<Tuple<bool, string>> rows = Rows(filter);
+            Tuple<bool, string> row;
+
+            gateway.Send(1, Rocker);
+            Assert.True(rows.TryTake(out row, 5000));
+            Assert.True(row.Item1);
+            gateway.Send(1, new byte[] { 0xD5, 0x08, 0, 0, 0, 1, 0 });
+            Assert.True(rows.TryTake(out row, 5000));
+            Assert.False(row.Item1);
+
+            items[0].Text = "RORG [";
+            Assert.False(filter.SetFilter(items));
+            gateway.Send(1, new byte[] { 0xD5, 0x08, 0, 0, 0, 1, 0 });
+            Assert.True(rows.TryTake(out row, 5000));
+            Assert.True(row.Item1);
         }
 
         [Theory]

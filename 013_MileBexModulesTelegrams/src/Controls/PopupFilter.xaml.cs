@@ -71,6 +71,7 @@ namespace MileBex.Modules.Telegrams.Controls
         private void OnItemsSourceChanged(DependencyPropertyChangedEventArgs e)
         {
             // The list shows the same sequence that UpdateBindingSources later walks.
+            this.lst.ItemTemplate = (DataTemplate)this.Resources[FilterProvider is RegExFilter ? "RegExTemplate" : "CheckListTemplate"];
             this.lst.ItemsSource = (IEnumerable)e.NewValue;
         }
 
@@ -102,7 +103,7 @@ namespace MileBex.Modules.Telegrams.Controls
                     FindVisualChild<ContentPresenter>(listBoxItem);
 
                 var myDataTemplate =
-                    (DataTemplate)this.Resources["CheckListTemplate"];
+                    this.lst.ItemTemplate;
 
                 // The template's named parts are looked up through the ContentPresenter that
                 // applied the template, not through the ListBoxItem.

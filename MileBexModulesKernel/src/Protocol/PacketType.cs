@@ -24,13 +24,14 @@ namespace MileBex.Modules.Kernel.Protocol
 
     /// <summary>
     /// Whether an event came from the gateway or was sent to it; a sent event the gateway did not
-    /// confirm is OutgoingDiscarded.
+    /// confirm is OutgoingDiscarded. The values are those the telegram log's direction filter
+    /// compares.
     /// </summary>
     public enum EventDirection : byte
     {
         Outgoing = 0,
-        Incoming = 1,
-        OutgoingDiscarded = 2
+        OutgoingDiscarded = 2,
+        Incoming = 3
     }
 
     /// <summary>

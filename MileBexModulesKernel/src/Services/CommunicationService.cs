@@ -48,8 +48,8 @@ namespace MileBex.Modules.Kernel.Services
         }
 
         /// <summary>
-        /// A copy of the event is published as sent; it is marked OutgoingDiscarded when the
-        /// gateway does not answer RET_OK.
+        /// A copy of the event is published as sent once the gateway has answered; it is marked
+        /// OutgoingDiscarded when the gateway does not answer RET_OK.
         /// </summary>
         public DolphinEvent Write(DolphinEvent dolphinEvent)
         {
@@ -59,13 +59,10 @@ namespace MileBex.Modules.Kernel.Services
             DolphinEvent sent = (DolphinEvent)dolphinEvent.Clone();
             sent.Timestamp = DateTime.Now;
             sent.EventDirection = EventDirection.Outgoing;
-            eventAggregator.GetEvent<DolphinEventSendEvent>().Publish(sent);
             PacketESP3 response = connection.SendPacket(dolphinEvent.ToPacket());
             if (response == null || response.Length == 0 || response.Data[0] != (byte)ReturnType.RET_OK)
-            {
                 sent.EventDirection = EventDirection.OutgoingDiscarded;
-                sent.NotifyPropertyChanged("EventDirection");
-            }
+            eventAggregator.GetEvent<DolphinEventSendEvent>().Publish(sent);
             return response;
         }
 

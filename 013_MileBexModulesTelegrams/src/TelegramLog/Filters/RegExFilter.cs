@@ -36,9 +36,14 @@ namespace MileBex.Modules.Telegrams.TelegramLog.Filters
 		public bool SetFilter(IEnumerable<Models.FilterItem> items)
 		{
 			list.Clear();
-      // An invalid pattern makes the Regex constructor throw after the Clear, so the filter is
-      // left empty and passes everything.
-      list = items.Where(i => i.IsSelected).Select(i => new Regex(i.Text)).ToList();
+      // An invalid pattern leaves the filter empty after the Clear, so it passes everything.
+      try
+      {
+        list = items.Where(i => i.IsSelected).Select(i => new Regex(i.Text)).ToList();
+      }
+      catch (ArgumentException)
+      {
+      }
       return list.Count != 0;
 		}
 
