@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using GatewayStandIn;
 using Microsoft.Practices.Composite.Events;
 using Microsoft.Practices.Composite.Presentation.Events;
+using MileBex.Infrastructure.Converters;
 using MileBex.Modules.Kernel;
 using MileBex.Modules.Kernel.Events;
 using MileBex.Modules.Kernel.Operations;
@@ -181,15 +182,19 @@ namespace MileBex.Tests
         }
 
         [Fact]
-        public void SendTelegramOperationSendsItsTelegram()
+        public void SendTelegramOperationSendsTheDataTypedAsHex()
         {
+            // as the gateway view's Data box reads what is typed in it
+            HexBytesConverter hexBytes = new HexBytesConverter();
             SendTelegramOperation operation = Make<SendTelegramOperation>();
-            operation.TelegramToSend = new Telegram { Choice = 0xD5, Data = new byte[] { 0x08 }, ID = 0xFF800002 };
+            operation.TelegramToSend = new Telegram { Choice = 0xA5, ID = 0xFF800002 };
+            operation.TelegramToSend.Data = (byte[])hexBytes.ConvertBack("08 1f 00 80", typeof(byte[]), null, null);
+            Assert.ThrowsAny<FormatException>(() => hexBytes.ConvertBack("08 1G", typeof(byte[]), null, null));
 
             Assert.True(operation.Execute());
             Packet packet = gateway.Received.Single();
             Assert.Equal(1, packet.Type);
-            Assert.Equal(new byte[] { 0xD5, 0x08, 0xFF, 0x80, 0x00, 0x02, 0x00 }, packet.Data);
+            Assert.Equal(new byte[] { 0xA5, 0x08, 0x1F, 0x00, 0x80, 0xFF, 0x80, 0x00, 0x02, 0x00 }, packet.Data);
         }
 
         [Theory]
