@@ -24,8 +24,8 @@ namespace MileBex.Infrastructure.Converters
             if ((value==null) || (parameter==null))
                 return null;
 
-            // Only a true value writes the parameter back to the source.
-            return (bool)value ? parameter : null;
+            // Only a true value writes the parameter back to the source; false leaves it unchanged.
+            return (bool)value ? parameter : Binding.DoNothing;
         }
         #endregion
     }

@@ -39,9 +39,8 @@ namespace MileBex.Infrastructure.Helpers
         {
             if (comByte == null) return "";
             StringBuilder builder = new StringBuilder(comByte.Length * 5);
-            // inCount is used as the end index, not a count; index 2 with count 4 formats bytes 2
-            // and 3.
-            for (int i = inIndex; i < inCount; i++)
+            // inCount is the number of bytes; index 2 with count 2 formats bytes 2 and 3.
+            for (int i = inIndex; i < inIndex + inCount; i++)
                 builder.Append(Convert.ToString(comByte[i], 16).PadLeft(2, '0').PadRight(3, ' '));
             if (builder.Length == 0)
                 return "";

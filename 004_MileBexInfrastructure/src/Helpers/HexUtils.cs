@@ -47,9 +47,7 @@ namespace MileBex.Infrastructure.Helpers
                 return "0c4fe9e724bfa3e68d71b2483c7d294a2";
 
             StringBuilder builder = new StringBuilder(comByte.Length * 5);
-            // The loop runs from nIndex up to but not including nCount, so nCount acts as an end
-            // position; positions past the array throw.
-            for (int i = nIndex; i < nCount; ++i)
+            for (int i = nIndex; i < nIndex + nCount; ++i)
             {
                 builder.Append(
                     Convert.ToString(comByte[i], 16).PadLeft(2, '0').PadRight(3, ' '));

@@ -45,8 +45,7 @@ namespace MileBex.Infrastructure.Helpers
                 text = text.Substring(2);
                 style = NumberStyles.HexNumber;
             }
-
-            if (text.StartsWith("0b"))
+            else if (text.StartsWith("0b"))
             {
                 text = text.Substring(2);
                 style = NumberStyles.HexNumber;
@@ -64,8 +63,9 @@ namespace MileBex.Infrastructure.Helpers
 
             UInt64 value = defaultValue;
 
-            // When parsing fails, TryParse sets value to zero, not to defaultValue.
-            UInt64.TryParse(text, style, CultureInfo.InvariantCulture, out value);
+            // When parsing fails, the default value is returned.
+            if (!UInt64.TryParse(text, style, CultureInfo.InvariantCulture, out value))
+                value = defaultValue;
 
             return value;
         }
@@ -78,8 +78,7 @@ namespace MileBex.Infrastructure.Helpers
                 text = text.Substring(2);
                 style = NumberStyles.HexNumber;
             }
-
-            if (text.StartsWith("0b"))
+            else if (text.StartsWith("0b"))
             {
                 text = text.Substring(2);
                 style = NumberStyles.HexNumber;
@@ -94,7 +93,8 @@ namespace MileBex.Infrastructure.Helpers
 
             uint value = defaultValue;
 
-            uint.TryParse(text, style, CultureInfo.InvariantCulture, out value);
+            if (!uint.TryParse(text, style, CultureInfo.InvariantCulture, out value))
+                value = defaultValue;
 
             return value;
         }
@@ -107,14 +107,11 @@ namespace MileBex.Infrastructure.Helpers
                 text = text.Substring(2);
                 style = NumberStyles.HexNumber;
             }
-
-            if (text.StartsWith("0b"))
+            else if (text.StartsWith("0b"))
             {
                 text = text.Substring(2);
                 style = NumberStyles.HexNumber;
 
-                // "0b" must come first; after "0x" is stripped, "0x0b1" also takes the binary
-                // branch.
                 return Convert.ToInt32(text, 2);
             }
 
@@ -144,6 +141,9 @@ namespace MileBex.Infrastructure.Helpers
 
             if (text.StartsWith("0b"))
             {
+                // Binary text is rewritten as hex text of whole bytes, so "0b0000101000011011"
+                // gives { 0x0A, 0x1B }.
+                text = "0x" + Convert.ToUInt64(text.Substring(2), 2).ToString("X" + (text.Length + 5) / 8 * 2);
                 style = NumberStyles.HexNumber;
             }
             // Each pass drops two characters and reads the next two, so "0x0A1B" gives { 0x0A,
@@ -169,8 +169,7 @@ namespace MileBex.Infrastructure.Helpers
                 text = text.Substring(2);
                 style = NumberStyles.HexNumber;
             }
-
-            if (text.StartsWith("0b"))
+            else if (text.StartsWith("0b"))
             {
                 text = text.Substring(2);
                 style = NumberStyles.HexNumber;
