@@ -105,13 +105,12 @@ namespace MileBex.Modules.CertificationTool
             saveFileDialog1.DefaultExt = ".pdf";
 
             count = 1;
-            // The base name is taken before the dialog opens, so the numbered copies use the
-            // suggested name rather than the one the user typed.
-            fileNameOnly = Path.GetFileNameWithoutExtension(saveFileDialog1.FileName);
 
 
             userPressedOkay = saveFileDialog1.ShowDialog() == true;
-            // These are read after the dialog closes, so they reflect the path the user chose.
+            // These are read after the dialog closes, so they reflect the name and path the user
+            // chose.
+            fileNameOnly = Path.GetFileNameWithoutExtension(saveFileDialog1.FileName);
             extension = Path.GetExtension(saveFileDialog1.FileName);
             path = Path.GetDirectoryName(saveFileDialog1.FileName);
         }
@@ -195,9 +194,8 @@ namespace MileBex.Modules.CertificationTool
             float[] w = new float[] { 2f, 6f, 2f };//el tamaño de la tabla de los resultados x,x,x
             table.SetWidths(w);
 
-            // Any colspan of at least 3 spans the whole row; with an empty TestStatus the span is
-            // 1 and the header fills only the first cell.
-            celHeader.Colspan = TestStatus.Length + 1;
+            // The header spans all three columns, whatever the number of test cases.
+            celHeader.Colspan = 3;
             celHeader.HorizontalAlignment = 1; // 0=Left, 1=Centre, 2=Right
             table.AddCell(celHeader);
             table.AddCell("Test Case");

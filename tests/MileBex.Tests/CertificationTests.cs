@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using GatewayStandIn;
 using Microsoft.Practices.Composite.Events;
@@ -68,6 +69,31 @@ namespace MileBex.Tests
                 .Concat(model.TestCases.SelectMany(c => c.TestList).Select(t => t.Status))
                 .Concat(model.TestCases.SelectMany(c => c.TestList).SelectMany(t => t.StepList).Select(s => s.Status)),
                 status => Assert.Equal(TestStatus.NotExecuted, status));
+        }
+
+        [Fact]
+        public void TheReportsResultsHeaderSpansAllThreeColumnsForOneTestCase()
+        {
+            Load("<TestCase Name=\"A\"><Test Name=\"A1\">" + Step("s1") + "</Test></TestCase>");
+
+            var table = (iTextSharp.text.pdf.PdfPTable)typeof(MileBex.Modules.CertificationTool.ExportReport)
+                .GetMethod("CallTableResult", BindingFlags.NonPublic | BindingFlags.Static)
+                .Invoke(null, new object[] { model.TestCases, "Report", false });
+            Assert.Equal(3, table.Rows[0].GetCells()[0].Colspan);
+        }
+
+        [Fact]
+        public void OpeningTheTestDetailsKeepsTheSavedTesterDetails()
+        {
+            var settings = (System.Configuration.ApplicationSettingsBase)typeof(TestDetailsPresentationModel).Assembly
+                .GetType("MileBex.Modules.CertificationTool.Properties.Settings").GetProperty("Default").GetValue(null);
+            settings["NameoftheTester"] = "Ada";
+            settings.Save();
+
+            new TestDetailsPresentationModel();
+            settings.Reload();
+            Assert.Equal("Ada", settings["NameoftheTester"]);
+            settings.Reset();
         }
 
         [Fact]

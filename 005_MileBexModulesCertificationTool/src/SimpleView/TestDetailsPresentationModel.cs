@@ -26,9 +26,9 @@ namespace MileBex.Modules.CertificationTool.SimpleView
         public static string mode;
         public TestDetailsPresentationModel()
         {
-            // Reset restores the default settings. The static User already holds the values loaded
-            // earlier, so those values survive the reset.
-            Settings.Default.Reset();
+            // Reload reads the persisted settings again; the static User already holds the values
+            // loaded earlier.
+            Settings.Default.Reload();
             TestRun = new DelegateCommand<Object>(Test);
             CertificationRun = new DelegateCommand<Object>(Certification);
             Cancel = new DelegateCommand<Object>(CancelSelection);
@@ -46,7 +46,7 @@ namespace MileBex.Modules.CertificationTool.SimpleView
 
         /// <summary>
         /// Stores the chosen mode in the static field so other code can read it after the dialog
-        /// closes. Settings are copied from User only after the window closes.
+        /// closes. Settings are copied from User and saved only after the window closes.
         /// </summary>
         private void TestSpec(Object obj, string Mode)
         {
@@ -60,6 +60,7 @@ namespace MileBex.Modules.CertificationTool.SimpleView
             Settings.Default.CompanyName = User.CompanyName;
             Settings.Default.DeviceName = User.DeviceName;
             Settings.Default.DeviceVersion = User.DeviceVersion;
+            Settings.Default.Save();
         }
 
         private void CancelSelection(Object obj)

@@ -27,9 +27,8 @@ namespace MileBex.Modules.CertificationTool.Resources.CustomMessageBox
 
         /// <summary>
         /// Closes the dialog, then opens the default mail client with a prefilled subject and body.
-        /// %0D%0A is an encoded line break inside the mailto URI. The text is concatenated without
-        /// URI escaping, so characters such as &amp; or # in the message or the stack change the
-        /// URI.
+        /// %0D%0A is an encoded line break inside the mailto URI. The message and the stack are
+        /// escaped, so characters such as &amp; or # in them stay in the body.
         /// </summary>
         private void Report(Object obj)
         {
@@ -38,12 +37,12 @@ namespace MileBex.Modules.CertificationTool.Resources.CustomMessageBox
 
             // When no stack text is set, the body holds only the message and the feedback text.
             if (String.IsNullOrEmpty(stack))
-                Body = LabelValue + ".%0D%0A" + text1;
+                Body = Uri.EscapeDataString(LabelValue) + ".%0D%0A" + text1;
             else
-                Body = LabelValue + "%0D%0AException: " + stack + "%0D%0A" + text1;
+                Body = Uri.EscapeDataString(LabelValue) + "%0D%0AException: " + Uri.EscapeDataString(stack) + "%0D%0A" + text1;
 
             string url = "mailto:" + EMailTo + "?subject=" + Subject + "&body=" + Body;
-            System.Diagnostics.Process.Start(url);
+            System.Diagnostics.Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
         }
 
         public string LabelValue {
