@@ -66,6 +66,10 @@ namespace MileBex.Tests
             ConnectionsPresentationModel bar = (ConnectionsPresentationModel)container.Resolve<IConnectionsPresentationModel>();
             // the first scan, of this machine's ports, may choose a selection: it ends first
             Assert.True(view.Scanned.Wait(30000));
+            // the bar's buttons do nothing while no connection is selected
+            bar.SelectedConnection = null;
+            bar.OpenCommand.Execute(null);
+            bar.CloseCommand.Execute(null);
             gateway.AppVersion = new byte[] { 2, 11, 1, 0 };
             gateway.ChipID = 0x0180ABCD;
             gateway.AppDescription = "GATEWAYCTRL";

@@ -118,6 +118,8 @@ namespace MileBex.Modules.Communication.Connections
         /// </summary>
         private void OnOpenExecuted(string parameter)
         {
+            if (SelectedConnection == null) return;
+
             if (!SelectedConnection.IsConnected)
             {
                 SelectedConnection.IsWarning = false;
@@ -170,6 +172,8 @@ namespace MileBex.Modules.Communication.Connections
         /// </summary>
         private void OnCloseExecuted(string parameter)
         {
+            if (SelectedConnection == null) return;
+
             if (SelectedConnection.IsConnected)
             {
                 SelectedConnection.IsWarning = false;
@@ -336,7 +340,7 @@ namespace MileBex.Modules.Communication.Connections
 
         /// <summary>
         /// Sends two fixed command packets over a separate channel on the same port; their replies
-        /// are not used. A failed open returns silently.
+        /// are not used. A failed open returns silently, and a failed send still closes the channel.
         /// </summary>
         private void ApplyUSB300Patch(SerialConnection connection)
         {
@@ -358,8 +362,14 @@ namespace MileBex.Modules.Communication.Connections
                 return;
             }
 
-            response = backChannel.SendPacket(new PacketESP3(PacketType.CommonCommand, new byte[] { 16, 1 }, null));
-            response = backChannel.SendPacket(new PacketESP3(PacketType.SmartAckCommand, new byte[] { 8, 0 }, null));
+            try
+            {
+                response = backChannel.SendPacket(new PacketESP3(PacketType.CommonCommand, new byte[] { 16, 1 }, null));
+                response = backChannel.SendPacket(new PacketESP3(PacketType.SmartAckCommand, new byte[] { 8, 0 }, null));
+            }
+            catch (Exception) // ignore errors
+            {
+            }
 
             backChannel.Close();
         }

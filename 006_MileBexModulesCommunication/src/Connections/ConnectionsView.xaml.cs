@@ -66,6 +66,7 @@ namespace MileBex.Modules.Communication.Connections
             }
             else
             {
+                timer.Stop();
                 WarningTooltip.IsOpen = false;
             }
         }
@@ -73,11 +74,11 @@ namespace MileBex.Modules.Communication.Connections
         private void ComboBox_DropDownOpened(object sender, EventArgs e)
         {
             ComboBox comboBox = sender as ComboBox;
-            // The selection is restored by position after the scan is requested, so it points at
-            // whatever entry now sits there.
-            int index = comboBox.SelectedIndex;
+            // The selection is restored by item after the scan is requested, so it stays on the
+            // same port wherever that now sits.
+            object item = comboBox.SelectedItem;
             _model.UpdateCommand.Execute(null);
-            comboBox.SelectedIndex = index;
+            comboBox.SelectedItem = item;
         }
 
         public void DropDownPort()

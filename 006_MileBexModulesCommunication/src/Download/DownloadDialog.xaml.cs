@@ -85,9 +85,9 @@ namespace MileBex.Modules.Communication.Download
             // These patterns must match the tool's output text exactly, spelling and spacing
             // included. The frequency must be exactly three digits.
             Regex RegFreq = new Regex(@"Modul frequency   : ([0-9][0-9][0-9])");
-            // The hex digits are only captured if they are decimal characters, then parsed as hex:
-            // "30" becomes 48 (TCM300), "20" becomes 32 (STM310HW).
-            Regex RegType = new Regex(@"Modul type        : 0x([0-9]*)");
+            // The hex digits are captured and parsed as hex: "30" becomes 48 (TCM300), "0F"
+            // becomes 15 (ASC300).
+            Regex RegType = new Regex(@"Modul type        : 0x([0-9A-Fa-f]*)");
             Regex RegStep = new Regex(@"Stepcode          : 0x([A-Z]*)");
             Regex RegError = new Regex(@"(.*FAILED.*)");
 
@@ -124,6 +124,7 @@ namespace MileBex.Modules.Communication.Download
             int typeint = -1;
             if (!Int32.TryParse(_type, System.Globalization.NumberStyles.HexNumber, null, out typeint))
             {
+                typeint = -1;
             }
             _type = "";
             // An id missing from TypeID sets _type to null, so no image branch below matches.
@@ -208,7 +209,7 @@ namespace MileBex.Modules.Communication.Download
             // The class accepts '[', digits and dots, so fractional values such as "868.3" are
             // captured.
             Regex RegFreq = new Regex(@"Module frequency   : ([[0-9.]+)");
-            Regex RegType = new Regex(@"Module type        : 0x([0-9]*)");
+            Regex RegType = new Regex(@"Module type        : 0x([0-9A-Fa-f]*)");
             Regex RegStep = new Regex(@"Module stepcode    : 0x([A-Z]*)");
             Regex RegError = new Regex(@"(.*FAILED.*)");
 
@@ -232,7 +233,10 @@ namespace MileBex.Modules.Communication.Download
             // -2 is checked before the general failure test, so the caller can fall back to the
             // older tool instead of getting an exception.
             if (osqlProcess.ExitCode == -2)
+            {
+                osqlProcess.Close();
                 return -2;
+            }
 
                 if (osqlProcess.ExitCode != 0)
             {
@@ -248,6 +252,7 @@ namespace MileBex.Modules.Communication.Download
             int typeint = -1;
             if (!Int32.TryParse(_type, System.Globalization.NumberStyles.HexNumber, null, out typeint))
             {
+                typeint = -1;
             }
             _type = "";
             TypeID.TryGetValue(typeint, out _type);
@@ -277,9 +282,9 @@ namespace MileBex.Modules.Communication.Download
                 TCM320Img.Visibility = Visibility.Visible;
             }
 
-            // The format arguments have no placeholders, so the pattern is always "*-erp2". Every
-            // "*-erp2.xml" in FirmwareV4 is listed, whatever the type, frequency or step.
-            string sFileExp = string.Format(@"*-erp2", _type, _freq, _step, _freq == "902" ? @"-fsk" : @"");
+            // Example: TCM400 at 868 with step DA gives "*TCM400-868mhz-*-DA-erp2", so only the
+            // packages for this type, frequency and step are listed.
+            string sFileExp = string.Format(@"*{0}-{1}mhz-*-{2}{3}-erp2", _type, _freq, _step, _freq == "902" ? @"-fsk" : @"");
           
             UpdateFileList("FirmwareV4", sFileExp);   
             return 0;
@@ -505,7 +510,7 @@ namespace MileBex.Modules.Communication.Download
             {
                 // The URI is opened by its shell handler. Failures are ignored, and marking the
                 // event handled stops the window from navigating itself.
-                System.Diagnostics.Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri));
+                System.Diagnostics.Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri) { UseShellExecute = true });
             }
             catch (Exception)
             {
