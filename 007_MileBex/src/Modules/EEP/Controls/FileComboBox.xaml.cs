@@ -47,7 +47,7 @@ namespace MileBex.Modules.EEP.Controls
 		{
 			try
 			{
-				FileInfo[] files = new DirectoryInfo(this.Path).GetFiles("");
+				FileInfo[] files = new DirectoryInfo(this.Path).GetFiles();
 				// The selection is captured before ItemsSource changes so it can be reapplied.
 				object selectedValue = base.SelectedValue;
 				this.FileList = new ObservableCollection<FileInfo>();

@@ -169,12 +169,12 @@ namespace MileBex.Modules.EEP.Services
                         var refNode = xmlType.Element(EmbeddedStrings.ReadEmbeddedString(1547));
                         if (refNode != null)
                         {
-                            // literal is null when the referenced profile is not found yet, so the
-                            // loop over its children would throw. The referenced children are
-                            // shared, not copied.
+                            // literal is null when the referenced profile is not found yet; the type
+                            // then gets no children. The referenced children are shared, not copied.
                             var literal = ParseLiterals(refNode);
                             // Unterelemente gleich anhängen
-                            foreach (GenericItem subItem in literal.Children) type.Children.Add(subItem);
+                            if (literal != null)
+                                foreach (GenericItem subItem in literal.Children) type.Children.Add(subItem);
                             continue;
                         }
 
@@ -237,11 +237,11 @@ namespace MileBex.Modules.EEP.Services
                     if (item is NumericItem)
                     {
                         item.scaleMin = 0;
-                        // The default scale and range is 0..2^size. For example, size 8 gives 256,
-                        // while the enum case and ParseBIT use 2^size - 1 = 255.
-                        item.scaleMax = (long)Math.Pow(2, item.size);
+                        // The default scale and range is 0..2^size - 1, as in the enum case and
+                        // ParseBIT. For example, size 8 gives 255.
+                        item.scaleMax = (long)Math.Pow(2, item.size) - 1;
                         ((NumericItem)item).rangeMin = 0;
-                        ((NumericItem)item).rangeMax = (long)Math.Pow(2, item.size);
+                        ((NumericItem)item).rangeMax = (long)Math.Pow(2, item.size) - 1;
                     }
                 }
 
@@ -282,7 +282,7 @@ namespace MileBex.Modules.EEP.Services
                     else
                     {
                         item.scaleMin = 0;
-                        item.scaleMax = (long)Math.Pow(2, item.size);
+                        item.scaleMax = (long)Math.Pow(2, item.size) - 1;
                     }
                 }
 
@@ -297,7 +297,7 @@ namespace MileBex.Modules.EEP.Services
                     else
                     {
                         ((NumericItem)item).rangeMin = 0;
-                        ((NumericItem)item).rangeMax = (long)Math.Pow(2, item.size);
+                        ((NumericItem)item).rangeMax = (long)Math.Pow(2, item.size) - 1;
                     }
                 }
 

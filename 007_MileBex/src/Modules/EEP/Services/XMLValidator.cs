@@ -32,12 +32,17 @@ namespace MileBex.Modules.EEP.Services
             // create the XML document reader with the settings
             XmlReader XMLDoc = XmlReader.Create(strXMLDoc, settings);
             
-            // process the whole document
-            while (XMLDoc.Read());
-           
-            // clean up the reader
-            XMLDoc.Close();
-            XMLDoc = null;
+            try
+            {
+                // process the whole document
+                while (XMLDoc.Read());
+            }
+            finally
+            {
+                // clean up the reader, also when reading throws
+                XMLDoc.Close();
+                XMLDoc = null;
+            }
 
             // check for failed validation
             if (validationErrors > 0)
