@@ -1,9 +1,17 @@
 using System;
 using System.Linq;
+using System.Threading;
+using Microsoft.Practices.Composite.Events;
+using MileBex.Modules.GP.GPViewer;
 using MileBex.Modules.GP.Services;
+using MileBex.Modules.Kernel;
+using MileBex.Modules.Kernel.Events;
 using MileBex.Modules.Kernel.Network;
 using MileBex.Modules.Kernel.Protocol;
 using MileBex.Modules.Kernel.Protocol.GPChannel;
+using MileBex.Modules.Kernel.Services;
+using Unity;
+using Unity.Lifetime;
 using Xunit;
 
 namespace MileBex.Tests
@@ -76,6 +84,52 @@ namespace MileBex.Tests
             Assert.Equal(9, profile.Profile.Children[2].offset);
             Assert.False(profile.Profile.Children[0].HasNewValue);
             Assert.Same(profile.Profile.Children[2], Assert.Single(profile.Items));
+        }
+
+        [Fact]
+        public void AnEnumValueWithNoEntryGivesItsRawNumberAfterALabelledOne()
+        {
+            var item = new EnumItem { offset = 0, size = 8 };
+            item.Children.Add(new EnumValueItem { min = 1, max = 1, Name = "One" });
+            Assert.Equal("One", service.InterpretData(item, new byte[] { 1 }, new byte[1], true, DateTime.Now));
+            Assert.Equal(2L, service.InterpretData(item, new byte[] { 2 }, new byte[1], true, DateTime.Now));
+        }
+
+        [Fact]
+        public void TheDownAndAlarmFlagsNameTheirClearedValue()
+        {
+            Assert.Equal(new[] { "No Change", "Down" }, new[] { ChannelTable.GetFlagVal0(0x05), ChannelTable.GetFlagVal1(0x05) });
+            Assert.Equal(new[] { "No Alarm", "Alarm" }, new[] { ChannelTable.GetFlagVal0(0x06), ChannelTable.GetFlagVal1(0x06) });
+        }
+
+        private class NoGPView : IGPView
+        {
+            public void SetModel(IGPViewPresentationModel model) { }
+        }
+
+        [Fact]
+        public void DeselectingTheNodeDropsItsProfileSoOtherDevicesTelegramsAndClearLeaveIt()
+        {
+            // the model subscribes on the UI thread: with no context there, it is called in order
+            SynchronizationContext.SetSynchronizationContext(null);
+            IUnityContainer container = Bootstrapper.CreateContainer();
+            new KernelModule(container).Initialize();
+            container.RegisterType<IGPXMLService, GPXMLService>(new ContainerControlledLifetimeManager());
+            container.RegisterInstance<IGPView>(new NoGPView());
+            var model = container.Resolve<GPViewPresentationModel>();
+            IEventAggregator events = container.Resolve<IEventAggregator>();
+            NetworkNode learned = container.Resolve<INetworkNodesService>().GetNetworkNode(node.ID, true);
+            container.Resolve<IGPXMLService>().InterpretTeachInMsg(TeachIn, learned);
+            GPProfile profile = learned.GetExtension<GPProfile>();
+
+            events.GetEvent<NetworkNodeSelectedEvent>().Publish(learned);
+            Assert.Same(profile, model.SelectedProfile);
+            events.GetEvent<NetworkNodeSelectedEvent>().Publish(null);
+            Assert.Null(model.SelectedProfile);
+            events.GetEvent<DolphinEventReceivedEvent>().Publish(new Telegram { Choice = ERP2.Explorative, ID = 0x0A0B0C0D, Data = Bits(0x80, 8, 1, 1, 2, 3) });
+            Assert.Empty(profile.Profile.Children[0].ValueList);
+            model.GPCommand.Execute("clearProfile");
+            Assert.Same(profile, learned.GetExtension<GPProfile>());
         }
 
         [Fact]

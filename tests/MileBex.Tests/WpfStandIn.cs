@@ -11,9 +11,10 @@ namespace MileBex.Tests
     /// <summary>
     /// WPF does not load here, but a few of the program's classes that the tests reach name WPF
     /// types: the GP teach-in parser creates a converter (IValueConverter), RecomInfo overrides a
-    /// Brush property, the connections bar keeps a Visibility. In-memory PresentationFramework and
-    /// PresentationCore assemblies hold only those types, empty; they are handed out when the real
-    /// ones are not found, before any test runs.
+    /// Brush property, the connections bar keeps a Visibility, the GP view model a log view
+    /// (ICollectionView). In-memory PresentationFramework, PresentationCore and WindowsBase
+    /// assemblies hold only those types, empty; they are handed out when the real ones are not
+    /// found, before any test runs.
     /// </summary>
     internal static class WpfStandIn
     {
@@ -34,8 +35,18 @@ namespace MileBex.Tests
                 module.DefineType("System.Windows.Media.Brush", TypeAttributes.Public | TypeAttributes.Abstract).CreateType();
                 module.DefineEnum("System.Windows.Visibility", TypeAttributes.Public, typeof(int)).CreateType();
             });
+            var windowsBase = Build("WindowsBase", module =>
+            {
+                var view = module.DefineType("System.ComponentModel.ICollectionView",
+                    TypeAttributes.Public | TypeAttributes.Interface | TypeAttributes.Abstract, null, new[] { typeof(System.Collections.IEnumerable) });
+                foreach (var name in new[] { "MoveCurrentToLast", "MoveCurrentToPrevious", "MoveCurrentToNext", "get_CurrentItem" })
+                    view.DefineMethod(name, MethodAttributes.Public | MethodAttributes.Abstract | MethodAttributes.Virtual | MethodAttributes.HideBySig | MethodAttributes.NewSlot,
+                        name.StartsWith("get_") ? typeof(object) : typeof(bool), Type.EmptyTypes);
+                view.CreateType();
+            });
             AssemblyLoadContext.Default.Resolving += (context, name) =>
-                name.Name == "PresentationFramework" ? framework.Value : name.Name == "PresentationCore" ? core.Value : null;
+                name.Name == "PresentationFramework" ? framework.Value : name.Name == "PresentationCore" ? core.Value
+                : name.Name == "WindowsBase" ? windowsBase.Value : null;
         }
 
         private static Lazy<Assembly> Build(string name, Action<ModuleBuilder> defineTypes)
@@ -45,7 +56,9 @@ namespace MileBex.Tests
             var image = new MemoryStream();
             assembly.Save(image);
             image.Position = 0;
-            return new Lazy<Assembly>(() => AssemblyLoadContext.Default.LoadFromStream(image));
+            // Loaded in a context of its own: the framework's WindowsBase facade already holds
+            // that name in the default one.
+            return new Lazy<Assembly>(() => new AssemblyLoadContext(name).LoadFromStream(image));
         }
     }
 }

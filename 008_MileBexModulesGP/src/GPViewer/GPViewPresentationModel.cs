@@ -320,11 +320,11 @@ namespace MileBex.Modules.GP.GPViewer
             if (SelectedNode != null)
                 ((NetworkComponent)SelectedNode).PropertyChanged -= SelectedNode_PropertyChanged;
 
-            // Assigns and tests in one step. With no node, the current profile is kept and the
-            // check that follows is never reached.
-            if ((SelectedNode = n) == null) return;
+            // With no node, the check that follows drops the current profile.
+            SelectedNode = n;
 
-            ((NetworkComponent)SelectedNode).PropertyChanged += SelectedNode_PropertyChanged;
+            if (SelectedNode != null)
+                ((NetworkComponent)SelectedNode).PropertyChanged += SelectedNode_PropertyChanged;
 
             if (node == null)
             {

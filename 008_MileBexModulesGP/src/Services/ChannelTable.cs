@@ -429,10 +429,10 @@ namespace MileBex.Modules.GP.Services
                     return "Night";
 
                 case 0x05:
-                    return "Down";
+                    return "No Change";
 
                 case 0x06:
-                    return "Manual";
+                    return "No Alarm";
 
                 case 0x07:
                     return "Cool";

@@ -119,6 +119,9 @@ namespace MileBex.Modules.GP.Services {
                 var val = item.GetValue(rawData, status) as long?;
                 if (!val.HasValue)
                     return null;
+                // The label of an earlier telegram is dropped, so a value that matches no entry
+                // shows as its raw number.
+                item.Value = null;
                 foreach (var i in item.Children) {
                     var enumVal = i as EnumValueItem;
                     if (enumVal != null) {
@@ -185,7 +188,7 @@ namespace MileBex.Modules.GP.Services {
                     idx = Convert.ToByte(BitVal.GetRawValue(offset, 6, t.Data));
                 }
                 catch (ArgumentOutOfRangeException) {
-                    return;
+                    break;
                 }
                 offset += 6;
                 // An index beyond the known channels ends the loop but still updates the item
