@@ -117,6 +117,16 @@ namespace MileBex.Tests
             Assert.Empty(info.LtListIn);
         }
 
+        [Fact]
+        public void ClearingTheLinkTableSelectionsLeavesNoLinkedParameters()
+        {
+            RecomInfo info = new RecomInfo { DeviceDescription = new DeviceDescriptionItem() };
+            info.SelectedIndexIn = -1;
+            info.SelectedIndexOut = -1;
+            Assert.Null(info.LinkedIn.LinkedParameters);
+            Assert.Null(info.LinkedOut.LinkedParameters);
+        }
+
         [Theory]
         [InlineData(GpResolutionTypeEnum.BIT_8, 0xABu, new byte[] { 0xAB })]
         [InlineData(GpResolutionTypeEnum.BIT_16, 0xABCDu, new byte[] { 0xAB, 0xCD })]
@@ -134,8 +144,11 @@ namespace MileBex.Tests
             Assert.Equal(value, read.Channel.RawValue);
         }
 
-        [Fact]
-        public void GetMetadataIsOKOnTheAnswerAndTimesOutWithoutOne()
+        /// <summary>
+        /// Runs a ReCom exchange with the device 0x01A2B3C4 through the gateway stand-in; the
+        /// connection is closed before the test ends, whatever its outcome.
+        /// </summary>
+        private static void OnTheGateway(Action<Gateway, RecomSend, RemoteManagementService> exchange)
         {
             SynchronizationContext.SetSynchronizationContext(null);
             EventAggregator aggregator = new EventAggregator();
@@ -144,25 +157,65 @@ namespace MileBex.Tests
             {
                 SerialConnection connection = new SerialConnection { Port = gateway.PortName, Service = service };
                 connection.OpenCommand.Execute(null);
-                RecomSend send = new RecomSend(aggregator);
+                try
+                {
+                    exchange(gateway, new RecomSend(aggregator), new RemoteManagementService(service));
+                }
+                finally
+                {
+                    connection.CloseCommand.Execute(null);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The device's answer counts once RecomSend's response checker takes it, within its
+        /// 1500 ms wait: it is sent then.
+        /// </summary>
+        private static void AnswerWhenAwaited(Gateway gateway, RecomSend send, RecomFunctionCode code, params byte[] data)
+        {
+            FieldInfo checker = typeof(RecomSend).GetField("responseChecker", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.True(SpinWait.SpinUntil(() => ((CheckResponse)checker.GetValue(send))(Answer(code, data)), 5000));
+            gateway.Send(7, new byte[] { (byte)((int)code >> 8), (byte)code, 0x07, 0xFF }.Concat(data).ToArray(),
+                new byte[] { 0xFF, 0xFF, 0xFF, 0xFF, 0x01, 0xA2, 0xB3, 0xC4, 0x40, 0 });
+        }
+
+        [Fact]
+        public void GetMetadataIsOKOnTheAnswerAndTimesOutWithoutOne()
+        {
+            OnTheGateway((gateway, send, reman) =>
+            {
                 RecomInfo info = new RecomInfo();
 
-                send.Exectue(info, "getMetadata", new RemoteManagementService(service), 0x01A2B3C4);
+                send.Exectue(info, "getMetadata", reman, 0x01A2B3C4);
                 Assert.True(SpinWait.SpinUntil(() => gateway.Received.Count > 0, 5000));
                 Packet request = gateway.Received[0];
                 Assert.Equal(new byte[] { 0x02, 0x10, 0x07, 0xFF }, request.Data);
                 Assert.Equal(new byte[] { 0x01, 0xA2, 0xB3, 0xC4 }, request.OptionalData.Take(4));
-                // the answer counts once RecomSend's response checker takes it, within its 1500 ms wait
-                FieldInfo checker = typeof(RecomSend).GetField("responseChecker", BindingFlags.NonPublic | BindingFlags.Instance);
-                Assert.True(SpinWait.SpinUntil(() => ((CheckResponse)checker.GetValue(send))(Answer(RecomFunctionCode.GET_METADATA_RESPONSE)), 5000));
-                gateway.Send(7, new byte[] { 0x08, 0x10, 0x07, 0xFF, 0xD0, 0, 0, 1, 3 }, new byte[] { 0xFF, 0xFF, 0xFF, 0xFF, 0x01, 0xA2, 0xB3, 0xC4, 0x40, 0 });
+                AnswerWhenAwaited(gateway, send, RecomFunctionCode.GET_METADATA_RESPONSE, 0xD0, 0, 0, 1, 3);
                 Assert.True(SpinWait.SpinUntil(() => info.Status == RecomStatus.OK, 3000));
 
-                send.Exectue(info, "getMetadata", new RemoteManagementService(service), 0x01A2B3C4);
+                send.Exectue(info, "getMetadata", reman, 0x01A2B3C4);
                 Assert.Equal(RecomStatus.BUSY, info.Status);
                 Assert.True(SpinWait.SpinUntil(() => info.Status == RecomStatus.TIMEOUT, 4000));
-                connection.CloseCommand.Execute(null);
-            }
+            });
+        }
+
+        [Fact]
+        public void ATableFetchTimesOutWhenALaterCheckedEntryGetsNoAnswer()
+        {
+            OnTheGateway((gateway, send, reman) =>
+            {
+                RecomInfo info = new RecomInfo();
+                info.LtListIn.Add(new LTDetails(0, 0, new EEPType(0, 0, 0), 0, true));
+                info.LtListIn.Add(new LTDetails(1, 0, new EEPType(0, 0, 0), 0, true));
+
+                send.Exectue(info, "getInboundTable", reman, 0x01A2B3C4);
+                AnswerWhenAwaited(gateway, send, RecomFunctionCode.GET_TABLE_RESPONSE, 0x00, 0, 0x01, 0x02, 0x03, 0x04, 0xA5, 0x02, 0x05, 7);
+                Assert.True(SpinWait.SpinUntil(() => info.Status != RecomStatus.BUSY, 8000));
+                Assert.Equal(RecomStatus.TIMEOUT, info.Status);
+                Assert.Equal(2, gateway.Received.Count(p => p.Type == 7));
+            });
         }
 
         /// <summary>

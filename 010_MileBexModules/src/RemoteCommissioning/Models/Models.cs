@@ -92,12 +92,13 @@ namespace MileBex.Modules.RemoteCommissioning.Models
         }
 
         /// <summary>
-        /// An index past the end of the outbound table yields an EEP of 0,0,0 rather than throwing,
-        /// so the lookup that follows finds a match only if the description lists that EEP.
+        /// An index past the end of the outbound table, or -1 for no selection, yields an EEP of
+        /// 0,0,0 rather than throwing, so the lookup that follows finds a match only if the
+        /// description lists that EEP.
         /// </summary>
         private EEPType getOutEEP(int RemoteLinkTableIndex)
         {
-            if (LtListOut.Count <= RemoteLinkTableIndex)
+            if (RemoteLinkTableIndex < 0 || LtListOut.Count <= RemoteLinkTableIndex)
             {
                 return new EEPType(0,0,0);
             }
@@ -105,11 +106,12 @@ namespace MileBex.Modules.RemoteCommissioning.Models
         }
 
         /// <summary>
-        /// Same bound rule as the outbound case: an index past the inbound table gives EEP 0,0,0.
+        /// Same bound rule as the outbound case: an index past the inbound table, or -1, gives EEP
+        /// 0,0,0.
         /// </summary>
         private EEPType getInEEP(int RemoteLinkTableIndex)
         {
-            if (LtListIn.Count <= RemoteLinkTableIndex)
+            if (RemoteLinkTableIndex < 0 || LtListIn.Count <= RemoteLinkTableIndex)
             {
                 return new EEPType(0,0,0);
             }

@@ -359,7 +359,10 @@ namespace MileBex.Modules.RemoteCommissioning.Services {
 						{ return x.FunctionCode == (uint) RecomFunctionCode.GET_TABLE_RESPONSE && x.Data[0] == (byte) recomDirection; }
 					);
 					if (WaitForTimeOut())
+					{
+						ReceivedAnswear = false;
 						return;
+					}
 					ReceivedAnswear = true;
 					isReceived = false;
 				}
@@ -423,7 +426,8 @@ namespace MileBex.Modules.RemoteCommissioning.Services {
 				return;
 			if(msg.SourceID != iid)
 				return;
-			isReceived = responseChecker(msg);
+			if (responseChecker(msg))
+				isReceived = true;
 		}
 		private bool WaitForAck(uint iid)
 		{

@@ -183,7 +183,7 @@ namespace MileBex.Modules.RemoteCommissioning.Services {
 			int index = reman.Data[1];
 			if(reman.Data[0] == 0x00 && SelectedRecomInfo.LtListIn.Count > index)
 				SelectedRecomInfo.LtListIn[index].GpTeachIn= Gp;
-			else if(SelectedRecomInfo.LtListOut.Count > index)
+			else if(reman.Data[0] != 0x00 && SelectedRecomInfo.LtListOut.Count > index)
 				SelectedRecomInfo.LtListOut[index].GpTeachIn = Gp;
 		}
 

@@ -169,10 +169,9 @@ namespace MileBex.Modules.RemoteManagement.Services
                         if (recomInfo != null)
                             recomInfo.FunctionList.Clear();
                         rm.AddMessage("QUERY FUNCTION ANSWER:");
-                        // Records are 4 bytes, but only the first two hold the function number. A
-                        // length that is not a multiple of 4 throws on the last record; the catch
-                        // below swallows the exception and keeps the lines already added.
-                        for (int i = 0; i < dArr.Length; i += 4)
+                        // Records are 4 bytes, but only the first two hold the function number, so
+                        // a last record with at least those two bytes is read too.
+                        for (int i = 0; i + 1 < dArr.Length; i += 4)
                         {
                             uint functionNumber = ((uint)dArr[i]) << 8 | (uint)dArr[i + 1];
                             if (recomInfo != null)
