@@ -49,6 +49,7 @@ namespace MileBex.Modules.Telegrams.Properties
         public static string RPSPhy_Data { get { return Get(); } }
         public static string RPSPhy_Data_Desc { get { return Get(); } }
         public static string Ppl1BSPhy_Data { get { return Get(); } }
+        public static string Ppl1BSPhy_Data_Desc { get { return Get(); } }
         public static string Ppl4BSPhy_Data { get { return Get(); } }
         public static string PPl4BSPhy_Desc { get { return Get(); } }
         public static string DPP_Data { get { return Get(); } }

@@ -31,10 +31,10 @@ namespace MileBex.Modules.Telegrams.TelegramGateway
                 dataTemplate = (presenter.TryFindResource(item.GetType().BaseType.Name) as DataTemplate);
             }
 
-            if (dataTemplate == null)  // Look for DataTemplate in the base-base class.
+            if (dataTemplate == null && item.GetType().BaseType.BaseType != null)  // Look for DataTemplate in the base-base class.
             {
-                // Lookup stops at the grandparent type; a template keyed on a deeper ancestor is
-                // never found, and the result may be null.
+                // Lookup stops at the grandparent type, if there is one; a template keyed on a
+                // deeper ancestor is never found, and the result may be null.
                 dataTemplate = (presenter.TryFindResource(item.GetType().BaseType.BaseType.Name) as DataTemplate);
             }
 

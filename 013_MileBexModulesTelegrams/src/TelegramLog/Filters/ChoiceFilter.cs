@@ -40,7 +40,7 @@ namespace MileBex.Modules.Telegrams.TelegramLog.Filters
             _items.Add(new FilterItem(0x32, Resources.Choice32, Resources.Choice32_Desc));
             _items.Add(new FilterItem(0x35, Resources.Choice35, Resources.Choice35_Desc));
             _items.Add(new FilterItem(0xB0, Resources.RPSPhy_Data, Resources.RPSPhy_Data_Desc));
-            _items.Add(new FilterItem(0xB1, Resources.Ppl1BSPhy_Data, Resources.Ppl1BSPhy_Data));
+            _items.Add(new FilterItem(0xB1, Resources.Ppl1BSPhy_Data, Resources.Ppl1BSPhy_Data_Desc));
             _items.Add(new FilterItem(0xB2, Resources.Ppl4BSPhy_Data, Resources.PPl4BSPhy_Desc));
             _items.Add(new FilterItem(0xB3, Resources.DPP_Data, Resources.DPP_Data_Desc));
             list = new List<byte>();
