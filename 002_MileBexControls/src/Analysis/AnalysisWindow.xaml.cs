@@ -143,9 +143,9 @@ namespace MileBex.Controls.Analysis
         avg = (avg * cnt + d) / (++cnt);
       }
 
-      // A tenth of |max|+|min|, so min -5 and max 15 give a step of 2. The step is 0 when all
-      // values are 0 and infinity when the list is empty.
-      Step = (Math.Abs(max) + Math.Abs(min)) / 10;
+      // A tenth of the spread, so min -5 and max 15 give a step of 2 and min 1000 and max 1010 a
+      // step of 1. The step is 0 when all values are equal and -infinity when the list is empty.
+      Step = (max - min) / 10;
       Histogram = new HistogramCollectionView<TimeValue>(this.diagramList);
       Histogram.Granularity = Step;
       Histogram.SetXMapping(o => o.Value);

@@ -43,11 +43,11 @@ namespace MileBex.Controls.HexEdit
             // Built before XAML properties are applied, so it starts from the default limits;
             // OnLoaded brings it in line with the final values.
             _HexString = new HexString(this.Text, MinByteCount, MaxByteCount);
-            DependencyPropertyDescriptor.FromProperty(HexTextBox.ByteCountProperty, typeof(HexTextBox)).AddValueChanged(this, delegate(object sender, EventArgs e)
+            ValueChangedHandlers.AddWhileLoaded(this, HexTextBox.ByteCountProperty, delegate(object sender, EventArgs e)
             {
                 ChangeLength(ByteCount);
             });
-            DependencyPropertyDescriptor.FromProperty(HexTextBox.MinByteCountProperty, typeof(HexTextBox)).AddValueChanged(this, delegate(object sender, EventArgs e)
+            ValueChangedHandlers.AddWhileLoaded(this, HexTextBox.MinByteCountProperty, delegate(object sender, EventArgs e)
             {
                 // During setup the limits may be set before ByteCount, so clamping here would use
                 // stale values.
@@ -61,7 +61,7 @@ namespace MileBex.Controls.HexEdit
                     if (_HexString.Length != ByteCount) _HexString.Length = ByteCount;
                 }
             });
-            DependencyPropertyDescriptor.FromProperty(HexTextBox.MaxByteCountProperty, typeof(HexTextBox)).AddValueChanged(this, delegate(object sender, EventArgs e)
+            ValueChangedHandlers.AddWhileLoaded(this, HexTextBox.MaxByteCountProperty, delegate(object sender, EventArgs e)
             {
                 if (_IsSetupPhase) return;
                 if (IsLengthChangeEnabled)

@@ -15,7 +15,18 @@ namespace MileBex.Controls.HexEdit
         private bool _NewTextIsOk = false;
         public IntegerBox() : base()
         {
+            DataObject.AddPastingHandler(this, PasteCommand);
+        }
 
+        /// <summary>
+        /// A paste does not pass the text-input events, so it is cancelled here unless the text
+        /// with the pasted text in place of the selection is still a valid number.
+        /// </summary>
+        private void PasteCommand(Object sender, DataObjectPastingEventArgs e)
+        {
+            String pastedText = e.DataObject.GetData(typeof(String)) as String;
+            if (pastedText == null || !IsValidNumber(Text.Remove(SelectionStart, SelectionLength).Insert(SelectionStart, pastedText)))
+                e.CancelCommand();
         }
         
 

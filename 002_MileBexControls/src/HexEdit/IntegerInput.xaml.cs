@@ -80,21 +80,19 @@ namespace MileBex.Controls.HexEdit
             // InitializeComponent must run first, because IntegerBoxRangeValidator is created by
             // the XAML.
             InitializeComponent();
-            System.ComponentModel.DependencyPropertyDescriptor.FromProperty(IntegerInput.MaximumProperty, typeof(IntegerInput)).AddValueChanged(this, delegate(object sender, EventArgs e)
+            ValueChangedHandlers.AddWhileLoaded(this, IntegerInput.MaximumProperty, delegate(object sender, EventArgs e)
             {
                 // The validator keeps its own copy of the limits, so every change is copied into
                 // it.
                 IntegerBoxRangeValidator.Max = Maximum;
-                // An empty or single-value range disables the control; it is never enabled again
-                // here, even if the range grows.
-                if (Minimum >= Maximum)
-                    this.IsEnabled = false;
+                // An empty or single-value range disables the control, and a range that grows
+                // again enables it.
+                this.IsEnabled = Minimum < Maximum;
             });
-            System.ComponentModel.DependencyPropertyDescriptor.FromProperty(IntegerInput.MinimumProperty, typeof(IntegerInput)).AddValueChanged(this, delegate(object sender, EventArgs e)
+            ValueChangedHandlers.AddWhileLoaded(this, IntegerInput.MinimumProperty, delegate(object sender, EventArgs e)
             {
                 IntegerBoxRangeValidator.Min = Minimum;
-                if (Minimum >= Maximum)
-                    this.IsEnabled = false;
+                this.IsEnabled = Minimum < Maximum;
             });
 
         }
