@@ -360,7 +360,7 @@ namespace MileBex.Modules.Statistics.Controls {
 				// give a bar from 219 to 230. The newest point gets no bar.
 				velMax2.X = (velMid.X + velMid.X - velMax.X - 1);
 				velMax2.Y = RenderSize.Height - 15;
-				dc.DrawRectangle(Brushes.Blue, null, new Rect(velMid, velMax2));
+				dc.DrawRectangle(dpBrush, null, new Rect(velMid, velMax2));
 				velMax = velMid;
 
 				// Stops after the first bar at or left of x = 0, since older bars would be clipped
