@@ -13,8 +13,8 @@ namespace MileBex.Tests
     /// types: the GP teach-in parser creates a converter (IValueConverter), RecomInfo overrides a
     /// Brush property, the connections bar keeps a Visibility, the GP view model a log view
     /// (ICollectionView). In-memory PresentationFramework, PresentationCore and WindowsBase
-    /// assemblies hold only those types, empty; they are handed out when the real ones are not
-    /// found, before any test runs.
+    /// assemblies hold only those types, empty but for the collection view's members that the
+    /// model calls; they are handed out when the real ones are not found, before any test runs.
     /// </summary>
     internal static class WpfStandIn
     {
