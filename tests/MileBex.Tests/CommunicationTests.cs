@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Threading;
 using GatewayStandIn;
 using Microsoft.Practices.Composite.Events;
@@ -53,6 +54,22 @@ namespace MileBex.Tests
             Assert.Equal(ConnectionState.DISABLED, connection.State);
             Assert.False(connection.IsConnected);
             Assert.ThrowsAny<Exception>(() => connection.Open(false));
+        }
+
+        [Fact]
+        public void AGatewayGoneUnderAnOpenConnectionEndsItsReaderAndCloseStillCloses()
+        {
+            // a gateway of its own, so that the fixture's is not disposed twice
+            Gateway unplugged = new Gateway();
+            SerialConnection connection = new SerialConnection { Port = unplugged.PortName };
+            connection.OpenCommand.Execute(null);
+            Assert.True(connection.IsConnected);
+            Thread reader = (Thread)typeof(SerialConnection).GetField("reader", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(connection);
+
+            unplugged.Dispose();
+            Assert.True(reader.Join(30000));
+            connection.Close();
+            Assert.False(connection.IsConnected);
         }
 
         [Fact]

@@ -94,7 +94,7 @@ namespace MileBex.Modules.Kernel.Services
                 {
                     continue;
                 }
-                catch (IOException)
+                catch (Exception e) when (e is IOException || e is InvalidOperationException || e is UnauthorizedAccessException)
                 {
                     return;
                 }
