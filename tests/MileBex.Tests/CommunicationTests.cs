@@ -13,7 +13,7 @@ using Xunit;
 namespace MileBex.Tests
 {
     /// <summary>
-    /// The connections bar (006) and the connection it opens, on the gateway stand-in.
+    /// The connections bar (MileBex.Modules.Communication) and the connection it opens, on the gateway stand-in.
     /// </summary>
     public class CommunicationTests : IDisposable
     {

@@ -19,7 +19,7 @@ using Xunit;
 namespace MileBex.Tests
 {
     /// <summary>
-    /// Remote commissioning (010): device descriptions, the ReCom messages and their answers, and
+    /// Remote commissioning (MileBex.Modules): device descriptions, the ReCom messages and their answers, and
     /// the remote-management log.
     /// </summary>
     public class RemoteCommissioningTests
