@@ -16,8 +16,8 @@ namespace MileBex.Infrastructure.Converters
             if ((value == null) || !(value is decimal))
                 return null;
 
-            decimal doubleValue = (decimal)value;
-            if (doubleValue < 0)
+            decimal decimalValue = (decimal)value;
+            if (decimalValue < 0)
                 return "Red";
 
             return "Green";
