@@ -8,8 +8,7 @@ namespace MileBex.Infrastructure.Converters
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             // Value must be a non-null bool; anything else throws on the cast.
-            bool v = (bool)value;
-            return !v;
+            return !(bool)value;
         }
 
         /// <summary>
