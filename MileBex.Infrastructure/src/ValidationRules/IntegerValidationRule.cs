@@ -31,11 +31,11 @@ namespace MileBex.Infrastructure.ValidationRules
         public override ValidationResult Validate(object value, CultureInfo cultureInfo)
         {
             string str = value as string;
-            Int64 Result;
-            if (Int64.TryParse(str, out Result))
+            Int64 result;
+            if (Int64.TryParse(str, out result))
             {
                 // Both bounds are inclusive; with Min = 0 and Max = 255, both 0 and 255 pass.
-                if ((Result < this.Min) || (Result > this.Max))
+                if ((result < this.Min) || (result > this.Max))
                 {
                     return new ValidationResult(false, "Please enter a number within the range: " + Min +" - "+ Max + ".");
                 }
