@@ -37,44 +37,44 @@ namespace
         /// </summary>
         internal static string GetString(int index)
         {
-            int num = 0;
+            int length = 0;
 
             if ((stringTable[index] & 128) != 0)
             {
                 if ((stringTable[index] & 64) != 0)
                 {
-                    num = (stringTable[index] & -193) << 24;
-                    num |= stringTable[index + 1] << 16;
-                    num |= stringTable[index + 2] << 8;
-                    num |= stringTable[index + 3];
+                    length = (stringTable[index] & -193) << 24;
+                    length |= stringTable[index + 1] << 16;
+                    length |= stringTable[index + 2] << 8;
+                    length |= stringTable[index + 3];
 
                     index += 4;
                 }
                 else
                 {
-                    num = ((stringTable[index] & -129) << 8);
-                    num |= stringTable[index + 1];
+                    length = ((stringTable[index] & -129) << 8);
+                    length |= stringTable[index + 1];
 
                     index += 2;
                 }
             }
             else
             {
-                num = stringTable[index];
+                length = stringTable[index];
 
                 index++;
             }
 
-            if (num < 1)
+            if (length < 1)
             {
                 return string.Empty;
             }
 
             // The length counts bytes of UTF-16 text, so a prefix of 0x0A reads 10 bytes, which is
             // five characters.
-            string str = System.Text.Encoding.Unicode.GetString(stringTable, index, num);
+            string text = System.Text.Encoding.Unicode.GetString(stringTable, index, length);
             // Interning makes repeated lookups of one offset return the same instance.
-            return string.Intern(str);
+            return string.Intern(text);
         }
     }
     /// <summary>
@@ -92,12 +92,12 @@ namespace
             {
                 Assembly executingAssembly = Assembly.GetExecutingAssembly();
 
-                string str = executingAssembly.GetName().Name;
+                string assemblyName = executingAssembly.GetName().Name;
                 foreach (string resourceName in executingAssembly.GetManifestResourceNames())
                 {
-                    if (str == resourceName)
+                    if (assemblyName == resourceName)
                     {
-                        Stream manifestResourceStream = executingAssembly.GetManifestResourceStream(str);
+                        Stream manifestResourceStream = executingAssembly.GetManifestResourceStream(assemblyName);
 
                         byte[] buffer = PayloadDecoder.DecodePayload(manifestResourceStream);
 
@@ -134,72 +134,72 @@ namespace
         /// </summary>
         internal static byte[] DecodePayload(Stream stream)
         {
-            byte num = (byte)stream.ReadByte();
+            byte flags = (byte)stream.ReadByte();
 
             // This relies on Stream.Length, so the stream must be seekable.
-            byte[] array = new byte[stream.Length - 1L];
+            byte[] data = new byte[stream.Length - 1L];
 
-            int num2 = stream.Read(array, 0, array.Length);
+            int bytesRead = stream.Read(data, 0, data.Length);
 
-            if ((num & 1) == 0)
+            if ((flags & 1) == 0)
             {
-                DESCryptoServiceProvider dESCryptoServiceProvider = new DESCryptoServiceProvider();
+                DESCryptoServiceProvider des = new DESCryptoServiceProvider();
 
                 // The layout is an 8-byte IV, then an 8-byte key, then the ciphertext starting at
                 // offset 16.
-                byte[] destinationArray = new byte[8];
-                Buffer.BlockCopy(array, 0, destinationArray, 0, 8);
-                dESCryptoServiceProvider.IV = destinationArray;
+                byte[] iv = new byte[8];
+                Buffer.BlockCopy(data, 0, iv, 0, 8);
+                des.IV = iv;
 
-                byte[] destinationArray2 = new byte[8];
-                Buffer.BlockCopy(array, 8, destinationArray2, 0, 8);
+                byte[] key = new byte[8];
+                Buffer.BlockCopy(data, 8, key, 0, 8);
 
-                bool flag = true;
+                bool keyIsBlank = true;
 
-                foreach (byte b in destinationArray2)
+                foreach (byte b in key)
                     if (b != 0)
                     {
-                        flag = false;
+                        keyIsBlank = false;
 
                         break;
                     }
                 // If the stored key bytes are all zero, the key is this assembly's public key
                 // token.
-                if (flag)
+                if (keyIsBlank)
                 {
-                    destinationArray2 = System.Reflection.Assembly.GetExecutingAssembly().GetName().GetPublicKeyToken();
+                    key = System.Reflection.Assembly.GetExecutingAssembly().GetName().GetPublicKeyToken();
                 }
-                dESCryptoServiceProvider.Key = destinationArray2;
+                des.Key = key;
 
-                array = dESCryptoServiceProvider.CreateDecryptor().TransformFinalBlock(array, 16, array.Length - 16);
+                data = des.CreateDecryptor().TransformFinalBlock(data, 16, data.Length - 16);
             }
 
-            if ((num & 2) == 0)
+            if ((flags & 2) == 0)
             {
                 try
                 {
                     // If inflating throws, the bytes from the earlier step are returned unchanged.
-                    MemoryStream memoryStream = new MemoryStream(array);
+                    MemoryStream memoryStream = new MemoryStream(data);
                     DeflateStream deflateStream = new DeflateStream(memoryStream, CompressionMode.Decompress);
 
-                    MemoryStream memoryStream2 = new MemoryStream((int)memoryStream.Length * 2);
+                    MemoryStream inflated = new MemoryStream((int)memoryStream.Length * 2);
 
-                    int num3 = 1000;
+                    int bufferSize = 1000;
 
-                    byte[] buffer = new byte[num3];
+                    byte[] buffer = new byte[bufferSize];
                     int count;
 
-                    while ((count = deflateStream.Read(buffer, 0, num3)) > 0)
-                        memoryStream2.Write(buffer, 0, count);
+                    while ((count = deflateStream.Read(buffer, 0, bufferSize)) > 0)
+                        inflated.Write(buffer, 0, count);
 
-                    array = memoryStream2.ToArray();
+                    data = inflated.ToArray();
                 }
                 catch (Exception)
                 {
                 }
             }
 
-            return array;
+            return data;
         }
     }
 }
