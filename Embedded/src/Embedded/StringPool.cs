@@ -5,8 +5,7 @@ using System.Reflection;
 using System.Security.Cryptography;
 
 #pragma warning disable CS0169
-namespace
- Embedded
+namespace Embedded
 {
 
     /// <summary>
@@ -19,9 +18,7 @@ namespace
 
         static StringPool()
         {
-            byte[] arr = stringTable;
-
-            if (arr == null)
+            if (stringTable == null)
             {
                 Assembly executingAssembly = Assembly.GetExecutingAssembly();
 
@@ -86,9 +83,7 @@ namespace
         private static readonly Assembly resourceAssembly;
         static EmbeddedAssemblyLoader()
         {
-            var arr = resourceAssembly;
-
-            if (arr == null)
+            if (resourceAssembly == null)
             {
                 Assembly executingAssembly = Assembly.GetExecutingAssembly();
 
