@@ -161,14 +161,14 @@ namespace MileBex.Controls.Analysis
     void UpdatePlotter()
     {
       var plotter = this.GetChart();
-      (chartHeader as Microsoft.Research.DynamicDataDisplay.Header).Content = Caption;
+      chartHeader.Content = Caption;
       var ds = new EnumerableDataSource<TimeValue>(diagramList);
 
       var dateAxis = plotter.HorizontalAxis as Microsoft.Research.DynamicDataDisplay.Charts.HorizontalDateTimeAxis;
       // X goes through the date axis conversion so that points line up with the
       // HorizontalDateTimeAxis ticks.
       ds.SetXMapping(row => dateAxis.ConvertToDouble(row.Timestamp));
-      ds.SetYMapping(row => (double)row.Value);
+      ds.SetYMapping(row => row.Value);
 
       if (_dataGraph == null)
       {

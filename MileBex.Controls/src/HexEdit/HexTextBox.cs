@@ -15,7 +15,7 @@ namespace MileBex.Controls.HexEdit
     public class HexTextBox : TextBox
     {
         public static readonly DependencyProperty MaxByteCountProperty = DependencyProperty.Register("MaxByteCount", typeof(Int32), typeof(HexTextBox), new FrameworkPropertyMetadata(1024));
-        public static readonly DependencyProperty MinByteCountProperty = DependencyProperty.Register("MinByteCount", typeof(Int32), typeof(HexTextBox), new FrameworkPropertyMetadata((int)0));
+        public static readonly DependencyProperty MinByteCountProperty = DependencyProperty.Register("MinByteCount", typeof(Int32), typeof(HexTextBox), new FrameworkPropertyMetadata(0));
         public static readonly DependencyProperty ByteCountProperty = DependencyProperty.Register("ByteCount", typeof(Int32), typeof(HexTextBox));
 
 
