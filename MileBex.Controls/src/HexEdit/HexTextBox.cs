@@ -277,8 +277,8 @@ namespace MileBex.Controls.HexEdit
         {
             // Relies on non-public TextBox members; if they are missing, GetProperty returns null
             // and the calls below throw.
-            PropertyInfo adornerProperty = typeof(TextBox).GetProperty("TextEditor", BindingFlags.Instance | BindingFlags.NonPublic);
-            Object textEditor = adornerProperty.GetValue(this, null);
+            PropertyInfo textEditorProperty = typeof(TextBox).GetProperty("TextEditor", BindingFlags.Instance | BindingFlags.NonPublic);
+            Object textEditor = textEditorProperty.GetValue(this, null);
             PropertyInfo overTypeModeProperty = textEditor.GetType().GetProperty("_OvertypeMode", BindingFlags.Instance | BindingFlags.NonPublic);
             overTypeModeProperty.SetValue(textEditor, val, null);
         }

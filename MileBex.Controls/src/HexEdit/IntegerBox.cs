@@ -85,28 +85,28 @@ namespace MileBex.Controls.HexEdit
             base.OnPreviewLostKeyboardFocus(e);
         }
 
-        protected bool IsValidNumber(string stir)
+        protected bool IsValidNumber(string text)
         {
             // Only an optional sign followed by digits gets through; Convert.ToInt32 then rejects
             // a lone sign and overflow.
-            Regex sign = new Regex("^[-+]?\\d*$");
-            if (sign.IsMatch(stir))
+            Regex numberPattern = new Regex("^[-+]?\\d*$");
+            if (numberPattern.IsMatch(text))
             {
                 int val;
-                return StrToInt(stir, out val);
+                return StrToInt(text, out val);
             }
             else
                 return false;
         }
 
-        protected bool StrToInt(String stir, out int numVal)
+        protected bool StrToInt(String text, out int numVal)
         {
             numVal = 0;
             bool retVal = true;
             try
             {
                 // A null string gives 0 without throwing.
-                numVal = System.Convert.ToInt32(stir);
+                numVal = System.Convert.ToInt32(text);
             }
             catch (FormatException)
             {

@@ -43,18 +43,18 @@ namespace MileBex.Controls.HexEdit
 
         public override ValidationResult Validate(object value, CultureInfo cultureInfo)
         {
-            int digits = 0;
+            int number = 0;
             try
             {
                 // Parsing uses the current culture rather than cultureInfo; a null value throws a
                 // NullReferenceException that is not caught here.
-                digits = int.Parse(value.ToString());
+                number = int.Parse(value.ToString());
             }
             catch (Exception e)
             {
                 return new ValidationResult(false, "Illegal characters or " + e.Message);
             }
-            if ((digits < Min) || (digits > Max))
+            if ((number < Min) || (number > Max))
             {
                 return new ValidationResult(false,
                     "Please enter a number within the range: " + Min + " - " + Max + ".");
