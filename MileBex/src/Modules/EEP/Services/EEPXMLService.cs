@@ -101,10 +101,10 @@ namespace MileBex.Modules.EEP.Services
         {
             // A prefix string is put in front of each value before parsing. The reference fields
             // use a different number format from the plain Number values.
-            var s1 = Utility.ParseInt(EmbeddedStrings.ReadEmbeddedString(1500) + xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1505)).Value.ToString(), 0);
-            var s2 = Utility.ParseInt(EmbeddedStrings.ReadEmbeddedString(1500) + xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1514)).Value.ToString(), 0);
-            var s3 = Utility.ParseInt(EmbeddedStrings.ReadEmbeddedString(1500) + xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1523)).Value.ToString(), 0);
-            return GetProfile(s1, s2, s3);
+            var rorg = Utility.ParseInt(EmbeddedStrings.ReadEmbeddedString(1500) + xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1505)).Value.ToString(), 0);
+            var func = Utility.ParseInt(EmbeddedStrings.ReadEmbeddedString(1500) + xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1514)).Value.ToString(), 0);
+            var type = Utility.ParseInt(EmbeddedStrings.ReadEmbeddedString(1500) + xmlElement.Element(EmbeddedStrings.ReadEmbeddedString(1523)).Value.ToString(), 0);
+            return GetProfile(rorg, func, type);
         }
 
         /// <summary>
