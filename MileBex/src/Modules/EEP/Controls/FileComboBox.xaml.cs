@@ -52,10 +52,9 @@ namespace MileBex.Modules.EEP.Controls
 				object selectedValue = base.SelectedValue;
 				this.FileList = new ObservableCollection<FileInfo>();
 				this.FileList.Clear();
-				FileInfo[] array = files;
-				for (int i = 0; i < array.Length; i++)
+				for (int i = 0; i < files.Length; i++)
 				{
-					FileInfo fileInfo = array[i];
+					FileInfo fileInfo = files[i];
 					// Files named desc.xml in any letter case are left out of the list.
 					if (fileInfo.Name.ToLower() == "desc.xml")
 					{
