@@ -2,7 +2,6 @@ using MileBex.Customization;
 using Microsoft.Practices.Composite.Modularity;
 using Microsoft.Practices.Composite.Regions;
 using Unity;
-using Unity.Injection;
 using Unity.Lifetime;
 using System;
 
@@ -39,9 +38,9 @@ namespace MileBex.Modules.EEP
 		{
 			// One shared service instance for the container; views and presentation models get a
 			// new instance per resolve.
-			this.container.RegisterType<Services.IEEPXMLService, Services.EEPXMLService>(new ContainerControlledLifetimeManager(), new InjectionMember[0]);
-			this.container.RegisterType<EEPViewer.IEEPView, EEPViewer.EEPView>(new InjectionMember[0]);
-			this.container.RegisterType<EEPViewer.IEEPViewPresentationModel, EEPViewer.EEPViewPresentationModel>(new InjectionMember[0]);
+			this.container.RegisterType<Services.IEEPXMLService, Services.EEPXMLService>(new ContainerControlledLifetimeManager());
+			this.container.RegisterType<EEPViewer.IEEPView, EEPViewer.EEPView>();
+			this.container.RegisterType<EEPViewer.IEEPViewPresentationModel, EEPViewer.EEPViewPresentationModel>();
 		}
 
 		private object GetEEPView()
