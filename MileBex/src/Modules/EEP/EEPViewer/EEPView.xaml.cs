@@ -20,10 +20,10 @@ namespace MileBex.Modules.EEP.EEPViewer
 			ToolBar toolBar = sender as ToolBar;
 			// Hides the toolbar overflow area when the template has a part named OverflowGrid;
 			// otherwise nothing changes.
-			FrameworkElement frameworkElement = toolBar.Template.FindName("OverflowGrid", toolBar) as FrameworkElement;
-			if (frameworkElement != null)
+			FrameworkElement overflowGrid = toolBar.Template.FindName("OverflowGrid", toolBar) as FrameworkElement;
+			if (overflowGrid != null)
 			{
-				frameworkElement.Visibility = Visibility.Collapsed;
+				overflowGrid.Visibility = Visibility.Collapsed;
 			}
 		}
 
