@@ -39,19 +39,19 @@ namespace MileBex.Modules.GP.Controls
             {
                 var fileDir = new DirectoryInfo(Path);
 
-                var fileInfo = fileDir.GetFiles("*.xml");
+                var files = fileDir.GetFiles("*.xml");
 
                 var tmpSelection = SelectedValue;
 
                 FileList = new ObservableCollection<FileInfo>();
                 FileList.Clear();
-                foreach (var fileInformation in fileInfo)
+                foreach (var file in files)
                 {
                     // Compared in lower case so that the file is skipped whatever its casing on
                     // disk.
-                    if (fileInformation.Name.ToLower() == "manufacturers.xml") continue;
+                    if (file.Name.ToLower() == "manufacturers.xml") continue;
 
-                    FileList.Add(fileInformation);
+                    FileList.Add(file);
                 }
 
                 ItemsSource = FileList;

@@ -587,12 +587,12 @@ namespace MileBex.Modules.GP.Services
         }
 
         /// <summary>
-        /// Gives the text for value enumer of enum channel rawSig. The enum channels are 0x02
+        /// Gives the text for value index of enum channel rawSig. The enum channels are 0x02
         /// Building Mode, 0x03 Occupancy Mode, 0x04 HVAC Mode and 0x05 Changeover Mode. A value out
         /// of range gives an error string. Any other channel, including 0x01 Multipurpose, gives
         /// "Undefined".
         /// </summary>
-        public static string GetEnumSig(object rawSig, int enumer)
+        public static string GetEnumSig(object rawSig, int index)
         {
             int i;
             try
@@ -609,15 +609,15 @@ namespace MileBex.Modules.GP.Services
                 case 0x02:
                     {
                         //Building Mode
-                        if (enumer == 0)
+                        if (index == 0)
                         {
                             return "Building in Use";
                         }
-                        if (enumer == 1)
+                        if (index == 1)
                         {
                             return "Building not Used";
                         }
-                        if (enumer == 2)
+                        if (index == 2)
                         {
                             return "Building Protection";
                         }
@@ -628,15 +628,15 @@ namespace MileBex.Modules.GP.Services
                 case 0x03:
                     {
                         //Occupancy Mode
-                        if (enumer == 0)
+                        if (index == 0)
                         {
                             return "Occupied";
                         }
-                        if (enumer == 1)
+                        if (index == 1)
                         {
                             return "Standby";
                         }
-                        if (enumer == 2)
+                        if (index == 2)
                         {
                             return "Not Occupied";
                         }
@@ -645,23 +645,23 @@ namespace MileBex.Modules.GP.Services
                 case 0x04:
                     {
                         //HVAC Mode
-                        if (enumer == 0)
+                        if (index == 0)
                         {
                             return "Auto";
                         }
-                        if (enumer == 1)
+                        if (index == 1)
                         {
                             return "Comfort";
                         }
-                        if (enumer == 2)
+                        if (index == 2)
                         {
                             return "Standby";
                         }
-                        if (enumer == 3)
+                        if (index == 3)
                         {
                             return "Economy";
                         }
-                        if (enumer == 4)
+                        if (index == 4)
                         {
                             return "Building Protection";
                         }
@@ -670,7 +670,7 @@ namespace MileBex.Modules.GP.Services
                 case 0x05:
                     {
                         //Changeover Mode
-                        switch (enumer)
+                        switch (index)
                         {
                             case 0:
                                 return "Auto";

@@ -195,12 +195,12 @@ namespace MileBex.Modules.GP.Services {
                 // list.
                 if (genericItem.Children.Count <= idx) break;
                 var item = genericItem.Children[idx];
-                var io = item.offset;
+                var originalOffset = item.offset;
                 // The item's offset is temporarily moved to where its value sits in this telegram
                 // and restored afterwards, so the tree keeps the layout of full data telegrams.
                 item.offset = offset;
                 InterpretData(item);
-                item.offset = io;
+                item.offset = originalOffset;
                 // Each entry occupies 6 index bits plus the item's own size, e.g. an 8-bit channel
                 // advances the offset by 14 in total.
                 offset += item.size;
@@ -212,30 +212,30 @@ namespace MileBex.Modules.GP.Services {
         /// Stores the numeric value, optionally records it with the telegram time, and builds the
         /// display text; a null value leaves the item untouched.
         /// </summary>
-        private void SetValue(GenericItem item, object val1) {
-            if (val1 != null) {
-                if (val1 is double || val1 is long)
-                    item.val = Convert.ToDouble(val1);
-                if (_addValues && val1 is Double)
-                    item.AddValue(_time, (double)val1);
-                if (_addValues && val1 is Int64)
-                    item.AddValue(_time, Convert.ToDouble((Int64)val1));
+        private void SetValue(GenericItem item, object val) {
+            if (val != null) {
+                if (val is double || val is long)
+                    item.val = Convert.ToDouble(val);
+                if (_addValues && val is Double)
+                    item.AddValue(_time, (double)val);
+                if (_addValues && val is Int64)
+                    item.AddValue(_time, Convert.ToDouble((Int64)val));
 
                 
                 // The Units cast assumes only numeric items reach here with a double or long.
-                if (_addValues && val1 is double)
+                if (_addValues && val is double)
                     item.Value = string.Format("{0:0.00} {1}",
-                                               val1,
+                                               val,
                                                ((NumericItem)item).Units);
-                if (_addValues && val1 is long)
+                if (_addValues && val is long)
                     item.Value = string.Format("{0} {1}",
-                                               val1,
+                                               val,
                                                ((NumericItem)item).Units);
 
                 // A per-item format string overrides the text built above, even when values are
                 // not being added.
                 if (item.stringFormat != null) {
-                    item.Value = string.Format(item.stringFormat, val1);
+                    item.Value = string.Format(item.stringFormat, val);
                 }
                 item.HasNewValue = true;
             }
@@ -510,7 +510,7 @@ namespace MileBex.Modules.GP.Services {
         private int ParseTeachChannel(GPProfile profile, int curOffset, byte[] data) {
             var signal = BitVal.GetRawValue(2 + curOffset, 8, data);
             var sig = (byte) signal;
-            var lenght = BitVal.GetRawValue(10 + curOffset, 8, data);
+            var length = BitVal.GetRawValue(10 + curOffset, 8, data);
             // Signal 1 ends channel parsing after this descriptor.
             if (sig == (byte) 1)
 
@@ -519,9 +519,9 @@ namespace MileBex.Modules.GP.Services {
             if (sig == (byte) 2) {
 
                 profile.ProductID =
-                    (int) BitVal.GetRawValue(18 + curOffset, (int) lenght*8, data);
+                    (int) BitVal.GetRawValue(18 + curOffset, (int) length*8, data);
             }
-            return 18 + 8*((int) lenght);
+            return 18 + 8*((int) length);
         }
 
         #endregion

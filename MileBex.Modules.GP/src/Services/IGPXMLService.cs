@@ -12,7 +12,7 @@ namespace MileBex.Modules.GP.Services
         /// <summary>
         /// Decodes a telegram carrying only selected channels, addressed by index.
         /// </summary>
-        void InterpretSelectiveData(GPProfile SelectedProfile, GenericItem genericItem, Telegram telegram, bool p);
+        void InterpretSelectiveData(GPProfile profile, GenericItem genericItem, Telegram telegram, bool addValues);
         void InterpretTeachInMsg(byte[] data, NetworkNode node);
     }
 }
