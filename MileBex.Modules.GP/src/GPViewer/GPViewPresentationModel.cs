@@ -315,16 +315,14 @@ namespace MileBex.Modules.GP.GPViewer
         /// </summary>
         private void NetworkNodeSelected(Object node)
         {
-            var n =  node as NetworkNode;
-
             if (SelectedNode != null)
-                ((NetworkComponent)SelectedNode).PropertyChanged -= SelectedNode_PropertyChanged;
+                SelectedNode.PropertyChanged -= SelectedNode_PropertyChanged;
 
             // With no node, the check that follows drops the current profile.
-            SelectedNode = n;
+            SelectedNode = node as NetworkNode;
 
             if (SelectedNode != null)
-                ((NetworkComponent)SelectedNode).PropertyChanged += SelectedNode_PropertyChanged;
+                SelectedNode.PropertyChanged += SelectedNode_PropertyChanged;
 
             if (node == null)
             {

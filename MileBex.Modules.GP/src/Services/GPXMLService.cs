@@ -35,20 +35,18 @@ namespace MileBex.Modules.GP.Services {
         private GPProfile profile;
 
         private ProfileItem LoadProfItem(XElement e) {
-            var ret = new ProfileItem {
-                Name = e.Element("title").Value.ToString(),
-                Number = Utility.ParseInt(e.Element("number").Value.ToString(), 0)
+            return new ProfileItem {
+                Name = e.Element("title").Value,
+                Number = Utility.ParseInt(e.Element("number").Value, 0)
             };
-            return ret;
         }
         
-        public void InterpretData(GPProfile profile, GenericItem type, Telegram t, bool addValues) {
+        public void InterpretData(GPProfile profile, GenericItem genericItem, Telegram t, bool addValues) {
             // Only telegrams whose Choice matches the profile RORG, or equals 50, are decoded;
             // null and others are ignored.
             if (t == null || (t.Choice != profile.RORG && t.Choice != 50))
                 return;
 
-            var genericItem = type;
             this.profile = profile;
             // The telegram is copied into fields because the recursive per-item overload reads
             // them instead of taking parameters.
@@ -171,8 +169,7 @@ namespace MileBex.Modules.GP.Services {
         /// Decodes a telegram that lists which channels it carries: a 4-bit count, then for each
         /// entry a 6-bit channel index followed by that channel's bits.
         /// </summary>
-        public void InterpretSelectiveData(GPProfile profile, GenericItem type, Telegram t, bool addValues) {
-            var genericItem = type;
+        public void InterpretSelectiveData(GPProfile profile, GenericItem genericItem, Telegram t, bool addValues) {
             this.profile = profile;
             rawData = t.Data;
             status[0] = t.Status;
@@ -318,13 +315,12 @@ namespace MileBex.Modules.GP.Services {
             // Bit 16 is where the header ends (OffsetHeader.SIZE).
             var curOffset = 16;
             var stop = data.Length*8;
-            var cnt = 0;
             while(curOffset < stop && !incomingFlag) {
                 try {
                     var ct = BitVal.GetRawValue(curOffset, 2, data);
                     // An undefined 2-bit type stops parsing and keeps the channels read so far.
                     if (Enum.IsDefined(typeof (GpChannelTypeEnum), (int) ct))
-                        channelType = (GpChannelTypeEnum) (int) ct;
+                        channelType = (GpChannelTypeEnum) ct;
                     else break;
                     switch (channelType) {
                         case GpChannelTypeEnum.TEACH_IN:
@@ -345,7 +341,6 @@ namespace MileBex.Modules.GP.Services {
                 catch (ArgumentOutOfRangeException) {
                     break;
                 }
-                cnt++;
             }
         }
 
@@ -467,7 +462,6 @@ namespace MileBex.Modules.GP.Services {
             var resolution =
                 Convert.ToByte(BitVal.GetRawValue(12 + curOffset, 4, data));
             resolution = ChannelTable.GetResolution(resolution);
-            long rangeMin = 0;
             // The raw range is 0 to 2^resolution - 1, e.g. 1023 for a 10-bit channel.
             var rangeMax = (long) (Math.Pow(2, resolution) - 1);
 
@@ -477,7 +471,7 @@ namespace MileBex.Modules.GP.Services {
                 size = resolution,
                 Name = name,
                 Units = unit,
-                rangeMin = rangeMin,
+                rangeMin = 0,
                 rangeMax = rangeMax,
                 scaleMin = scaleMin,
                 scaleMax = scaleMax,
@@ -512,11 +506,11 @@ namespace MileBex.Modules.GP.Services {
             var sig = (byte) signal;
             var length = BitVal.GetRawValue(10 + curOffset, 8, data);
             // Signal 1 ends channel parsing after this descriptor.
-            if (sig == (byte) 1)
+            if (sig == 1)
 
                 incomingFlag = true;
             // Signal 2 carries the product ID in the following length bytes.
-            if (sig == (byte) 2) {
+            if (sig == 2) {
 
                 profile.ProductID =
                     (int) BitVal.GetRawValue(18 + curOffset, (int) length*8, data);
@@ -531,8 +525,7 @@ namespace MileBex.Modules.GP.Services {
 
         internal GPProfile Parse(byte[] data) {
             var ret = new GPProfile();
-            var profileTemp = new ProfileItem();
-            ret.Profile = profileTemp;
+            ret.Profile = new ProfileItem();
             ret.TeachInData = data;
             // Header: an 11-bit manufacturer ID at bit 0 and a one-bit direction at bit 11.
             ret.Manufacturer = Convert.ToInt32(BitVal.GetRawValue((int) OffsetHeader.MANUFACTURER_ID, 11, data));

@@ -8,7 +8,7 @@ namespace MileBex.Modules.GP.Services
     /// </summary>
     public interface IGPXMLService
     {
-        void InterpretData(GPProfile profile, GenericItem type, Telegram t, bool addValues);
+        void InterpretData(GPProfile profile, GenericItem genericItem, Telegram t, bool addValues);
         /// <summary>
         /// Decodes a telegram carrying only selected channels, addressed by index.
         /// </summary>
