@@ -313,7 +313,7 @@ namespace MileBex.Modules.GP.Services {
             GpChannelTypeEnum channelType;
 
             // Bit 16 is where the header ends (OffsetHeader.SIZE).
-            var curOffset = 16;
+            var curOffset = (int) OffsetHeader.SIZE;
             var stop = data.Length*8;
             while(curOffset < stop && !incomingFlag) {
                 try {
@@ -348,10 +348,10 @@ namespace MileBex.Modules.GP.Services {
         /// Enum channel descriptor: 16 bits; its value occupies resolution bits in data telegrams.
         /// </summary>
         private int ParseEnumChannel(GPProfile profile, int curOffset, byte[] data) {
-            var sig = BitVal.GetRawValue(2 + curOffset, 8, data);
+            var sig = BitVal.GetRawValue((int) OffsetEnum.SIGNAL_TYPE + curOffset, 8, data);
             var name = ChannelTable.GetEnumChName(sig);
             var resolution =
-                Convert.ToByte(BitVal.GetRawValue(12 + curOffset, 4, data));
+                Convert.ToByte(BitVal.GetRawValue((int) OffsetEnum.RESOLUTION + curOffset, 4, data));
             resolution = ChannelTable.GetResolution(resolution);
             var item = new EnumItem() {
                 Name = name,
@@ -375,7 +375,7 @@ namespace MileBex.Modules.GP.Services {
 
             var valueType =
                 (GpValueTypeEnum)
-                Convert.ToByte(BitVal.GetRawValue(10 + curOffset, 2, data));
+                Convert.ToByte(BitVal.GetRawValue((int) OffsetEnum.VALUE_TYPE + curOffset, 2, data));
             var valueTypeConv = new DescriptionToString();
             var valueTypeStr = (string)valueTypeConv.Convert(valueType, null, null, null);
 
@@ -391,14 +391,14 @@ namespace MileBex.Modules.GP.Services {
             // Data offsets are allocated in descriptor order, so each channel starts where the
             // previous one ended.
             offsetForData += resolution;
-            return 16;
+            return (int) OffsetEnum.SIZE;
         }
 
         /// <summary>
         /// Flag channel descriptor: 12 bits; its value is a single bit with labels for 0 and 1.
         /// </summary>
         private int ParseFlagChannel(GPProfile profile, int curOffset, byte[] data) {
-            var statusSig = BitVal.GetRawValue(2 + curOffset, 8, data);
+            var statusSig = BitVal.GetRawValue((int) OffsetFlag.SIGNAL_TYPE + curOffset, 8, data);
             var name = ChannelTable.GetFlagChName(statusSig);
             var item = new EnumItem() {
                 Name = name,
@@ -415,7 +415,7 @@ namespace MileBex.Modules.GP.Services {
 
             var valueType =
                 (GpValueTypeEnum)
-                Convert.ToByte(BitVal.GetRawValue(10 + curOffset, 2, data));
+                Convert.ToByte(BitVal.GetRawValue((int) OffsetFlag.VALUE_TYPE + curOffset, 2, data));
             var valueTypeConv = new DescriptionToString();
             var valueTypeStr = (string)valueTypeConv.Convert(valueType, null, null, null);
 
@@ -426,7 +426,7 @@ namespace MileBex.Modules.GP.Services {
             offsetForData++;
             channelNumber++;
 
-            return 12;
+            return (int) OffsetFlag.SIZE;
         }
 
         /// <summary>
@@ -436,31 +436,31 @@ namespace MileBex.Modules.GP.Services {
         private int ParseDataChannel(GPProfile profile, int curOffset, byte[] data) {
 
 
-            var signal = BitVal.GetRawValue(2 + curOffset, 8, data);
+            var signal = BitVal.GetRawValue((int) OffsetData.SIGNAL_TYPE + curOffset, 8, data);
             var name = ChannelTable.GetChName(signal);
             var unit = ChannelTable.GetChUnit(signal);
             sbyte engMin = 0;
             sbyte engMax = 0;
-            var hex = Convert.ToByte(BitVal.GetRawValue(16 + curOffset, 8, data));
+            var hex = Convert.ToByte(BitVal.GetRawValue((int) OffsetData.ENG_MIN + curOffset, 8, data));
             // Two's-complement decoding of the 8-bit engineering limit, e.g. 0xF6 becomes -10.
             if (hex > 0x7F)
                 engMin = (sbyte) (-((0xFF - hex) + 1));
             else
                 engMin = (sbyte) hex;
 
-            hex = Convert.ToByte(BitVal.GetRawValue(28 + curOffset, 8, data));
+            hex = Convert.ToByte(BitVal.GetRawValue((int) OffsetData.ENG_MAX + curOffset, 8, data));
             if (hex > 0x7F)
                 engMax = (sbyte) (-((0xFF - hex) + 1));
             else
                 engMax = (sbyte) hex;
 
             // Each limit is multiplied by its own 4-bit scaling factor looked up from the table.
-            var scaleMin = ChannelTable.GetScalingValue(BitVal.GetRawValue(24 + curOffset, 4, data))*
+            var scaleMin = ChannelTable.GetScalingValue(BitVal.GetRawValue((int) OffsetData.SCALE_MIN + curOffset, 4, data))*
                            engMin;
-            var scaleMax = ChannelTable.GetScalingValue(BitVal.GetRawValue(36 + curOffset, 4, data))*
+            var scaleMax = ChannelTable.GetScalingValue(BitVal.GetRawValue((int) OffsetData.SCALE_MAX + curOffset, 4, data))*
                            engMax;
             var resolution =
-                Convert.ToByte(BitVal.GetRawValue(12 + curOffset, 4, data));
+                Convert.ToByte(BitVal.GetRawValue((int) OffsetData.RESOLUTION + curOffset, 4, data));
             resolution = ChannelTable.GetResolution(resolution);
             // The raw range is 0 to 2^resolution - 1, e.g. 1023 for a 10-bit channel.
             var rangeMax = (long) (Math.Pow(2, resolution) - 1);
@@ -480,7 +480,7 @@ namespace MileBex.Modules.GP.Services {
             channelNumber++;
             var valueType =
                 (GpValueTypeEnum)
-                Convert.ToByte(BitVal.GetRawValue(10 + curOffset, 2, data));
+                Convert.ToByte(BitVal.GetRawValue((int) OffsetData.VALUE_TYPE + curOffset, 2, data));
             var valueTypeConv = new DescriptionToString();
             var valueTypeStr = (string)valueTypeConv.Convert(valueType, null, null, null);
 
@@ -494,7 +494,7 @@ namespace MileBex.Modules.GP.Services {
 
             profile.Profile.Children.Add(item);
             offsetForData += resolution;
-            return 40;
+            return (int) OffsetData.SIZE;
         }
 
         /// <summary>
@@ -502,9 +502,9 @@ namespace MileBex.Modules.GP.Services {
         /// length bits.
         /// </summary>
         private int ParseTeachChannel(GPProfile profile, int curOffset, byte[] data) {
-            var signal = BitVal.GetRawValue(2 + curOffset, 8, data);
+            var signal = BitVal.GetRawValue((int) OffsetTeach.SIGNAL_TYPE + curOffset, 8, data);
             var sig = (byte) signal;
-            var length = BitVal.GetRawValue(10 + curOffset, 8, data);
+            var length = BitVal.GetRawValue((int) OffsetTeach.LENGTH + curOffset, 8, data);
             // Signal 1 ends channel parsing after this descriptor.
             if (sig == 1)
 
@@ -533,7 +533,7 @@ namespace MileBex.Modules.GP.Services {
             ret.ProductID = 0;
             ParseTeachInDataChannels(ret, data);
             // RORG is set after parsing and does not depend on the message contents.
-            ret.RORG = 178;
+            ret.RORG = ERP2.Explorative;
             return ret;
         }
     }
