@@ -265,7 +265,7 @@ namespace MileBex.Modules.Statistics.Controls {
 			// The newest item is assumed to be last in the view. Moving to it changes the view's
 			// current position, which the loop below leaves before the first item. An empty view
 			// has no current item, so only "No Data" is drawn.
-			bool r = ItemsSource.MoveCurrentToLast();
+			ItemsSource.MoveCurrentToLast();
 			if(ItemsSource.CurrentItem == null) {
 				ftext = new FormattedText("No Data", System.Globalization.CultureInfo.CurrentCulture, FlowDirection.LeftToRight, new Typeface("Times New Roman"), 11, textBrush);
 				ftext.TextAlignment = TextAlignment.Left;
@@ -298,7 +298,7 @@ namespace MileBex.Modules.Statistics.Controls {
 				// lands on leftMargin.
 				drawPoints[i].X = (MaxTimeSpan - unitTime) * scaleFactorX + leftMargin;
 
-				bool q = ItemsSource.MoveCurrentToPrevious();
+				ItemsSource.MoveCurrentToPrevious();
 			}
 			int pointCount = i;
 

@@ -82,7 +82,7 @@ namespace MileBex.Modules.Statistics.NetworkStatistics
             // Only a TimeValue is unwrapped to a double for plotting. Any other input yields null.
             if (value is TimeValue)
             {
-                return (double)((TimeValue)value).Value;
+                return ((TimeValue)value).Value;
             }
 
 

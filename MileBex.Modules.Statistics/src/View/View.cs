@@ -66,10 +66,9 @@ namespace MileBex.Modules.Statistics.View
 
     public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
     {
-      // Timestamp is read through the DolphinEvent cast; any value that is not a Telegram gives
-      // null.
+      // Any value that is not a Telegram gives null.
       if (value is Telegram)
-        return ((DolphinEvent)(Telegram)value).Timestamp;
+        return ((Telegram)value).Timestamp;
 
       return null;
     }
