@@ -57,8 +57,8 @@ namespace MileBex.Modules.GP.Services {
             // Clear every HasNewValue first so that UpdateItemDictionary only picks up items
             // written by this telegram.
             InitProfileTree(genericItem);
-            foreach (var genitem in genericItem.Children)
-                InterpretData(genitem);
+            foreach (var child in genericItem.Children)
+                InterpretData(child);
             UpdateItemDictionary(genericItem);
         }
 
@@ -120,24 +120,24 @@ namespace MileBex.Modules.GP.Services {
                 // The label of an earlier telegram is dropped, so a value that matches no entry
                 // shows as its raw number.
                 item.Value = null;
-                foreach (var i in item.Children) {
-                    var enumVal = i as EnumValueItem;
+                foreach (var child in item.Children) {
+                    var enumVal = child as EnumValueItem;
                     if (enumVal != null) {
                         // A default entry sets the label but does not stop the loop, so a later
                         // matching entry still overrides it.
-                        if (enumVal.isDefault) item.Value = i.Name;
+                        if (enumVal.isDefault) item.Value = child.Name;
                         // Range match on min..max wins first; the masked comparison is only tried
                         // when the range does not match.
                         if (enumVal.min <= val &&
                             enumVal.max >= val) {
-                            item.Value = i.Name;
+                            item.Value = child.Name;
                             break;
                         }
                         var mask = (long) enumVal.mask;
                         // A zero mask would make every value match, so it is excluded.
                         if ((enumVal.value & mask) == (val & mask) &&
                             mask != 0) {
-                            item.Value = i.Name;
+                            item.Value = child.Name;
                             break;
                         }
                     }
