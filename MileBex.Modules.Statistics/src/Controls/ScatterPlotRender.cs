@@ -187,10 +187,10 @@ namespace MileBex.Modules.Statistics.Controls {
 			 */
 			if(e.OldValue != null)
 				if(e.Property.Name == "ItemsSource") {
-					ICollectionView icv = e.OldValue as ICollectionView;
+					ICollectionView oldView = e.OldValue as ICollectionView;
 					// Detaching the old collection stops a replaced source from invalidating this
 					// element.
-					icv.CollectionChanged -= OnCollectionChanged;
+					oldView.CollectionChanged -= OnCollectionChanged;
 				}
 
 			/* 
@@ -199,8 +199,8 @@ namespace MileBex.Modules.Statistics.Controls {
 			 */
 			if(e.NewValue != null)
 				if(e.Property.Name == "ItemsSource") {
-					ICollectionView icv = e.NewValue as ICollectionView;
-					icv.CollectionChanged += OnCollectionChanged;
+					ICollectionView newView = e.NewValue as ICollectionView;
+					newView.CollectionChanged += OnCollectionChanged;
 				}
 
 			// reset the stop watch so that we don't render too quickly

@@ -112,7 +112,7 @@ namespace MileBex.Modules.Statistics.Subtelegrams
             dc.DrawRectangle(brush, Pen, new Rect(screenPoint.X, screenPoint.Y - sizeY, sizeX, sizeY));
 
             // draw number
-            Point p = screenPoint;
+            Point tooltipPoint = screenPoint;
             // Font size is the smaller box side, capped at 30. A 50x20 box gives 20, and a 100x80
             // box gives 30.
             double size = ((sizeX < sizeY) ? sizeX : sizeY);
@@ -127,14 +127,14 @@ namespace MileBex.Modules.Statistics.Subtelegrams
 
             // draw Tooltip
             size = size / 2;
-            // p still holds the original bottom-left point because Point is a value type. The
-            // tooltip goes just below the box at half the count's font size.
-            p.X += size / 8;
-            p.Y += size / 10 ;
+            // tooltipPoint still holds the original bottom-left point because Point is a value type.
+            // The tooltip goes just below the box at half the count's font size.
+            tooltipPoint.X += size / 8;
+            tooltipPoint.Y += size / 10 ;
 
             dc.DrawText(new FormattedText(Tooltip, System.Globalization.CultureInfo.CurrentCulture,
                             System.Windows.FlowDirection.LeftToRight, new Typeface("Arial"), size, Brushes.Black),
-                        p);
+                        tooltipPoint);
 
         }
     }
