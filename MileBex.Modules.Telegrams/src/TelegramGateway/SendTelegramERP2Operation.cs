@@ -74,7 +74,7 @@ namespace MileBex.Modules.Telegrams.TelegramGateway
                     p = response as PacketESP3;
                     // Only a 5-byte response whose return code is 0 is accepted; on any other
                     // reply the current ID stays as it is.
-                    if (p != null && p.Type == (byte)PacketType.ResponseResponse && p.Length == 5 && p.Data[0] == 0x00)
+                    if (p != null && p.Type == (byte)PacketType.ResponseResponse && p.Length == 5 && p.Data[0] == (byte)ReturnType.RET_OK)
                     {
                         // Bytes 1..4 are big-endian, so 0x01 0x02 0x03 0x04 gives ID 0x01020304.
                         TelegramToSend.ID = (uint)(p.Data[1] << 24 | p.Data[2] << 16 | p.Data[3] << 8 | p.Data[4]);
@@ -85,7 +85,7 @@ namespace MileBex.Modules.Telegrams.TelegramGateway
                     f = communicationService.Write(new PacketESP3(PacketType.CommonCommand, new byte[] { 0x03 })) as PacketESP3;
                     // The ID is taken only from a 33-byte response with return code 0, from data
                     // bytes 9..12, big-endian.
-                    if (f != null && f.Type == (byte)PacketType.ResponseResponse && f.Length == 33 && f.Data[0] == 0x00)
+                    if (f != null && f.Type == (byte)PacketType.ResponseResponse && f.Length == 33 && f.Data[0] == (byte)ReturnType.RET_OK)
                     {
                         TelegramToSend.ID = (uint)(f.Data[9] << 24 | f.Data[10] << 16 | f.Data[11] << 8 | f.Data[12]);
                         TelegramToSend.NotifyPropertyChanged("ID");

@@ -64,7 +64,7 @@ namespace MileBex.Modules.Telegrams.TelegramGateway
                     p = response as PacketESP3;
                     // The ID is updated only on a 5-byte reply with return code 0; it is decoded
                     // big-endian from bytes 1..4.
-                    if (p != null && p.Type == (byte)PacketType.ResponseResponse && p.Length == 5 && p.Data[0] == 0x00)
+                    if (p != null && p.Type == (byte)PacketType.ResponseResponse && p.Length == 5 && p.Data[0] == (byte)ReturnType.RET_OK)
                     {
                         TelegramToSend.ID = (uint)(p.Data[1] << 24 | p.Data[2] << 16 | p.Data[3] << 8 | p.Data[4]);
                         TelegramToSend.NotifyPropertyChanged("ID");
@@ -74,7 +74,7 @@ namespace MileBex.Modules.Telegrams.TelegramGateway
                     f = communicationService.Write(new PacketESP3(PacketType.CommonCommand, new byte[] { 0x03 })) as PacketESP3;
                     // Only a 33-byte reply with return code 0 is used, and the ID comes from bytes
                     // 9..12, big-endian.
-                    if (f != null && f.Type == (byte)PacketType.ResponseResponse && f.Length == 33 && f.Data[0] == 0x00)
+                    if (f != null && f.Type == (byte)PacketType.ResponseResponse && f.Length == 33 && f.Data[0] == (byte)ReturnType.RET_OK)
                     {
                         TelegramToSend.ID = (uint)(f.Data[9] << 24 | f.Data[10] << 16 | f.Data[11] << 8 | f.Data[12]);
                         TelegramToSend.NotifyPropertyChanged("ID");

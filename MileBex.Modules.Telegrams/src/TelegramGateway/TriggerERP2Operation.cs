@@ -36,7 +36,7 @@ namespace MileBex.Modules.Telegrams.TelegramGateway
             PacketESP3 pack = tel.DataPacket as PacketESP3;
             // Packet type 10 marks ERP2 radio packets; telegrams carried in any other packet type
             // are ignored.
-            if (pack == null || pack.Type != 10) //only process RADIO_ERP2 packets
+            if (pack == null || pack.Type != (byte)PacketType.RadioERP2) //only process RADIO_ERP2 packets
                 return;
 
             if (tel.Choice != TelegramToTrigger.Choice)
