@@ -70,8 +70,7 @@ namespace MileBex.Modules.Telegrams.TelegramGateway
                     TelegramToSend.NotifyPropertyChanged("ID");
                 break;
                 case "Read":
-                    DolphinEvent response = communicationService.Write(new PacketESP3(PacketType.CommonCommand, new byte[] { 0x08 }));
-                    p = response as PacketESP3;
+                    p = communicationService.Write(new PacketESP3(PacketType.CommonCommand, new byte[] { 0x08 })) as PacketESP3;
                     // Only a 5-byte response whose return code is 0 is accepted; on any other
                     // reply the current ID stays as it is.
                     if (p != null && p.Type == (byte)PacketType.ResponseResponse && p.Length == 5 && p.Data[0] == (byte)ReturnType.RET_OK)
@@ -124,7 +123,7 @@ namespace MileBex.Modules.Telegrams.TelegramGateway
             // Low 4 bits of Status go in the high nibble and the optional-data length is added in.
             // An optional-data length above 15 carries into the status bits, e.g. Status 2 with 3
             // optional bytes gives 0x23.
-            byte header_length = (byte)((((byte)t.Status&15) <<4) + lengthOptionalData);
+            byte header_length = (byte)(((t.Status&15) <<4) + lengthOptionalData);
 
             // The extended header byte is written only when it is non-zero, and bit 4 tells the
             // receiver it is present.
@@ -132,10 +131,10 @@ namespace MileBex.Modules.Telegrams.TelegramGateway
             {
                 header_addr_ctrl|= 0x10;
             }
-            u.Add((byte)header_addr_ctrl);
+            u.Add(header_addr_ctrl);
             if (header_length != 0)
             {
-                u.Add((byte)header_length);
+                u.Add(header_length);
             }
             //If you have dynamic length
             if (TELEGRAM_SIZE_ORGANISATION == 15)
@@ -193,7 +192,7 @@ namespace MileBex.Modules.Telegrams.TelegramGateway
         {
             // The gateway reply is not checked, so Execute reports success even if the send
             // failed.
-            DolphinEvent r = communicationService.Write(TelegramToPacketERP2(TelegramToSend));
+            communicationService.Write(TelegramToPacketERP2(TelegramToSend));
             return true;
             
         }

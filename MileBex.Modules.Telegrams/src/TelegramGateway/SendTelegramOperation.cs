@@ -60,8 +60,7 @@ namespace MileBex.Modules.Telegrams.TelegramGateway
                     TelegramToSend.NotifyPropertyChanged("ID");
                     break;
                 case "Read":
-                    DolphinEvent response = communicationService.Write(new PacketESP3(PacketType.CommonCommand, new byte[] { 0x08 }));
-                    p = response as PacketESP3;
+                    p = communicationService.Write(new PacketESP3(PacketType.CommonCommand, new byte[] { 0x08 })) as PacketESP3;
                     // The ID is updated only on a 5-byte reply with return code 0; it is decoded
                     // big-endian from bytes 1..4.
                     if (p != null && p.Type == (byte)PacketType.ResponseResponse && p.Length == 5 && p.Data[0] == (byte)ReturnType.RET_OK)
@@ -87,7 +86,7 @@ namespace MileBex.Modules.Telegrams.TelegramGateway
         public override bool Execute()
         {
             // The telegram is written as is, and true is returned whatever the gateway answers.
-            DolphinEvent r = communicationService.Write(TelegramToSend);
+            communicationService.Write(TelegramToSend);
             return true;
             
         }

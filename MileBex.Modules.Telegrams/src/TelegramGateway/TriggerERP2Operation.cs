@@ -62,8 +62,8 @@ namespace MileBex.Modules.Telegrams.TelegramGateway
                         if (srcID1 != srcID2)
                             return;
                         // Destination must also match only in this mode; other modes ignore it.
-                        uint dstID1 = unchecked(tel.DestinationID);
-                        uint dstID2 = unchecked(TelegramToTrigger.DestinationID);
+                        uint dstID1 = tel.DestinationID;
+                        uint dstID2 = TelegramToTrigger.DestinationID;
                         if(dstID1 != dstID2)
                             return;
                     }
