@@ -58,7 +58,7 @@ namespace MileBex.Modules.Telegrams.TelegramGateway
         /// </summary>
         private void onSetIDCommand(string message)
         {
-            PacketESP3 p, f;
+            PacketESP3 idBaseResponse, versionResponse;
             if (message == null)
             {
                 return;
@@ -70,23 +70,23 @@ namespace MileBex.Modules.Telegrams.TelegramGateway
                     TelegramToSend.NotifyPropertyChanged("ID");
                 break;
                 case "Read":
-                    p = communicationService.Write(new PacketESP3(PacketType.CommonCommand, new byte[] { 0x08 })) as PacketESP3;
+                    idBaseResponse = communicationService.Write(new PacketESP3(PacketType.CommonCommand, new byte[] { 0x08 })) as PacketESP3;
                     // Only a 5-byte response whose return code is 0 is accepted; on any other
                     // reply the current ID stays as it is.
-                    if (p != null && p.Type == (byte)PacketType.ResponseResponse && p.Length == 5 && p.Data[0] == (byte)ReturnType.RET_OK)
+                    if (idBaseResponse != null && idBaseResponse.Type == (byte)PacketType.ResponseResponse && idBaseResponse.Length == 5 && idBaseResponse.Data[0] == (byte)ReturnType.RET_OK)
                     {
                         // Bytes 1..4 are big-endian, so 0x01 0x02 0x03 0x04 gives ID 0x01020304.
-                        TelegramToSend.ID = (uint)(p.Data[1] << 24 | p.Data[2] << 16 | p.Data[3] << 8 | p.Data[4]);
+                        TelegramToSend.ID = (uint)(idBaseResponse.Data[1] << 24 | idBaseResponse.Data[2] << 16 | idBaseResponse.Data[3] << 8 | idBaseResponse.Data[4]);
                         TelegramToSend.NotifyPropertyChanged("ID");
                     }
                 break;
                 default:
-                    f = communicationService.Write(new PacketESP3(PacketType.CommonCommand, new byte[] { 0x03 })) as PacketESP3;
+                    versionResponse = communicationService.Write(new PacketESP3(PacketType.CommonCommand, new byte[] { 0x03 })) as PacketESP3;
                     // The ID is taken only from a 33-byte response with return code 0, from data
                     // bytes 9..12, big-endian.
-                    if (f != null && f.Type == (byte)PacketType.ResponseResponse && f.Length == 33 && f.Data[0] == (byte)ReturnType.RET_OK)
+                    if (versionResponse != null && versionResponse.Type == (byte)PacketType.ResponseResponse && versionResponse.Length == 33 && versionResponse.Data[0] == (byte)ReturnType.RET_OK)
                     {
-                        TelegramToSend.ID = (uint)(f.Data[9] << 24 | f.Data[10] << 16 | f.Data[11] << 8 | f.Data[12]);
+                        TelegramToSend.ID = (uint)(versionResponse.Data[9] << 24 | versionResponse.Data[10] << 16 | versionResponse.Data[11] << 8 | versionResponse.Data[12]);
                         TelegramToSend.NotifyPropertyChanged("ID");
                     }
                 break;
@@ -96,9 +96,9 @@ namespace MileBex.Modules.Telegrams.TelegramGateway
 
         public PacketESP3 TelegramToPacketERP2(TelegramERP2 t)
         {
-            List<byte> u = new List<byte>();
-            PacketESP3 p = new PacketESP3();
-            p.Type = (byte)PacketType.RadioERP2;
+            List<byte> data = new List<byte>();
+            PacketESP3 packet = new PacketESP3();
+            packet.Type = (byte)PacketType.RadioERP2;
         
             int lengthOptionalData;
             
@@ -131,60 +131,60 @@ namespace MileBex.Modules.Telegrams.TelegramGateway
             {
                 header_addr_ctrl|= 0x10;
             }
-            u.Add(header_addr_ctrl);
+            data.Add(header_addr_ctrl);
             if (header_length != 0)
             {
-                u.Add(header_length);
+                data.Add(header_length);
             }
             //If you have dynamic length
             if (TELEGRAM_SIZE_ORGANISATION == 15)
             {
-                u.Add(t.Choice);
+                data.Add(t.Choice);
             }
             switch (t.AddressCtrl) {
                 case AddressCtrlEnum.SrcID24:
-                    u.Add((byte)((t.ID >> 16) & 0xff));
-                    u.Add((byte)((t.ID >> 8) & 0xff));
-                    u.Add((byte)((t.ID >> 0) & 0xff));
+                    data.Add((byte)((t.ID >> 16) & 0xff));
+                    data.Add((byte)((t.ID >> 8) & 0xff));
+                    data.Add((byte)((t.ID >> 0) & 0xff));
                     break;
                 case AddressCtrlEnum.SrcID32:
-                    u.Add((byte)((t.ID >> 24) & 0xff));
-                    u.Add((byte)((t.ID >> 16) & 0xff));
-                    u.Add((byte)((t.ID >> 8) & 0xff));
-                    u.Add((byte)((t.ID >> 0) & 0xff));
+                    data.Add((byte)((t.ID >> 24) & 0xff));
+                    data.Add((byte)((t.ID >> 16) & 0xff));
+                    data.Add((byte)((t.ID >> 8) & 0xff));
+                    data.Add((byte)((t.ID >> 0) & 0xff));
                     break;
                 case AddressCtrlEnum.SrcID32_Dst32:
-                    u.Add((byte)((t.ID >> 24) & 0xff));
-                    u.Add((byte)((t.ID >> 16) & 0xff));
-                    u.Add((byte)((t.ID >> 8) & 0xff));
-                    u.Add((byte)((t.ID >> 0) & 0xff));
-                    u.Add((byte)((t.DestinationID >> 24) & 0xff));
-                    u.Add((byte)((t.DestinationID >> 16) & 0xff));
-                    u.Add((byte)((t.DestinationID >> 8) & 0xff));
-                    u.Add((byte)((t.DestinationID >> 0) & 0xff));
+                    data.Add((byte)((t.ID >> 24) & 0xff));
+                    data.Add((byte)((t.ID >> 16) & 0xff));
+                    data.Add((byte)((t.ID >> 8) & 0xff));
+                    data.Add((byte)((t.ID >> 0) & 0xff));
+                    data.Add((byte)((t.DestinationID >> 24) & 0xff));
+                    data.Add((byte)((t.DestinationID >> 16) & 0xff));
+                    data.Add((byte)((t.DestinationID >> 8) & 0xff));
+                    data.Add((byte)((t.DestinationID >> 0) & 0xff));
                     break;
 
                 // The 48-bit form pads the 32-bit ID with two leading zero bytes.
                 case AddressCtrlEnum.SrcID48:
-                    u.Add((byte)0);
-                    u.Add((byte)0);
-                    u.Add((byte)((t.ID >> 24) & 0xff));
-                    u.Add((byte)((t.ID >> 16) & 0xff));
-                    u.Add((byte)((t.ID >> 8) & 0xff));
-                    u.Add((byte)((t.ID >> 0) & 0xff));
+                    data.Add((byte)0);
+                    data.Add((byte)0);
+                    data.Add((byte)((t.ID >> 24) & 0xff));
+                    data.Add((byte)((t.ID >> 16) & 0xff));
+                    data.Add((byte)((t.ID >> 8) & 0xff));
+                    data.Add((byte)((t.ID >> 0) & 0xff));
                     break;
              }
         
             
             // Order is header, optional extended header, optional RORG, address, data, optional
             // data, then a closing 0x00.
-            u.AddRange(t.Data);
-            u.AddRange(OptionalData);
-            u.Add((byte)0x00);//Status byte
+            data.AddRange(t.Data);
+            data.AddRange(OptionalData);
+            data.Add((byte)0x00);//Status byte
 
 
-            p.Data = u.ToArray();
-            return p;
+            packet.Data = data.ToArray();
+            return packet;
 
         }
 

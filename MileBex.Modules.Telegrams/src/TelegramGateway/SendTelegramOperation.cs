@@ -48,7 +48,7 @@ namespace MileBex.Modules.Telegrams.TelegramGateway
         /// </summary>
         private void onSetIDCommand(string message)
         {
-            PacketESP3 p, f;
+            PacketESP3 idBaseResponse, versionResponse;
             if (message == null)
             {
                 return;
@@ -60,22 +60,22 @@ namespace MileBex.Modules.Telegrams.TelegramGateway
                     TelegramToSend.NotifyPropertyChanged("ID");
                     break;
                 case "Read":
-                    p = communicationService.Write(new PacketESP3(PacketType.CommonCommand, new byte[] { 0x08 })) as PacketESP3;
+                    idBaseResponse = communicationService.Write(new PacketESP3(PacketType.CommonCommand, new byte[] { 0x08 })) as PacketESP3;
                     // The ID is updated only on a 5-byte reply with return code 0; it is decoded
                     // big-endian from bytes 1..4.
-                    if (p != null && p.Type == (byte)PacketType.ResponseResponse && p.Length == 5 && p.Data[0] == (byte)ReturnType.RET_OK)
+                    if (idBaseResponse != null && idBaseResponse.Type == (byte)PacketType.ResponseResponse && idBaseResponse.Length == 5 && idBaseResponse.Data[0] == (byte)ReturnType.RET_OK)
                     {
-                        TelegramToSend.ID = (uint)(p.Data[1] << 24 | p.Data[2] << 16 | p.Data[3] << 8 | p.Data[4]);
+                        TelegramToSend.ID = (uint)(idBaseResponse.Data[1] << 24 | idBaseResponse.Data[2] << 16 | idBaseResponse.Data[3] << 8 | idBaseResponse.Data[4]);
                         TelegramToSend.NotifyPropertyChanged("ID");
                     }
                     break;
                 default:
-                    f = communicationService.Write(new PacketESP3(PacketType.CommonCommand, new byte[] { 0x03 })) as PacketESP3;
+                    versionResponse = communicationService.Write(new PacketESP3(PacketType.CommonCommand, new byte[] { 0x03 })) as PacketESP3;
                     // Only a 33-byte reply with return code 0 is used, and the ID comes from bytes
                     // 9..12, big-endian.
-                    if (f != null && f.Type == (byte)PacketType.ResponseResponse && f.Length == 33 && f.Data[0] == (byte)ReturnType.RET_OK)
+                    if (versionResponse != null && versionResponse.Type == (byte)PacketType.ResponseResponse && versionResponse.Length == 33 && versionResponse.Data[0] == (byte)ReturnType.RET_OK)
                     {
-                        TelegramToSend.ID = (uint)(f.Data[9] << 24 | f.Data[10] << 16 | f.Data[11] << 8 | f.Data[12]);
+                        TelegramToSend.ID = (uint)(versionResponse.Data[9] << 24 | versionResponse.Data[10] << 16 | versionResponse.Data[11] << 8 | versionResponse.Data[12]);
                         TelegramToSend.NotifyPropertyChanged("ID");
                     }
                     break;
