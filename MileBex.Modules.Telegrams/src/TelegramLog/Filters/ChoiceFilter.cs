@@ -16,7 +16,7 @@ namespace MileBex.Modules.Telegrams.TelegramLog.Filters
         /// <summary>
         /// Selected choice bytes; empty means the filter is inactive.
         /// </summary>
-        public List<byte> list;
+        public List<byte> selectedChoices;
 
         public ChoiceFilter()
         {
@@ -43,7 +43,7 @@ namespace MileBex.Modules.Telegrams.TelegramLog.Filters
             _items.Add(new FilterItem(0xB1, Resources.Ppl1BSPhy_Data, Resources.Ppl1BSPhy_Data_Desc));
             _items.Add(new FilterItem(0xB2, Resources.Ppl4BSPhy_Data, Resources.PPl4BSPhy_Desc));
             _items.Add(new FilterItem(0xB3, Resources.DPP_Data, Resources.DPP_Data_Desc));
-            list = new List<byte>();
+            selectedChoices = new List<byte>();
         }
 
         public IEnumerable<FilterItem> GetItems()
@@ -54,26 +54,26 @@ namespace MileBex.Modules.Telegrams.TelegramLog.Filters
         public bool SetFilter(IEnumerable<FilterItem> items)
         {
             // Replaces the whole selection; the cast assumes each item's value fits a byte.
-            list = items.Where(c => c.IsSelected).Select(c => (byte)c.Value).ToList();
+            selectedChoices = items.Where(c => c.IsSelected).Select(c => (byte)c.Value).ToList();
             // False tells the caller nothing was selected, so no filtering is active.
-            return list.Count != 0;
+            return selectedChoices.Count != 0;
         }
 
         public void RemoveFilter()
         {
-            list.Clear();
+            selectedChoices.Clear();
         }
 
         public bool Predicate(MileBex.Modules.Kernel.Protocol.Telegram ev)
         {
             // Checked before the null test, so with no selection even a null telegram passes.
-            if (list.Count == 0)
+            if (selectedChoices.Count == 0)
                 return true;
 
             if (ev == null)
                 return false;
 
-            return list.Contains(ev.Choice);
+            return selectedChoices.Contains(ev.Choice);
         }
 
         public bool PredicateEvent(MileBex.Modules.Kernel.Protocol.DolphinEvent ev)

@@ -10,7 +10,7 @@ namespace MileBex.Modules.Telegrams.TelegramLog.Filters
 	{
       private List<Models.FilterItem> _allItems = new FilterItemList();
 
-		public List<byte> list;
+		public List<byte> selectedDirections;
 
       public DirectionFilter()
 		{
@@ -19,7 +19,7 @@ namespace MileBex.Modules.Telegrams.TelegramLog.Filters
 			_allItems.Add( new Models.FilterItem(0, Strings.OutgoingOnly, Strings.OutgoingOnly_Description) );
         _allItems.Add( new Models.FilterItem(2, Strings.OutgoingDiscarded, Strings.OutgoingDiscarded_Description) );
 
-			list = new List<byte>();
+			selectedDirections = new List<byte>();
 		}
 	  public IEnumerable<Models.FilterItem> GetItems()
 	  {
@@ -30,20 +30,20 @@ namespace MileBex.Modules.Telegrams.TelegramLog.Filters
 		{
 			// Replaces the selection with the chosen values. Returns false when nothing is chosen,
 			// which leaves the filter passing everything.
-			list = items.Where(i => i.IsSelected).Select(i => (byte)i.Value).ToList(); 
-			return list.Count != 0;
+			selectedDirections = items.Where(i => i.IsSelected).Select(i => (byte)i.Value).ToList(); 
+			return selectedDirections.Count != 0;
 		}
 		public void RemoveFilter()
 		{
-			list.Clear();
+			selectedDirections.Clear();
 		}
 		public bool Predicate(Telegram ev)
 		{
 			// An empty selection disables the filter rather than hiding every telegram.
-			if (list.Count == 0)
+			if (selectedDirections.Count == 0)
 				return true;
 			// The direction is cast to byte and compared with the item values 1, 3, 0 and 2.
-			return list.Contains((byte)ev.EventDirection);
+			return selectedDirections.Contains((byte)ev.EventDirection);
 		}
 
     public bool PredicateEvent(DolphinEvent ev)

@@ -13,7 +13,7 @@ namespace MileBex.Modules.Telegrams.TelegramLog.Filters
 	{
 		private INetworkNodesService _networkNodesService;
 
-		public HashSet<long> hashSet = new HashSet<long>();
+		public HashSet<long> selectedIDs = new HashSet<long>();
 
 		public long SelectedNodeID { get; set; }
 
@@ -33,43 +33,43 @@ namespace MileBex.Modules.Telegrams.TelegramLog.Filters
       list.Insert(0, new Models.FilterItem(-1, Strings.SelectedNode, Strings.SelectedNode_Description));
 	    // Restores ticks from the current selection, so rebuilt items show what is already active.
 	    foreach (var filterItem in list)
-	      filterItem.IsSelected = hashSet.Contains(filterItem.Value);
+	      filterItem.IsSelected = selectedIDs.Contains(filterItem.Value);
 
 	    return list;
     }
 
     public bool SetFilter(IEnumerable<Models.FilterItem> items)
     {
-      hashSet.Clear();
+      selectedIDs.Clear();
       foreach (var filterItem in items)
       {
         if (!filterItem.IsSelected)
           continue;
-        hashSet.Add(filterItem.Value);
+        selectedIDs.Add(filterItem.Value);
       }
 
-      return hashSet.Count != 0;
+      return selectedIDs.Count != 0;
 		}
 
 		public void RemoveFilter()
 		{
-			hashSet.Clear();
+			selectedIDs.Clear();
 		}
 
 		public bool IsSeletedNodeFilter()
 		{
-			return hashSet.Contains(-1);
+			return selectedIDs.Contains(-1);
 		}
 
 	  public bool Predicate(Telegram tel)
 	  {
-	    if (this.hashSet.Count == 0)
+	    if (this.selectedIDs.Count == 0)
 	      return true;
-	    if (this.hashSet.Contains(tel.ID))
+	    if (this.selectedIDs.Contains(tel.ID))
 	      return true;
 	    // SelectedNodeID is read on every call, so changing it changes the result without calling
 	    // SetFilter again.
-	    if (this.hashSet.Contains(-1) && tel.ID == SelectedNodeID)
+	    if (this.selectedIDs.Contains(-1) && tel.ID == SelectedNodeID)
 	      return true;
 	    return false;
     }

@@ -13,7 +13,7 @@ namespace MileBex.Modules.Telegrams.TelegramLog.Filters
 	{
       private List<Models.FilterItem> _allItems = new FilterItemList();
 
-      public List<Regex> list;
+      public List<Regex> patterns;
 
       
 			private EventDecoderConverter _converter = new EventDecoderConverter();
@@ -26,7 +26,7 @@ namespace MileBex.Modules.Telegrams.TelegramLog.Filters
       _allItems.Add(new Models.FilterItem(0, Strings.TextContains, ""));
       _allItems.Add(new Models.FilterItem(0, Strings.EventCodeMatch, ""));
 
-			list = new List<Regex>();
+			patterns = new List<Regex>();
 		}
     public IEnumerable<Models.FilterItem> GetItems()
 	  {
@@ -35,21 +35,21 @@ namespace MileBex.Modules.Telegrams.TelegramLog.Filters
 
 		public bool SetFilter(IEnumerable<Models.FilterItem> items)
 		{
-			list.Clear();
+			patterns.Clear();
       // An invalid pattern leaves the filter empty after the Clear, so it passes everything.
       try
       {
-        list = items.Where(i => i.IsSelected).Select(i => new Regex(i.Text)).ToList();
+        patterns = items.Where(i => i.IsSelected).Select(i => new Regex(i.Text)).ToList();
       }
       catch (ArgumentException)
       {
       }
-      return list.Count != 0;
+      return patterns.Count != 0;
 		}
 
 		public void RemoveFilter()
 		{
-			list.Clear();
+			patterns.Clear();
 		}
 
 		public bool Predicate(Telegram t)
@@ -59,14 +59,14 @@ namespace MileBex.Modules.Telegrams.TelegramLog.Filters
 
 		public bool PredicateEvent(DolphinEvent ev)
 		{
-			if (list.Count == 0)
+			if (patterns.Count == 0)
 				return true;
 
 			// All patterns, whatever their label, are matched against this one decoded string.
 			// IsMatch finds a match anywhere in it.
 			var s = _converter.Convert(ev, null, null, null) as string;
 
-			foreach (var regex in list)
+			foreach (var regex in patterns)
 			{
 				if (regex.IsMatch(s))
 					return true;

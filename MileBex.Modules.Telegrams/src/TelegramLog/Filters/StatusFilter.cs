@@ -25,7 +25,7 @@ namespace MileBex.Modules.Telegrams.TelegramLog.Filters
 			}
 		}
 
-		private List<Status> _tmp;
+		private List<Status> _selectedStatuses;
 
 		public StatusFilter()
 		{
@@ -40,7 +40,7 @@ namespace MileBex.Modules.Telegrams.TelegramLog.Filters
 			_allItems.Add(new Models.FilterItem(0,0x80, Strings.UserAttention_No, "")); 
 			_allItems.Add(new Models.FilterItem(0x80, 0x80, Strings.UserAttention_Yes, "")); 
 
-			_tmp = new List<Status>();
+			_selectedStatuses = new List<Status>();
 
 		}
 	  public IEnumerable<Models.FilterItem> GetItems()
@@ -50,24 +50,24 @@ namespace MileBex.Modules.Telegrams.TelegramLog.Filters
 		public bool SetFilter(IEnumerable<Models.FilterItem> items)
 		{
 			// Mask and Value are truncated to a byte.
-			_tmp = items.Where(i => i.IsSelected).Select(i => new Status((byte)i.Mask, (byte)i.Value)).ToList();
-			return _tmp.Count != 0;
+			_selectedStatuses = items.Where(i => i.IsSelected).Select(i => new Status((byte)i.Mask, (byte)i.Value)).ToList();
+			return _selectedStatuses.Count != 0;
 		}
 
 		public void RemoveFilter()
 		{
-			_tmp.Clear();
+			_selectedStatuses.Clear();
 		}
 
 		public bool Predicate(Telegram ev)
 		{
-			if (_tmp.Count == 0)
+			if (_selectedStatuses.Count == 0)
 				return true;
 
 			var status = ev.Status;
 
 			// The entries are ORed, so ticking both values of one bit passes every telegram.
-			foreach (var s in _tmp)
+			foreach (var s in _selectedStatuses)
 			{
 				if ((status & s.Mask) == s.Value)
 					return true;
