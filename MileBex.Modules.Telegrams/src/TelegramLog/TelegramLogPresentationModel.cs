@@ -84,7 +84,7 @@ namespace MileBex.Modules.Telegrams.TelegramLog
         private void OnNodeSelected(NetworkNode node)
         {
             IDFilter.SelectedNodeID = node == null ? -1 : node.ID;
-            if (IDFilter.IsSeletedNodeFilter())
+            if (IDFilter.IsSelectedNodeFilter())
                 Events.Refresh();
         }
     }

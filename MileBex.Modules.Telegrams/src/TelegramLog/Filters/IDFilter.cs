@@ -56,7 +56,7 @@ namespace MileBex.Modules.Telegrams.TelegramLog.Filters
 			selectedIDs.Clear();
 		}
 
-		public bool IsSeletedNodeFilter()
+		public bool IsSelectedNodeFilter()
 		{
 			return selectedIDs.Contains(-1);
 		}
