@@ -122,8 +122,8 @@ namespace MileBex.Modules.Telegrams.Controls
         /// Depth-first search returning the first descendant of the requested type, or null when
         /// none is found.
         /// </summary>
-        child_item FindVisualChild<child_item>(DependencyObject obj)
-            where child_item : DependencyObject
+        childItem FindVisualChild<childItem>(DependencyObject obj)
+            where childItem : DependencyObject
         {
             int childrenCount = VisualTreeHelper.GetChildrenCount(obj);
 
@@ -131,12 +131,12 @@ namespace MileBex.Modules.Telegrams.Controls
             {
                 DependencyObject child = VisualTreeHelper.GetChild(obj, i);
 
-                if (child is child_item)
-                    return (child_item)child;
+                if (child is childItem)
+                    return (childItem)child;
 
                 else
                 {
-                    child_item childOfChild = FindVisualChild<child_item>(child);
+                    childItem childOfChild = FindVisualChild<childItem>(child);
 
                     if (childOfChild != null)
                         return childOfChild;
