@@ -48,32 +48,32 @@ namespace MileBex.Modules.Telegrams.TelegramGateway
                     {
                         // Only the low 24 bits are compared, so IDs 0x12ABCDEF and 0x00ABCDEF
                         // match in this mode.
-                        uint id1 = tel.ID & 0x00FFFFFF;
-                        uint id2 = TelegramToTrigger.ID & 0x00FFFFFF;
-                        if (id1 != id2)
+                        uint receivedID = tel.ID & 0x00FFFFFF;
+                        uint wantedID = TelegramToTrigger.ID & 0x00FFFFFF;
+                        if (receivedID != wantedID)
                             return;
                     }
                     break;
 
                 case Models.AddressCtrlEnum.SrcID32_Dst32:
                     {
-                        uint srcID1 = tel.ID & 0xFFFFFFFF;
-                        uint srcID2 = TelegramToTrigger.ID & 0xFFFFFFFF;
-                        if (srcID1 != srcID2)
+                        uint receivedSrcID = tel.ID & 0xFFFFFFFF;
+                        uint wantedSrcID = TelegramToTrigger.ID & 0xFFFFFFFF;
+                        if (receivedSrcID != wantedSrcID)
                             return;
                         // Destination must also match only in this mode; other modes ignore it.
-                        uint dstID1 = tel.DestinationID;
-                        uint dstID2 = TelegramToTrigger.DestinationID;
-                        if(dstID1 != dstID2)
+                        uint receivedDstID = tel.DestinationID;
+                        uint wantedDstID = TelegramToTrigger.DestinationID;
+                        if(receivedDstID != wantedDstID)
                             return;
                     }
                     break;
 
                 case Models.AddressCtrlEnum.SrcID32:
                     {
-                        uint srcID1 = tel.ID & 0xFFFFFFFF;
-                        uint srcID2 = TelegramToTrigger.ID & 0xFFFFFFFF;
-                        if (srcID1 != srcID2)
+                        uint receivedSrcID = tel.ID & 0xFFFFFFFF;
+                        uint wantedSrcID = TelegramToTrigger.ID & 0xFFFFFFFF;
+                        if (receivedSrcID != wantedSrcID)
                             return;
                     }
                     break;
@@ -82,9 +82,9 @@ namespace MileBex.Modules.Telegrams.TelegramGateway
                     {
                         // ID is a uint, so a 48-bit source is compared only by the 32 bits it
                         // holds.
-                        uint srcID1 = tel.ID;
-                        uint srcID2 = TelegramToTrigger.ID;
-                        if( srcID1 != srcID2)
+                        uint receivedSrcID = tel.ID;
+                        uint wantedSrcID = TelegramToTrigger.ID;
+                        if( receivedSrcID != wantedSrcID)
                             return;
                     }
                     break;
