@@ -68,18 +68,18 @@ namespace MileBex.Modules.Communication.Download
             TCM320Img.Visibility = Visibility.Visible;
             
 
-            Process osqlProcess = new Process();
-            ProcessStartInfo osqlInfo = new System.Diagnostics.ProcessStartInfo("eopx.exe",  "-info  -port " + FtdiPort);
+            Process eopxProcess = new Process();
+            ProcessStartInfo eopxInfo = new System.Diagnostics.ProcessStartInfo("eopx.exe",  "-info  -port " + FtdiPort);
 
 
-            osqlInfo.UseShellExecute = false;
-            osqlInfo.RedirectStandardOutput = true;
-            osqlInfo.CreateNoWindow = true;
+            eopxInfo.UseShellExecute = false;
+            eopxInfo.RedirectStandardOutput = true;
+            eopxInfo.CreateNoWindow = true;
             
-            osqlProcess.StartInfo = osqlInfo;
-            osqlProcess.Start();
+            eopxProcess.StartInfo = eopxInfo;
+            eopxProcess.Start();
 
-            StreamReader sOut = osqlProcess.StandardOutput;
+            StreamReader sOut = eopxProcess.StandardOutput;
 
             string sLine;
             // These patterns must match the tool's output text exactly, spelling and spacing
@@ -108,18 +108,18 @@ namespace MileBex.Modules.Communication.Download
                 if (m.Success) _error = m.Groups[1].Value;
 
             }
-            osqlProcess.WaitForExit();
+            eopxProcess.WaitForExit();
 
-            if (osqlProcess.ExitCode != 0)
+            if (eopxProcess.ExitCode != 0)
             {
                 OutputExpander.IsExpanded = true;
-                osqlProcess.Close();
+                eopxProcess.Close();
                 throw new Exception(string.Format("Communication failed - see EOPX Output."));
             }
             Console.WriteLine(_freq);
             Console.WriteLine(_step);
             Console.WriteLine(_type);
-            osqlProcess.Close();
+            eopxProcess.Close();
 
             int typeint = -1;
             if (!Int32.TryParse(_type, System.Globalization.NumberStyles.HexNumber, null, out typeint))
@@ -192,18 +192,18 @@ namespace MileBex.Modules.Communication.Download
             TCM320Img.Visibility = Visibility.Visible;
 
 
-            Process osqlProcess = new Process();
-            ProcessStartInfo osqlInfo = new System.Diagnostics.ProcessStartInfo("eopx2.exe", "-info  -port " + FtdiPort);
+            Process eopxProcess = new Process();
+            ProcessStartInfo eopxInfo = new System.Diagnostics.ProcessStartInfo("eopx2.exe", "-info  -port " + FtdiPort);
 
 
-            osqlInfo.UseShellExecute = false;
-            osqlInfo.RedirectStandardOutput = true;
-            osqlInfo.CreateNoWindow = true;
+            eopxInfo.UseShellExecute = false;
+            eopxInfo.RedirectStandardOutput = true;
+            eopxInfo.CreateNoWindow = true;
 
-            osqlProcess.StartInfo = osqlInfo;
-            osqlProcess.Start();
+            eopxProcess.StartInfo = eopxInfo;
+            eopxProcess.Start();
 
-            StreamReader sOut = osqlProcess.StandardOutput;
+            StreamReader sOut = eopxProcess.StandardOutput;
 
             string sLine;
             // The class accepts '[', digits and dots, so fractional values such as "868.3" are
@@ -228,26 +228,26 @@ namespace MileBex.Modules.Communication.Download
                 if (m.Success) _error = m.Groups[1].Value;
 
             }
-            osqlProcess.WaitForExit();
+            eopxProcess.WaitForExit();
 
             // -2 is checked before the general failure test, so the caller can fall back to the
             // older tool instead of getting an exception.
-            if (osqlProcess.ExitCode == -2)
+            if (eopxProcess.ExitCode == -2)
             {
-                osqlProcess.Close();
+                eopxProcess.Close();
                 return -2;
             }
 
-                if (osqlProcess.ExitCode != 0)
+                if (eopxProcess.ExitCode != 0)
             {
                 OutputExpander.IsExpanded = true;
-                osqlProcess.Close();
+                eopxProcess.Close();
                 throw new Exception(string.Format("Communication failed - see EOPX Output."));
             }
             Console.WriteLine(_freq);
             Console.WriteLine(_step);
             Console.WriteLine(_type);
-            osqlProcess.Close();
+            eopxProcess.Close();
 
             int typeint = -1;
             if (!Int32.TryParse(_type, System.Globalization.NumberStyles.HexNumber, null, out typeint))
@@ -376,23 +376,23 @@ namespace MileBex.Modules.Communication.Download
             string dbFile  = hexFile.Replace(".hex", "_cfg.hex");
 
 
-            Process osqlProcess = new Process();
+            Process eopxProcess = new Process();
 
-            ProcessStartInfo osqlInfo = null;
+            ProcessStartInfo eopxInfo = null;
             // The port and both paths are quoted so spaces survive.
             if (SelectedFile.IsV4)
-                osqlInfo = new ProcessStartInfo("eopx2.exe", string.Format("-write -port \"{0}\" -fprg \"{1}\" -fcfg \"{2}\" -noconform", FtdiPort, hexFile, dbFile));
+                eopxInfo = new ProcessStartInfo("eopx2.exe", string.Format("-write -port \"{0}\" -fprg \"{1}\" -fcfg \"{2}\" -noconform", FtdiPort, hexFile, dbFile));
             else
-                osqlInfo = new ProcessStartInfo("eopx.exe", string.Format("-write -port \"{0}\" -fprg \"{1}\" -fcfg \"{2}\" -noconform", FtdiPort, hexFile, dbFile));
+                eopxInfo = new ProcessStartInfo("eopx.exe", string.Format("-write -port \"{0}\" -fprg \"{1}\" -fcfg \"{2}\" -noconform", FtdiPort, hexFile, dbFile));
 
-            osqlInfo.UseShellExecute = false;
-            osqlInfo.RedirectStandardOutput = true;
-            osqlInfo.CreateNoWindow = true;
+            eopxInfo.UseShellExecute = false;
+            eopxInfo.RedirectStandardOutput = true;
+            eopxInfo.CreateNoWindow = true;
 
-            osqlProcess.StartInfo = osqlInfo;
-            osqlProcess.Start();
+            eopxProcess.StartInfo = eopxInfo;
+            eopxProcess.Start();
 
-            StreamReader sOut = osqlProcess.StandardOutput;
+            StreamReader sOut = eopxProcess.StandardOutput;
 
             string sLine;
             // Each step line ends in dots followed by a word. Only "OK" counts as success, and the
@@ -429,9 +429,9 @@ namespace MileBex.Modules.Communication.Download
                 }
     
             }
-            osqlProcess.WaitForExit();
+            eopxProcess.WaitForExit();
             // The status comes only from the exit code, independent of the three step flags.
-            if (osqlProcess.ExitCode != 0)
+            if (eopxProcess.ExitCode != 0)
             {
                 OutputExpander.IsExpanded = true;
                 StatusLabel.Content = string.Format("Failed to download firmware!", SelectedFile.Name);
@@ -442,7 +442,7 @@ namespace MileBex.Modules.Communication.Download
                 StatusLabel.Content = string.Format("Firmware download successful!", SelectedFile.Name);
                 StatusLabel.Foreground = Brushes.Green;
             }
-            osqlProcess.Close();
+            eopxProcess.Close();
 
             stepComp.Visibility    = initIIL   ? Visibility.Visible : Visibility.Collapsed;
             stepCompE.Visibility   = !initIIL  ? Visibility.Visible : Visibility.Collapsed;
