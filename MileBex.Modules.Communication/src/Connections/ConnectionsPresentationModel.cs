@@ -81,7 +81,7 @@ namespace MileBex.Modules.Communication.Connections
             this._communicationService = communicationService;
             this.eventAggregator = eventAggregator;
 
-            UpdateCommand = new DelegateCommand<string>(UpdateConnectionList1);
+            UpdateCommand = new DelegateCommand<string>(StartConnectionListUpdate);
             DownloadCommand = new DelegateCommand<string>(Download);
             OpenCommand = new DelegateCommand<string>(OnOpenExecuted);
             CloseCommand = new DelegateCommand<string>(OnCloseExecuted);
@@ -104,7 +104,7 @@ namespace MileBex.Modules.Communication.Connections
                 USB300Patch = true;
             // The first scan runs only after View is set, since the worker's callbacks call
             // View.SetWorking.
-            UpdateConnectionList1(null);
+            StartConnectionListUpdate(null);
         }
 
         #endregion
@@ -216,7 +216,7 @@ namespace MileBex.Modules.Communication.Connections
         /// Only starts the background scan; the list is replaced when the worker runs
         /// UpdateConnectionList.
         /// </summary>
-        private void UpdateConnectionList1(string arg)
+        private void StartConnectionListUpdate(string arg)
         {
             _backgroundWorker.Execute();
         }
