@@ -351,8 +351,6 @@ namespace MileBex.Modules.Communication.Connections
             backChannel.Port = connection.Port;
             backChannel.IsWarning = false;
 
-            DolphinEvent response;
-
             try
             {
                 backChannel.Open(false);
@@ -364,8 +362,8 @@ namespace MileBex.Modules.Communication.Connections
 
             try
             {
-                response = backChannel.SendPacket(new PacketESP3(PacketType.CommonCommand, new byte[] { 16, 1 }, null));
-                response = backChannel.SendPacket(new PacketESP3(PacketType.SmartAckCommand, new byte[] { 8, 0 }, null));
+                backChannel.SendPacket(new PacketESP3(PacketType.CommonCommand, new byte[] { 16, 1 }, null));
+                backChannel.SendPacket(new PacketESP3(PacketType.SmartAckCommand, new byte[] { 8, 0 }, null));
             }
             catch (Exception) // ignore errors
             {
