@@ -13,17 +13,17 @@ namespace MileBex.Modules.CertificationTool.Resources.CustomMessageBox
         /// <summary>
         /// Shows only the message; the stack line stays empty.
         /// </summary>
-        public CustomMsgBox(string v)
+        public CustomMsgBox(string message)
         {
             InitializeComponent();
-            label.Text = v;
+            label.Text = message;
 
         }
-        public CustomMsgBox(string v, string v1)
+        public CustomMsgBox(string message, string stackText)
         {
             InitializeComponent();
-            label.Text = v;
-            stack.Text = v1;
+            label.Text = message;
+            stack.Text = stackText;
         }
 
         private void button_Click(object sender, RoutedEventArgs e)

@@ -12,7 +12,7 @@ namespace MileBex.Modules.CertificationTool.Resources.CustomMessageBox
     {
         private string Subject = "Profile Test Tool Exception";
         private string EMailTo = "feedback@toolvendor.example";
-        private string text1 = "We value your feedback and welcome any comments you may have to help improve our programs and services.";
+        private string feedbackText = "We value your feedback and welcome any comments you may have to help improve our programs and services.";
 
         private string Body;
         private string _labelValue;
@@ -37,9 +37,9 @@ namespace MileBex.Modules.CertificationTool.Resources.CustomMessageBox
 
             // When no stack text is set, the body holds only the message and the feedback text.
             if (String.IsNullOrEmpty(stack))
-                Body = Uri.EscapeDataString(LabelValue) + ".%0D%0A" + text1;
+                Body = Uri.EscapeDataString(LabelValue) + ".%0D%0A" + feedbackText;
             else
-                Body = Uri.EscapeDataString(LabelValue) + "%0D%0AException: " + Uri.EscapeDataString(stack) + "%0D%0A" + text1;
+                Body = Uri.EscapeDataString(LabelValue) + "%0D%0AException: " + Uri.EscapeDataString(stack) + "%0D%0A" + feedbackText;
 
             string url = "mailto:" + EMailTo + "?subject=" + Subject + "&body=" + Body;
             System.Diagnostics.Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
