@@ -10,19 +10,19 @@ namespace MileBex.Modules.CertificationTool.SimpleView.Helpers
         /// 0A FF". The result has a leading space. Any non-numeric token, including one from a
         /// double space, throws.
         /// </summary>
-        public static string ConvertDecToHex(string v)
+        public static string ConvertDecToHex(string decimals)
         {
-            string sExt = "";
-            string[] temp = v.Split(' ');
+            string hex = "";
+            string[] numbers = decimals.Split(' ');
 
             //converting int to hex
-            foreach (string ddd in temp)
+            foreach (string number in numbers)
             {
-                int i = Convert.ToInt32(ddd);
-                sExt = sExt + " " + string.Format("{0:X2}", i);
+                int value = Convert.ToInt32(number);
+                hex = hex + " " + string.Format("{0:X2}", value);
             }
 
-            return sExt;
+            return hex;
     }
     }
 }
