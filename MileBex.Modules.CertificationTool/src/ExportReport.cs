@@ -23,31 +23,31 @@ namespace MileBex.Modules.CertificationTool
         /// Does nothing if the save dialog is cancelled; otherwise writes one PDF with the user
         /// table, the results table and the signature box.
         /// </summary>
-        public static void GeneratePDF(TestCaseStruct[] TestStatus, bool securityMode)
+        public static void GeneratePDF(TestCaseStruct[] testCases, bool securityMode)
         {
-            SaveFileDialog saveFileDialog1;
+            SaveFileDialog saveFileDialog;
             int count;
             string fileNameOnly;
             bool userPressedOkay;
             string extension;
             string path;
 
-            SaveFileConfig(out saveFileDialog1, out count, out fileNameOnly, out userPressedOkay, out extension, out path);
+            SaveFileConfig(out saveFileDialog, out count, out fileNameOnly, out userPressedOkay, out extension, out path);
 
             if (userPressedOkay)
             {
 
                 // Never overwrites an existing file: appends "(1)", "(2)" and so on, e.g.
                 // C:\out\Rep.pdf becomes C:\out\Rep(1).pdf, until the name is free.
-                while (File.Exists(saveFileDialog1.FileName))
+                while (File.Exists(saveFileDialog.FileName))
                 {
-                    saveFileDialog1.FileName = string.Format("{0}{1}{2}({3}){4}", path, "\\", fileNameOnly, count++, extension);
+                    saveFileDialog.FileName = string.Format("{0}{1}{2}({3}){4}", path, "\\", fileNameOnly, count++, extension);
                 }
 
                 Document doc = new Document(PageSize.Letter, 10, 10, 42, 35);
                 // OpenOrCreate is used on a path the loop above has just checked does not exist,
                 // so a new file is written.
-                PdfWriter writer = PdfWriter.GetInstance(doc, new FileStream(saveFileDialog1.FileName, FileMode.OpenOrCreate));
+                PdfWriter writer = PdfWriter.GetInstance(doc, new FileStream(saveFileDialog.FileName, FileMode.OpenOrCreate));
                 doc.Open();
 
                 Image image = HeaderLogo();
@@ -62,12 +62,12 @@ namespace MileBex.Modules.CertificationTool
                 doc.Add(version);
 
 
-                PdfPTable table1 = UserTable(TestStatus);
-                PdfPTable table2 = CallTableResult(TestStatus, fileNameOnly, securityMode);
+                PdfPTable userTable = UserTable(testCases);
+                PdfPTable resultTable = CallTableResult(testCases, fileNameOnly, securityMode);
                 PdfPTable signatureTable = SignatureTable();
 
-                AddAsParagraph(doc, table1);
-                AddAsParagraph(doc, table2);
+                AddAsParagraph(doc, userTable);
+                AddAsParagraph(doc, resultTable);
                 AddAsParagraph(doc, signatureTable);
 
                 doc.AddAuthor("Certification Tool");
@@ -84,35 +84,35 @@ namespace MileBex.Modules.CertificationTool
             return image;
         }
 
-        private static void SaveFileConfig(out SaveFileDialog saveFileDialog1,
+        private static void SaveFileConfig(out SaveFileDialog saveFileDialog,
                                     out int count,
                                     out string fileNameOnly,
                                     out bool userPressedOkay,
                                     out string extension,
                                     out string path)
         {
-            saveFileDialog1 = new SaveFileDialog();
-            saveFileDialog1.Filter = "PDF file (*.pdf)|*.pdf";
+            saveFileDialog = new SaveFileDialog();
+            saveFileDialog.Filter = "PDF file (*.pdf)|*.pdf";
             // There is only one filter entry, so index 2 does not match any filter.
-            saveFileDialog1.FilterIndex = 2;
-            saveFileDialog1.RestoreDirectory = true;
-            saveFileDialog1.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
+            saveFileDialog.FilterIndex = 2;
+            saveFileDialog.RestoreDirectory = true;
+            saveFileDialog.InitialDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Desktop);
 
             string nameFile = CertificationPresentationModel.FileName;
             nameFile = Path.GetFileNameWithoutExtension(nameFile);
-            saveFileDialog1.FileName = nameFile;
+            saveFileDialog.FileName = nameFile;
 
-            saveFileDialog1.DefaultExt = ".pdf";
+            saveFileDialog.DefaultExt = ".pdf";
 
             count = 1;
 
 
-            userPressedOkay = saveFileDialog1.ShowDialog() == true;
+            userPressedOkay = saveFileDialog.ShowDialog() == true;
             // These are read after the dialog closes, so they reflect the name and path the user
             // chose.
-            fileNameOnly = Path.GetFileNameWithoutExtension(saveFileDialog1.FileName);
-            extension = Path.GetExtension(saveFileDialog1.FileName);
-            path = Path.GetDirectoryName(saveFileDialog1.FileName);
+            fileNameOnly = Path.GetFileNameWithoutExtension(saveFileDialog.FileName);
+            extension = Path.GetExtension(saveFileDialog.FileName);
+            path = Path.GetDirectoryName(saveFileDialog.FileName);
         }
 
         private static void TitleOfPDF(Document doc)
@@ -133,8 +133,8 @@ namespace MileBex.Modules.CertificationTool
             PdfPCell celUser = new PdfPCell(new Phrase("User Information \n "));
             tableHeader.TotalWidth = 270f;
 
-            float[] widhs = new float[] { 1f, 2f };
-            tableHeader.SetWidths(widhs);
+            float[] widths = new float[] { 1f, 2f };
+            tableHeader.SetWidths(widths);
 
             // A colspan larger than the column count makes the title span the full row.
             celUser.Colspan = 10;
@@ -171,28 +171,28 @@ namespace MileBex.Modules.CertificationTool
             return tableHeader;
         }
 
-        private static PdfPTable CallTableResult(TestCaseStruct[] TestStatus, string fileNameOnly, bool securityMode)
+        private static PdfPTable CallTableResult(TestCaseStruct[] testCases, string fileNameOnly, bool securityMode)
         {
-            PdfPTable table = TableStyle(TestStatus, fileNameOnly, securityMode);
+            PdfPTable table = TableStyle(testCases, fileNameOnly, securityMode);
             // Each row holds the case name, a nested table of its tests, and the case status,
             // matching the three columns from TableStyle.
-            foreach (TestCaseStruct TestCase in TestStatus)
+            foreach (TestCaseStruct testCase in testCases)
             {
-                table.AddCell(TestCase.Name);
-                TableTest(table, TestCase);
-                table.AddCell(TestCase.Status.ToString());
+                table.AddCell(testCase.Name);
+                TableTest(table, testCase);
+                table.AddCell(testCase.Status.ToString());
             }
             return table;
         }
 
-        private static PdfPTable TableStyle(TestCaseStruct[] TestStatus, string fileNameOnly, bool securityMode)
+        private static PdfPTable TableStyle(TestCaseStruct[] testCases, string fileNameOnly, bool securityMode)
         {
             PdfPTable table = new PdfPTable(3);
             PdfPCell celHeader = new PdfPCell(new Phrase(fileNameOnly.ToString() + (securityMode ? " (Enhanced Security)" : "") +"\n "));
             table.TotalWidth = 270f;
 
-            float[] w = new float[] { 2f, 6f, 2f };//el tamaño de la tabla de los resultados x,x,x
-            table.SetWidths(w);
+            float[] widths = new float[] { 2f, 6f, 2f };//el tamaño de la tabla de los resultados x,x,x
+            table.SetWidths(widths);
 
             // The header spans all three columns, whatever the number of test cases.
             celHeader.Colspan = 3;
@@ -210,13 +210,13 @@ namespace MileBex.Modules.CertificationTool
 
         }
 
-        private static void TableTest(PdfPTable table, TestCaseStruct TestCase)
+        private static void TableTest(PdfPTable table, TestCaseStruct testCase)
         {
             PdfPTable tableTests = new PdfPTable(2); // el tamaño de la tabla de los test x,x
 
             // A test case with an empty TestList still produces an empty nested table, so the row
             // keeps all three cells.
-            foreach (Test test in TestCase.TestList)
+            foreach (Test test in testCase.TestList)
             {
                 tableTests.AddCell(test.Name);
                 tableTests.AddCell(test.Status.ToString());
