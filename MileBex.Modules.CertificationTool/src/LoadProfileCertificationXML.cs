@@ -27,8 +27,6 @@ namespace MileBex.Modules.CertificationTool
             catch 
             {
                 profileCertification = null;
-                string fileName = Path.GetFileName(File);
-
             }
         }
 
