@@ -15,11 +15,11 @@ namespace MileBex.Modules.CertificationTool
         {
             try
             {
-                XmlSerializer xmlser = new XmlSerializer(typeof(ProfileCertification));
+                XmlSerializer serializer = new XmlSerializer(typeof(ProfileCertification));
 
                 using (FileStream fs = new FileStream(File, System.IO.FileMode.Open, FileAccess.Read))
                 {
-                    profileCertification = (ProfileCertification)xmlser.Deserialize(fs);
+                    profileCertification = (ProfileCertification)serializer.Deserialize(fs);
 
                 }
 

@@ -12,8 +12,8 @@ namespace MileBex.Modules.CertificationTool
         /// </summary>
         public ProfileCertificationEEP XMLTestCase(string File)
         {
-            LoadProfileCertificationXML LoadXMLTestCase = new LoadProfileCertificationXML();
-            LoadXMLTestCase.LoadXMLFile(File);
+            LoadProfileCertificationXML loader = new LoadProfileCertificationXML();
+            loader.LoadXMLFile(File);
 
             try
             {

@@ -73,21 +73,21 @@ namespace MileBex.Modules.CertificationTool.SimpleView
         }
         private int ReverseNetworKNodes()
         {
-            int Counting = NetworkNodes.Count();
+            int count = NetworkNodes.Count();
             // Swaps mirrored pairs only; with 5 items, 2 swaps happen and the middle item stays
             // put.
-            int length = Counting / 2;
+            int length = count / 2;
             int i = 0;
             while(length>0)
             {
                 var temp = NetworkNodes[i];
-                NetworkNodes[i] = NetworkNodes[Counting - 1 - i];
-                NetworkNodes[Counting - 1 - i] = temp;
+                NetworkNodes[i] = NetworkNodes[count - 1 - i];
+                NetworkNodes[count - 1 - i] = temp;
                 i++;
                 length--;
             }
             reverse=true;
-            return Counting;
+            return count;
         }
         public void Add(object obj)
         {
@@ -119,8 +119,8 @@ namespace MileBex.Modules.CertificationTool.SimpleView
             {
                 LoadingStatus = true;
                 // The command parameter must be the dialog Window.
-                var wind = obj as Window;
-                wind.Close();
+                var window = obj as Window;
+                window.Close();
             }
         }
 
@@ -138,8 +138,8 @@ namespace MileBex.Modules.CertificationTool.SimpleView
         }
         private void CancelSelction(object obj)
         {
-            var wind = obj as Window;
-            wind.Close();
+            var window = obj as Window;
+            window.Close();
         }
 
         private uint _iddevice;

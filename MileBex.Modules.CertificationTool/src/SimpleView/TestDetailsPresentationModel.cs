@@ -53,8 +53,8 @@ namespace MileBex.Modules.CertificationTool.SimpleView
             mode = Mode;
             // A parameter that is not a Window gives null here, and the Close call below then
             // throws.
-            Window window1 = obj as Window;
-            window1.Close();
+            Window window = obj as Window;
+            window.Close();
             Settings.Default.NameoftheTester = User.NameoftheTester;
             Settings.Default.Email = User.Email;
             Settings.Default.CompanyName = User.CompanyName;
