@@ -95,25 +95,25 @@ namespace MileBex.Modules.RemoteCommissioning.Services
             switch (length)
             {
                 case 4:
-                    data[offset] = (byte)((UInt32)channel.RawValue >> 24 & 0xFF);
-                    data[offset + 1] = (byte)((UInt32)channel.RawValue >> 16 & 0xFF);
-                    data[offset + 2] = (byte)((UInt32)channel.RawValue >> 8 & 0xFF);
-                    data[offset + 3] = (byte)((UInt32)channel.RawValue & 0xFF);
+                    data[offset] = (byte)(channel.RawValue >> 24 & 0xFF);
+                    data[offset + 1] = (byte)(channel.RawValue >> 16 & 0xFF);
+                    data[offset + 2] = (byte)(channel.RawValue >> 8 & 0xFF);
+                    data[offset + 3] = (byte)(channel.RawValue & 0xFF);
                     offset += 4;
                     break;
                 case 3:
-                    data[offset] = (byte)((UInt32)channel.RawValue >> 16 & 0xFF);
-                    data[offset + 1] = (byte)((UInt32)channel.RawValue >> 8 & 0xFF);
-                    data[offset + 2] = (byte)((UInt32)channel.RawValue & 0xFF);
+                    data[offset] = (byte)(channel.RawValue >> 16 & 0xFF);
+                    data[offset + 1] = (byte)(channel.RawValue >> 8 & 0xFF);
+                    data[offset + 2] = (byte)(channel.RawValue & 0xFF);
                     offset += 3;
                     break;
                 case 2:
-                    data[offset] = (byte)((UInt32)channel.RawValue >> 8 & 0xFF);
-                    data[offset + 1] = (byte)((UInt32)channel.RawValue & 0xFF);
+                    data[offset] = (byte)(channel.RawValue >> 8 & 0xFF);
+                    data[offset + 1] = (byte)(channel.RawValue & 0xFF);
                     offset += 2;
                     break;
                 case 1:
-                    data[offset] = (byte)((UInt32)channel.RawValue & 0xFF);
+                    data[offset] = (byte)(channel.RawValue & 0xFF);
                     offset += 1;
                     break;
                 // Lengths of 0 or over 4 throw, so an unrecognized channel type cannot be written
@@ -153,7 +153,7 @@ namespace MileBex.Modules.RemoteCommissioning.Services
                     buf = ((uint)data[offset] << 8) + (uint)data[offset + 1];
                     break;
                 case 1:
-                    buf = (uint)data[offset];
+                    buf = data[offset];
                     break;
                 default:
 

@@ -100,7 +100,7 @@ namespace MileBex.Modules.RemoteCommissioning.Services {
 					break;
 				case "getAllOutboundTable":
 					byte[] data = new byte[3];
-					data[0] = (byte)((int)RecomDirection.OUTBOUND);
+					data[0] = (byte)RecomDirection.OUTBOUND;
 					data[1] = 0x00;
 					data[2] = (byte)(selectedRecomInfo.LtListOut.Count - 1);
 					remanService.Write(new RemanMessage(

@@ -65,7 +65,7 @@ namespace MileBex.Modules.RemoteCommissioning.Services {
 			if((reman.Data[0] & 0x10) == 0x10)
 			{
 				SelectedRecomInfo.InboundSupported = "Supported";
-				SelectedRecomInfo.InboundCurrentSize = (UInt32) reman.Data[3];
+				SelectedRecomInfo.InboundCurrentSize = reman.Data[3];
 				for(int i = 0;i < reman.Data[4];i++)
 				{
 					EEPType eep = new EEPType(0,0,0);
@@ -80,7 +80,7 @@ namespace MileBex.Modules.RemoteCommissioning.Services {
 			if((reman.Data[0] & 0x20) == 0x20)
 			{
 				SelectedRecomInfo.OutboundSupported = "Supported";
-				SelectedRecomInfo.OutboundCurrentSize = (UInt32) reman.Data[1];
+				SelectedRecomInfo.OutboundCurrentSize = reman.Data[1];
 				for(int i = 0;i < reman.Data[2];i++)
 				{
 					EEPType eep = new EEPType(0,0,0);

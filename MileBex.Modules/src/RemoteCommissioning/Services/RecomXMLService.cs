@@ -231,7 +231,7 @@ namespace MileBex.Modules.RemoteCommissioning.Services
             uint resolution = Utility.ParseUInt(XMLHelper.GetElementValue(tmp, "Resolution"), 0);
 
             // private resolution is equal to enumeration resolution
-            chan.Resolution = (GpResolutionTypeEnum)(int)resolution;
+            chan.Resolution = (GpResolutionTypeEnum)resolution;
             uint value = Utility.ParseUInt(XMLHelper.GetElementValue(tmp, "Default_Value"), 0);
             chan.Value = value;
             return chan;
