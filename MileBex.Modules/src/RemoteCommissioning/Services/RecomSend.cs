@@ -334,7 +334,6 @@ namespace MileBex.Modules.RemoteCommissioning.Services {
 		private void GetTable(RecomDirection recomDirection)
 		{
 			ObservableCollection<LTDetails> receivedLt = null;
-			receivedLt = null;
 			if(recomDirection == RecomDirection.INBOUND)
 				receivedLt = selectedRecomInfo.LtListIn;
 			else
