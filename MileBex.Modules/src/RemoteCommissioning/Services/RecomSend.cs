@@ -307,26 +307,26 @@ namespace MileBex.Modules.RemoteCommissioning.Services {
 		}
 		private void SetGP(RecomDirection recomDirection)
 		{
-			LTDetails LT;
+			LTDetails entry;
 			byte selectedIndex;
 			if(recomDirection == RecomDirection.INBOUND)
 			{
-				LT = selectedRecomInfo.SelectedIn;
+				entry = selectedRecomInfo.SelectedIn;
 				selectedIndex = (byte) selectedRecomInfo.SelectedIndexIn;
 			}
 			else
 			{
-				LT = selectedRecomInfo.SelectedOut;
+				entry = selectedRecomInfo.SelectedOut;
 				selectedIndex = (byte) selectedRecomInfo.SelectedIndexOut;
 			}
 
-			if(LT == null || LT.GpTeachIn == null)
+			if(entry == null || entry.GpTeachIn == null)
 				return;
             
-			byte[] data = new byte[LT.GpTeachIn.Length + 0x02];
+			byte[] data = new byte[entry.GpTeachIn.Length + 0x02];
 			data[0] = (byte) recomDirection;
 			data[1] = selectedIndex;
-			Array.Copy(LT.GpTeachIn,0,data,2,LT.GpTeachIn.Length);
+			Array.Copy(entry.GpTeachIn,0,data,2,entry.GpTeachIn.Length);
 			remanService.Write(new RemanMessage((uint)RecomFunctionCode.SET_GP_TABLE,data,iid));
 			if (WaitForAck(iid))
 				ReceivedAnswear = true;
@@ -376,22 +376,22 @@ namespace MileBex.Modules.RemoteCommissioning.Services {
 			byte recomDir = (byte)recomDirection;
 			byte recomIndex = 0;
             
-			ObservableCollection<ConfigParameterItem> conFigList = null;
+			ObservableCollection<ConfigParameterItem> configList = null;
 			switch(recomDirection)
 			{
 				case RecomDirection.INBOUND:
-					conFigList = selectedRecomInfo.LinkedIn.LinkedParameters;
+					configList = selectedRecomInfo.LinkedIn.LinkedParameters;
 					recomIndex = (byte) (selectedRecomInfo.SelectedIndexIn & 0xFF);
 					break;
 				case RecomDirection.OUTBOUND:
-					conFigList = selectedRecomInfo.LinkedOut.LinkedParameters;
+					configList = selectedRecomInfo.LinkedOut.LinkedParameters;
 					recomIndex = (byte) (selectedRecomInfo.SelectedIndexOut & 0xFF);
 					break;
 			}
-			if(conFigList == null || conFigList.Count == 0)
+			if(configList == null || configList.Count == 0)
 				return;
             
-			foreach(ConfigParameterItem param in conFigList)
+			foreach(ConfigParameterItem param in configList)
 				if( param.Channel.IncludedInTelegram )
 					length += ReComHelper.ParameterLength(param.Channel);
             
@@ -401,7 +401,7 @@ namespace MileBex.Modules.RemoteCommissioning.Services {
 			data[1] =  recomIndex;
 			pos = 0x02;
             
-			foreach(ConfigParameterItem param in conFigList)
+			foreach(ConfigParameterItem param in configList)
 			{
 				if(param.Channel.IncludedInTelegram)
 				{
