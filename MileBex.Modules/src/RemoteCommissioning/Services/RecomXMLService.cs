@@ -122,9 +122,9 @@ namespace MileBex.Modules.RemoteCommissioning.Services
                         // indexes are then read but never stored.
                         List<EEPType> eeps = this.getEEPs(node);
                         // get links        
-                        List<ushort> ushortList = new List<ushort>();
-                        bool inComing = true;
-                        bool outGoing = true;
+                        List<ushort> indexes = new List<ushort>();
+                        bool addOutgoing = true;
+                        bool addIncoming = true;
 
                         XAttribute directionAttribute = node.Attribute("Direction");
                         string direction = "";
@@ -135,16 +135,16 @@ namespace MileBex.Modules.RemoteCommissioning.Services
                         // outgoing table and "Outgoing" suppresses the incoming table. With no
                         // attribute, both tables are filled.
                         if (direction.Contains("Ingoing"))
-                            inComing = false;
+                            addOutgoing = false;
                         else if (direction.Contains("Outgoing"))
-                            outGoing = false;
+                            addIncoming = false;
 
-                        foreach (var id in node.Elements("Param"))
+                        foreach (var param in node.Elements("Param"))
                         {
                             // A missing index becomes 0, and a value above 65535 is truncated by
                             // the cast, for example 65536 becomes 0.
-                            ushort u = (ushort)Utility.ParseUInt(XMLHelper.GetAttributeValue(id, "index"), 0);
-                            ushortList.Add(u);
+                            ushort index = (ushort)Utility.ParseUInt(XMLHelper.GetAttributeValue(param, "index"), 0);
+                            indexes.Add(index);
                         }
 
                         foreach (EEPType eep in eeps)
@@ -155,20 +155,20 @@ namespace MileBex.Modules.RemoteCommissioning.Services
                             // An index that is unknown, or that belongs to a parameter without a
                             // channel, throws KeyNotFoundException because such parameters were
                             // never stored.
-                            foreach (ushort id in ushortList)
+                            foreach (ushort index in indexes)
                             {
                                 // Each profile and direction gets its own copies, so editing one
                                 // link's value leaves the shared definition and the other lists
                                 // untouched.
-                                parametersIncoming.Add(linkedParameters[id].Copy());
-                                parametersOutgoing.Add(linkedParameters[id].Copy());
+                                parametersIncoming.Add(linkedParameters[index].Copy());
+                                parametersOutgoing.Add(linkedParameters[index].Copy());
                             }
 
                             // The same EEP listed in two link entries in the same direction throws
                             // from Add.
-                            if (outGoing)
+                            if (addIncoming)
                                 deviceDescription.LinkedParametersIncoming.Add(eep, parametersIncoming);
-                            if (inComing)
+                            if (addOutgoing)
                                 deviceDescription.LinkedParametersOutgoing.Add(eep, parametersOutgoing);
                         }
                     }
