@@ -225,24 +225,24 @@ namespace MileBex.Modules.RemoteCommissioning.Services
             }
         }
 
-        private GPChannel ParsePrivateChannel(XElement tmp)
+        private GPChannel ParsePrivateChannel(XElement channelElement)
         {
             var chan = new PrivateChannel();
-            uint resolution = Utility.ParseUInt(XMLHelper.GetElementValue(tmp, "Resolution"), 0);
+            uint resolution = Utility.ParseUInt(XMLHelper.GetElementValue(channelElement, "Resolution"), 0);
 
             // private resolution is equal to enumeration resolution
             chan.Resolution = (GpResolutionTypeEnum)resolution;
-            uint value = Utility.ParseUInt(XMLHelper.GetElementValue(tmp, "Default_Value"), 0);
+            uint value = Utility.ParseUInt(XMLHelper.GetElementValue(channelElement, "Default_Value"), 0);
             chan.Value = value;
             return chan;
         }
 
-        private GPChannel ParseEnumChannel(XElement tmp)
+        private GPChannel ParseEnumChannel(XElement channelElement)
         {
-            uint resolution = Utility.ParseUInt(XMLHelper.GetElementValue(tmp, "Resolution"), 0);
-            int value = Utility.ParseInt(XMLHelper.GetElementValue(tmp, "Default_Value"), 0);
-            uint signalType = Utility.ParseUInt(XMLHelper.GetElementValue(tmp, "Signal_Type"), 0);
-            uint valueType = Utility.ParseUInt(XMLHelper.GetElementValue(tmp, "Value_Type"), 0);
+            uint resolution = Utility.ParseUInt(XMLHelper.GetElementValue(channelElement, "Resolution"), 0);
+            int value = Utility.ParseInt(XMLHelper.GetElementValue(channelElement, "Default_Value"), 0);
+            uint signalType = Utility.ParseUInt(XMLHelper.GetElementValue(channelElement, "Signal_Type"), 0);
+            uint valueType = Utility.ParseUInt(XMLHelper.GetElementValue(channelElement, "Value_Type"), 0);
 
             // Signal type is truncated to a byte, so 256 becomes 0.
             EnumChannel chan = new EnumChannel((byte)signalType, (GpResolutionTypeEnum)resolution, (GpValueTypeEnum)valueType);
@@ -252,11 +252,11 @@ namespace MileBex.Modules.RemoteCommissioning.Services
                 chan.Value = value;
             else
             {
-                int lineNumber = (tmp as IXmlLineInfo).HasLineInfo() ? (tmp as IXmlLineInfo).LineNumber : -1;
-                throw new XmlException(string.Format("The parsed xml contains an invalid Default value {0}:\n {1}", lineNumber, tmp));
+                int lineNumber = (channelElement as IXmlLineInfo).HasLineInfo() ? (channelElement as IXmlLineInfo).LineNumber : -1;
+                throw new XmlException(string.Format("The parsed xml contains an invalid Default value {0}:\n {1}", lineNumber, channelElement));
             }
 
-            var enums = tmp.Element("EnumList");
+            var enums = channelElement.Element("EnumList");
             if (enums != null)
             {
                 var valueNodes = enums.Elements("Enum_Value");
@@ -277,11 +277,11 @@ namespace MileBex.Modules.RemoteCommissioning.Services
             return chan;
         }
 
-        private GPChannel ParseFlagChannel(XElement tmp)
+        private GPChannel ParseFlagChannel(XElement channelElement)
         {
-            int value = Utility.ParseInt(XMLHelper.GetElementValue(tmp, "Default_Value"), 0);
-            uint signalType = Utility.ParseUInt(XMLHelper.GetElementValue(tmp, "Signal_Type"), 0);
-            uint valueType = Utility.ParseUInt(XMLHelper.GetElementValue(tmp, "Value_Type"), 0);
+            int value = Utility.ParseInt(XMLHelper.GetElementValue(channelElement, "Default_Value"), 0);
+            uint signalType = Utility.ParseUInt(XMLHelper.GetElementValue(channelElement, "Signal_Type"), 0);
+            uint valueType = Utility.ParseUInt(XMLHelper.GetElementValue(channelElement, "Value_Type"), 0);
 
             FlagChannel chan = new FlagChannel((byte)signalType, (GpValueTypeEnum)valueType);
 
@@ -290,24 +290,24 @@ namespace MileBex.Modules.RemoteCommissioning.Services
                 chan.Value = value;
             else
             {
-                int lineNumber = (tmp as IXmlLineInfo).HasLineInfo() ? (tmp as IXmlLineInfo).LineNumber : -1;
+                int lineNumber = (channelElement as IXmlLineInfo).HasLineInfo() ? (channelElement as IXmlLineInfo).LineNumber : -1;
 
                 throw new XmlException(string.Format("The parsed xml contains an invalid Default value {0}:\n {1}",
-                    lineNumber, tmp));
+                    lineNumber, channelElement));
             }
             return chan;
         }
 
-        private GPChannel ParseDataChannel(XElement tmp)
+        private GPChannel ParseDataChannel(XElement channelElement)
         {
-            uint resolution = Utility.ParseUInt(XMLHelper.GetElementValue(tmp, "Resolution"), 0);
-            double value = Utility.ParseDouble(XMLHelper.GetElementValue(tmp, "Default_Value"), 0);
-            uint signalType = Utility.ParseUInt(XMLHelper.GetElementValue(tmp, "Signal_Type"), 0);
-            uint valueType = Utility.ParseUInt(XMLHelper.GetElementValue(tmp, "Value_Type"), 0);
-            int engineeringMinimum = Utility.ParseInt(XMLHelper.GetElementValue(tmp, "Eng_Min"), 0);
-            int engineeringMaximum = Utility.ParseInt(XMLHelper.GetElementValue(tmp, "Eng_Max"), 0);
-            uint scaleMinimum = Utility.ParseUInt(XMLHelper.GetElementValue(tmp, "Scale_Min"), 0);
-            uint scaleMaximum = Utility.ParseUInt(XMLHelper.GetElementValue(tmp, "Scale_Max"), 0);
+            uint resolution = Utility.ParseUInt(XMLHelper.GetElementValue(channelElement, "Resolution"), 0);
+            double value = Utility.ParseDouble(XMLHelper.GetElementValue(channelElement, "Default_Value"), 0);
+            uint signalType = Utility.ParseUInt(XMLHelper.GetElementValue(channelElement, "Signal_Type"), 0);
+            uint valueType = Utility.ParseUInt(XMLHelper.GetElementValue(channelElement, "Value_Type"), 0);
+            int engineeringMinimum = Utility.ParseInt(XMLHelper.GetElementValue(channelElement, "Eng_Min"), 0);
+            int engineeringMaximum = Utility.ParseInt(XMLHelper.GetElementValue(channelElement, "Eng_Max"), 0);
+            uint scaleMinimum = Utility.ParseUInt(XMLHelper.GetElementValue(channelElement, "Scale_Min"), 0);
+            uint scaleMaximum = Utility.ParseUInt(XMLHelper.GetElementValue(channelElement, "Scale_Max"), 0);
             DataChannel chan = new DataChannel((byte)signalType, (GpValueTypeEnum)valueType,
                 (GpResolutionTypeEnum)resolution, (GpScalingTypeEnum)scaleMinimum,
                 (GpScalingTypeEnum)scaleMaximum, (sbyte)engineeringMinimum, (sbyte)engineeringMaximum);
@@ -318,9 +318,9 @@ namespace MileBex.Modules.RemoteCommissioning.Services
                 chan.Value = value;
             else
             {
-                int lineNumber = (tmp as IXmlLineInfo).HasLineInfo() ? (tmp as IXmlLineInfo).LineNumber : -1;
+                int lineNumber = (channelElement as IXmlLineInfo).HasLineInfo() ? (channelElement as IXmlLineInfo).LineNumber : -1;
                 throw new XmlException(string.Format("The parsed xml contains an invalid Default value {0}:\n {1}",
-                    lineNumber, tmp));
+                    lineNumber, channelElement));
             }
             return chan;
         }
@@ -334,18 +334,18 @@ namespace MileBex.Modules.RemoteCommissioning.Services
             cpi.Description = XMLHelper.GetElementValue(parameter, "Description");
 
             // try parsing the channel types
-            XElement tmp = parameter.Element("Data");
-            if (tmp != null)
-                cpi.Channel = ParseDataChannel(tmp);
-            tmp = parameter.Element("Flag");
-            if (tmp != null)
-                cpi.Channel = ParseFlagChannel(tmp);
-            tmp = parameter.Element("Enum");
-            if (tmp != null)
-                cpi.Channel = ParseEnumChannel(tmp);
-            tmp = parameter.Element("Private");
-            if (tmp != null)
-                cpi.Channel = ParsePrivateChannel(tmp);
+            XElement channelElement = parameter.Element("Data");
+            if (channelElement != null)
+                cpi.Channel = ParseDataChannel(channelElement);
+            channelElement = parameter.Element("Flag");
+            if (channelElement != null)
+                cpi.Channel = ParseFlagChannel(channelElement);
+            channelElement = parameter.Element("Enum");
+            if (channelElement != null)
+                cpi.Channel = ParseEnumChannel(channelElement);
+            channelElement = parameter.Element("Private");
+            if (channelElement != null)
+                cpi.Channel = ParsePrivateChannel(channelElement);
             return cpi;
         }
 
