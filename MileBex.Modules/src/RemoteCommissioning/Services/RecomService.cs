@@ -46,7 +46,7 @@ namespace MileBex.Modules.RemoteCommissioning.Services {
 	class RecomService {
 		private void FillTableData(RemanMessage reman, RecomInfo SelectedRecomInfo)
 		{
-			int index = 0;
+			int id = 0;
 			if(      (reman.Data[0] & 0x40) == 0x40)
 				SelectedRecomInfo.RemoteTeachInboundSupported = "Supported";
 			else
@@ -69,7 +69,7 @@ namespace MileBex.Modules.RemoteCommissioning.Services {
 				for(int i = 0;i < reman.Data[4];i++)
 				{
 					EEPType eep = new EEPType(0,0,0);
-					SelectedRecomInfo.LtListIn.Add(new LTDetails(i,index,eep,0,false));
+					SelectedRecomInfo.LtListIn.Add(new LTDetails(i,id,eep,0,false));
 				}
 			}
 			else
@@ -84,7 +84,7 @@ namespace MileBex.Modules.RemoteCommissioning.Services {
 				for(int i = 0;i < reman.Data[2];i++)
 				{
 					EEPType eep = new EEPType(0,0,0);
-					SelectedRecomInfo.LtListOut.Add(new LTDetails(i,index,eep,0,false));
+					SelectedRecomInfo.LtListOut.Add(new LTDetails(i,id,eep,0,false));
 				}
 			}
 			else
@@ -165,12 +165,12 @@ namespace MileBex.Modules.RemoteCommissioning.Services {
 				case RecomFunctionCode.GET_PRODUCT_ID_RESPONSE:
 					uint manufacturerId = (uint) (reman.Data[0] & 0xFF) << 8;
 					manufacturerId |= (uint) reman.Data[1] & 0xFF;
-					uint modul = (uint) (reman.Data[2] & 0xFF) << 24;
-					modul |= (uint) ( reman.Data[3] & 0xFF) << 16;
-					modul |= (uint) ( reman.Data[4] & 0xFF) << 8;
-					modul |= (uint) reman.Data[5] & 0xFF;
+					uint productReference = (uint) (reman.Data[2] & 0xFF) << 24;
+					productReference |= (uint) ( reman.Data[3] & 0xFF) << 16;
+					productReference |= (uint) ( reman.Data[4] & 0xFF) << 8;
+					productReference |= (uint) reman.Data[5] & 0xFF;
 					SelectedRecomInfo.ManufacturerId = manufacturerId;
-					SelectedRecomInfo.ProductReference = modul;
+					SelectedRecomInfo.ProductReference = productReference;
 					break;
 			}
                 
