@@ -51,8 +51,8 @@ namespace MileBex.Modules.RemoteManagement.Services
             {
                 // The node is requested with true, and its RecomInfo receives the function list
                 // from query function answers.
-                NetworkNode nn = nodeService.GetNetworkNode(rm.SourceID, true);
-                RecomInfo recomInfo = nn.GetRecomInfo();
+                NetworkNode node = nodeService.GetNetworkNode(rm.SourceID, true);
+                RecomInfo recomInfo = node.GetRecomInfo();
                 DecodeRemanMessage(rm, recomInfo);
 
                 // The log acts as a ring: when it is at the limit the oldest entry is dropped
@@ -88,7 +88,7 @@ namespace MileBex.Modules.RemoteManagement.Services
 
         private void DecodeRemanMessage(RemanMessage rm, RecomInfo recomInfo)
         {
-            byte[] dArr = rm.Data;
+            byte[] data = rm.Data;
 
             // The text is reset because AddMessage appends.
             rm.DecodedMessage = "";
@@ -102,26 +102,26 @@ namespace MileBex.Modules.RemoteManagement.Services
                     case 0x01: // unlock
                         // Four bytes are combined big-endian, for example 12 34 56 78 gives
                         // 12345678.
-                        rm.AddMessage(string.Format("UNLOCK: SecurityCode={0:X8} ", (dArr[0] << 24) | dArr[1] << 16 | dArr[2] << 8 | dArr[3]));
+                        rm.AddMessage(string.Format("UNLOCK: SecurityCode={0:X8} ", (data[0] << 24) | data[1] << 16 | data[2] << 8 | data[3]));
                         break;
                     case 0x02: // lock
-                        rm.AddMessage(string.Format("LOCK: SecurityCode={0:X8} ", (dArr[0] << 24) | dArr[1] << 16 | dArr[2] << 8 | dArr[3]));
+                        rm.AddMessage(string.Format("LOCK: SecurityCode={0:X8} ", (data[0] << 24) | data[1] << 16 | data[2] << 8 | data[3]));
                         break;
                     case 0x03: // code set
-                        rm.AddMessage(string.Format("SET CODE: SecurityCode={0:X8} ", (dArr[0] << 24) | dArr[1] << 16 | dArr[2] << 8 | dArr[3]));
+                        rm.AddMessage(string.Format("SET CODE: SecurityCode={0:X8} ", (data[0] << 24) | data[1] << 16 | data[2] << 8 | data[3]));
                         break;
                     case 0x04: // qeury ID
-                        int rorg = dArr[0];
+                        int rorg = data[0];
                         // The EEP is packed as RORG(8) | FUNC(6) | TYPE(7). For example, bytes A5
                         // 08 28 give func 0x02 and type 0x05.
-                        int func = (dArr[1] >> 2) & 0x3F;
-                        int type = ((dArr[1] << 5) | (dArr[2] >> 3)) & 0x7F;
+                        int func = (data[1] >> 2) & 0x3F;
+                        int type = ((data[1] << 5) | (data[2] >> 3)) & 0x7F;
                         rm.AddMessage(string.Format("QUERY ID: EEP: RORG=0x{0:X}, Func=0x{1:X}, Type=0x{2:X}", rorg, func, type));
                         break;
                     case 0x604: // qeury ID answer
-                        rorg = dArr[0];
-                        func = (dArr[1] >> 2) & 0x3F;
-                        type = ((dArr[1] << 5) | (dArr[2] >> 3)) & 0x7F;
+                        rorg = data[0];
+                        func = (data[1] >> 2) & 0x3F;
+                        type = ((data[1] << 5) | (data[2] >> 3)) & 0x7F;
                         rm.AddMessage(string.Format("QUERY ID ANSWER: EEP: RORG=0x{0:X}, Func=0x{1:X}, Type=0x{2:X}", rorg, func, type));
                         break;
                     case 0x05: // action
@@ -131,10 +131,10 @@ namespace MileBex.Modules.RemoteManagement.Services
                         rm.AddMessage(string.Format("PING"));
                         break;
                     case 0x606: // ping
-                        rorg = dArr[0];
-                        func = (dArr[1] >> 2) & 0x3F;
-                        type = ((dArr[1] << 5) | (dArr[2] >> 3)) & 0x7F;
-                        int rssi = dArr[3];
+                        rorg = data[0];
+                        func = (data[1] >> 2) & 0x3F;
+                        type = ((data[1] << 5) | (data[2] >> 3)) & 0x7F;
+                        int rssi = data[3];
                         rm.AddMessage("PING ANSWER:");
                         rm.AddMessage(string.Format("  EEP: RORG=0x{0:X}, Func=0x{1:X}, Type=0x{2:X}", rorg, func, type));
                         // The byte holds the magnitude, so 0x50 (80) is shown as -80 dBm.
@@ -147,12 +147,12 @@ namespace MileBex.Modules.RemoteManagement.Services
                         break;
                     case 0x608: // query status answer
                         // The code set flag is shown as 0 or 128, not as a boolean.
-                        int codeSet = (dArr[0] & 0x80);
-                        int sequence = (dArr[0] & 0x03);
+                        int codeSet = (data[0] & 0x80);
+                        int sequence = (data[0] & 0x03);
                         // The function is 12 bits taken from the low nibble of byte 1 and all of
                         // byte 2.
-                        int function = ((dArr[1] & 0x0F) << 8) | dArr[2];
-                        int status = dArr[3];
+                        int function = ((data[1] & 0x0F) << 8) | data[2];
+                        int status = data[3];
 
                         rm.AddMessage(string.Format("QUERY STATUS ANSWER"));
                         rm.AddMessage(string.Format("  Code set: {0}", codeSet));
@@ -171,9 +171,9 @@ namespace MileBex.Modules.RemoteManagement.Services
                         rm.AddMessage("QUERY FUNCTION ANSWER:");
                         // Records are 4 bytes, but only the first two hold the function number, so
                         // a last record with at least those two bytes is read too.
-                        for (int i = 0; i + 1 < dArr.Length; i += 4)
+                        for (int i = 0; i + 1 < data.Length; i += 4)
                         {
-                            uint functionNumber = ((uint)dArr[i]) << 8 | (uint)dArr[i + 1];
+                            uint functionNumber = ((uint)data[i]) << 8 | (uint)data[i + 1];
                             if (recomInfo != null)
                                 recomInfo.FunctionList.Add(functionNumber);
                             rm.AddMessage("  RPC: " + GetRpcName(functionNumber));
@@ -292,14 +292,14 @@ namespace MileBex.Modules.RemoteManagement.Services
             sb.AppendLine();
             sb.AppendFormat("EO3000I API version: {0}.{1}.{2}.{3}", cfg[4], cfg[5], cfg[6], cfg[7]);
             sb.AppendLine();
-            string rt = "N/A MHz";
+            string frequency = "N/A MHz";
             switch (cfg[103])
             {
-                case 0x03: rt = "315 MHz"; break;
-                case 0x08: rt = "868.3 MHz"; break;
-                case 0x09: rt = "902.875 MHz"; break;
+                case 0x03: frequency = "315 MHz"; break;
+                case 0x08: frequency = "868.3 MHz"; break;
+                case 0x09: frequency = "902.875 MHz"; break;
             }
-            sb.AppendFormat("Radio settings: v{0}.{1} for {2}", cfg[104], cfg[105], rt);
+            sb.AppendFormat("Radio settings: v{0}.{1} for {2}", cfg[104], cfg[105], frequency);
             sb.AppendLine();
             sb.AppendFormat("Stepcode: {0:X2}", cfg[118]);
             sb.AppendLine();
