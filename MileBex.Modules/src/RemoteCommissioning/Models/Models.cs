@@ -125,7 +125,7 @@ namespace MileBex.Modules.RemoteCommissioning.Models
         /// </summary>
         public ObservableCollection<ConfigParameterItem> GetInLinkedEntry(uint index, EEPType eep)
         {
-            ObservableCollection<ConfigParameterItem> cProto = null;
+            ObservableCollection<ConfigParameterItem> parameters = null;
 
             if (DeviceDescription == null)
             {
@@ -136,10 +136,10 @@ namespace MileBex.Modules.RemoteCommissioning.Models
             // overwritten below, and its edits are dropped.
             if (inLinkedParamaters.ContainsKey(index) && inLinkedParamaters[index].eep.Equals(eep))
             {
-                cProto = inLinkedParamaters[index].linkedParameters;
+                parameters = inLinkedParamaters[index].linkedParameters;
             }
 
-            if (cProto == null)
+            if (parameters == null)
             {
                 // Linear search by EEP equality; the first matching row wins if the description
                 // lists an EEP twice.
@@ -148,12 +148,12 @@ namespace MileBex.Modules.RemoteCommissioning.Models
                     if (row.Key.Equals(eep))
                     {
                         inLinkedParamaters[index] = new LinkedEntry(eep, row.Value);
-                        cProto = inLinkedParamaters[index].linkedParameters;
+                        parameters = inLinkedParamaters[index].linkedParameters;
                         break;
                     }
                 }
             }
-            return cProto;
+            return parameters;
         }
 
         /// <summary>
@@ -162,7 +162,7 @@ namespace MileBex.Modules.RemoteCommissioning.Models
         /// </summary>
         public ObservableCollection<ConfigParameterItem> GetOutLinkedEntry(uint index, EEPType eep)
         {
-            ObservableCollection<ConfigParameterItem> cProto = null;
+            ObservableCollection<ConfigParameterItem> parameters = null;
 
             if (DeviceDescription == null)
             {
@@ -171,22 +171,22 @@ namespace MileBex.Modules.RemoteCommissioning.Models
 
             if (outLinkedParamaters.ContainsKey(index) && outLinkedParamaters[index].eep.Equals(eep))
             {
-                cProto = outLinkedParamaters[index].linkedParameters;
+                parameters = outLinkedParamaters[index].linkedParameters;
             }
 
-            if (cProto == null)
+            if (parameters == null)
             {
                 foreach (var row in DeviceDescription.LinkedParametersOutgoing)
                 {
                     if (row.Key.Equals(eep))
                     {
                         outLinkedParamaters[index] = new LinkedEntry(eep, row.Value);
-                        cProto = outLinkedParamaters[index].linkedParameters;
+                        parameters = outLinkedParamaters[index].linkedParameters;
                         break;
                     }
                 }
             }
-            return cProto;
+            return parameters;
         }
 
         public List<UInt32> FunctionList { get; set; }
