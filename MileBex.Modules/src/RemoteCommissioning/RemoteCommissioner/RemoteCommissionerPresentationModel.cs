@@ -64,14 +64,14 @@ namespace MileBex.Modules.RemoteCommissioning.RemoteCommissioner
             View.SetModel(this);
             recomService = new RecomService();
             DeviceLRNMode = new List<ItemValue>();
-            DeviceLRNMode.Add(new ItemValue("Learn in mode", 0));
-            DeviceLRNMode.Add(new ItemValue("Learn out mode", 1));
-            DeviceLRNMode.Add(new ItemValue("Exit learn mode", 2));
+            DeviceLRNMode.Add(new ItemValue("Learn in mode", (int)RecomLearnMode.LEARN_IN_MODE));
+            DeviceLRNMode.Add(new ItemValue("Learn out mode", (int)RecomLearnMode.LEARN_OUT_MODE));
+            DeviceLRNMode.Add(new ItemValue("Exit learn mode", (int)RecomLearnMode.EXIT_LEARN_MODE));
 
             LinkBasedConfDir = new List<ItemValue>();
-            LinkBasedConfDir.Add(new ItemValue("Inbound", 0x00));
+            LinkBasedConfDir.Add(new ItemValue("Inbound", (int)RecomDirection.INBOUND));
             // Direction values are 0x00 for inbound and 0x80 for outbound.
-            LinkBasedConfDir.Add(new ItemValue("Outbound", 0x80));
+            LinkBasedConfDir.Add(new ItemValue("Outbound", (int)RecomDirection.OUTBOUND));
             DeviceDesciptionText = "";
             
         }

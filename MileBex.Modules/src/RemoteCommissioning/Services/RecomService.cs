@@ -181,9 +181,9 @@ namespace MileBex.Modules.RemoteCommissioning.Services {
 			byte[] Gp = new byte[reman.Data.Length - 2];
 			Array.Copy(reman.Data, 2 , Gp, 0, reman.Data.Length - 2);
 			int index = reman.Data[1];
-			if(reman.Data[0] == 0x00 && SelectedRecomInfo.LtListIn.Count > index)
+			if(reman.Data[0] == (byte)RecomDirection.INBOUND && SelectedRecomInfo.LtListIn.Count > index)
 				SelectedRecomInfo.LtListIn[index].GpTeachIn= Gp;
-			else if(reman.Data[0] != 0x00 && SelectedRecomInfo.LtListOut.Count > index)
+			else if(reman.Data[0] != (byte)RecomDirection.INBOUND && SelectedRecomInfo.LtListOut.Count > index)
 				SelectedRecomInfo.LtListOut[index].GpTeachIn = Gp;
 		}
 
@@ -207,7 +207,7 @@ namespace MileBex.Modules.RemoteCommissioning.Services {
 		{
 
 			ObservableCollection<LTDetails> lt = null;
-			if (reman.Data[0] == 0x00)
+			if (reman.Data[0] == (byte)RecomDirection.INBOUND)
 				lt = SelectedRecomInfo.LtListIn;
 			else
 				lt = SelectedRecomInfo.LtListOut;
